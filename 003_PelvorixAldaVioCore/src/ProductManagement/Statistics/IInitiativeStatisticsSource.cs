@@ -1,0 +1,15 @@
+namespace Pelvorix.AldaVio.Core.ProductManagement.Statistics
+{
+    using System;
+    using System.Collections.Generic;
+    using Pelvorix.AldaVio.Core.Configuration;
+
+    public interface IInitiativeStatisticsSource
+    {
+        ChildrenStatistics Get(ProjectConfiguration config, int initiativeIds, Guid? teamIGuid);
+        /// <summary>
+        /// loadAllAtOnce selects whether the initiatives are fetched in one batch.
+        /// </summary>
+        IEnumerable<ChildrenStatistics> Get(ProjectConfiguration config, int[] initiativeIds, bool loadAllAtOnce, Guid? teamIGuid);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelvorix.AldaVio.Core.Tfs
+{
+    using System;
+
+    public interface ITeamService
+    {
+        Team GetTeam(Guid teamId);
+    }
+}

@@ -1,0 +1,24 @@
+using Pelvorix.AldaVio.Services.Configuration;
+
+namespace Pelvorix.AldaVio.Daos.Wiql.Estimation
+{
+    /// <summary>
+    /// Restricts the query to items whose effort field is non-zero.
+    /// </summary>
+    public class EffortFieldClause
+    {
+        readonly IConfigurationEngine configurationEngine;
+        public EffortFieldClause(IConfigurationEngine configurationEngine)
+        {
+            this.configurationEngine = configurationEngine;
+        }
+
+        public override string ToString()
+        {
+            // The field reference name goes into the query unescaped inside brackets.
+            var effortReferenceName = this.configurationEngine.GetEffortField();
+            var clause = string.Format(" AND [{0}] <> 0 ", effortReferenceName);
+            return clause;
+        }
+    }
+}

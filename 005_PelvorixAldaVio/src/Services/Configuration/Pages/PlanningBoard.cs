@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
+using Pelvorix.AldaVio.Services.Configuration.CardItems;
+using Pelvorix.AldaVio.Projects;
+
+namespace Pelvorix.AldaVio.Services.Configuration.Pages
+{
+    [XmlRoot]
+    public class PlanningBoard
+    {
+        public PlanningBoard()
+        {
+            ListCards = new Cards();
+        }
+
+        [XmlArray]
+        public Cards ListCards { get; set; }
+
+        /// <summary>
+        /// Fields come from the one card for this type, with duplicates removed.
+        /// </summary>
+        public List<string> GetUsedFields(BacklogItemType backlogItemType)
+        {
+            var fields = new HashSet<string>(ListCards.GetCard(backlogItemType).UsedFields);
+            return fields.ToList();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Pelvorix.AldaVio.Services.Configuration.Pages;
+using Pelvorix.AldaVio.Services.Configuration.Validation.CardItems;
+using Pelvorix.AldaVio.Projects;
+
+namespace Pelvorix.AldaVio.Services.Configuration.Validation.Pages
+{
+    public class PlanningBoardValidator
+    {
+        /// <summary>
+        /// Only the list cards are checked here.
+        /// </summary>
+        public void Validate(PlanningBoard planningBoard, IProject project)
+        {
+            var cardsValidator = new CardsValidator();
+
+            cardsValidator.Validate(planningBoard.ListCards, project);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelvorix.AldaVio.Domain.Models.Context
+{
+	public interface IDashboard
+	{
+		string DashboardName();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Pelvorix.AldaVio.Domain.Models.Context
+{
+	public enum ParentState
+	{
+		None,
+		Collapsed,
+		Expanded
+	}
+}

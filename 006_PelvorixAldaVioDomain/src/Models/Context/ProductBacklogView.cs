@@ -1,0 +1,8 @@
+namespace Pelvorix.AldaVio.Domain.Models.Context
+{
+	public enum ProductBacklogView
+	{
+		Default,
+		Tree
+	}
+}

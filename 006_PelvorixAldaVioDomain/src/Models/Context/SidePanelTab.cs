@@ -1,0 +1,10 @@
+namespace Pelvorix.AldaVio.Domain.Models.Context
+{
+	public enum SidePanelTab
+	{
+		None,
+		Area,
+		Backlog,
+		TeamField
+	}
+}

@@ -1,0 +1,10 @@
+namespace Pelvorix.AldaVio.Domain.Services.Configuration
+{
+    /// <summary>
+    /// Reads the process template settings.
+    /// </summary>
+    public interface ITemplateConfigurationReader
+    {
+        TemplateConfigurations GetTemplateConfigurations();
+    }
+}

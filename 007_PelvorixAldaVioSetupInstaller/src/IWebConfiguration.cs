@@ -1,0 +1,12 @@
+using System.Xml;
+
+namespace Pelvorix.AldaVio.Setup.Installer
+{
+    public interface IWebConfiguration
+    {
+        XmlDocument Document { get; }
+
+        void Load();
+        void Save();
+    }
+}

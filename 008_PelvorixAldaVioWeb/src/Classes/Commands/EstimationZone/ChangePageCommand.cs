@@ -1,0 +1,43 @@
+using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Repositories;
+using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Web.Classes.Models.Presenters.EstimationZone;
+using Pelvorix.AldaVio.Web.UI.Pages;
+using Pelvorix.AldaVio.Web.Classes.Models.ViewModels.EstimationZone;
+
+namespace Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone
+{
+    /// <summary>
+    /// Moves the estimation zone by a signed page offset and returns the new page as JSON.
+    /// </summary>
+    public class ChangePageCommand : IEstimationZoneCommand
+    {
+        private readonly IUserContext userContext;
+        private readonly IBacklogItemRepository backlogItemRepository;
+        private readonly ICardPresenter cardPresenter;
+
+        public ChangePageCommand(IBacklogItemRepository backlogItemRepository, ICardPresenter cardPresenter, IUserContext userContext)
+        {
+            this.backlogItemRepository = backlogItemRepository;
+            this.cardPresenter = cardPresenter;
+            this.userContext = userContext;
+        }
+        
+        public string Execute(IEstimationZone estimationZone, string parameters)
+        {
+            // The parameters string is a signed offset, e.g. "-1" goes back one page and "1" goes
+            // forward one.
+            int direction = int.Parse(parameters);
+            JsonSerializationService jsonSerializer = new JsonSerializationService();
+            // The page is stored in user settings before the presenter runs, so the view model
+            // reflects the new page.
+            this.userContext.UserSettings.EstimationZoneCurrentPage = this.userContext.UserSettings.EstimationZoneCurrentPage + direction;
+            
+            // Only the entry under key 0.0 is paged.
+            BacklogItems backlogItems = this.backlogItemRepository.GetEstimationZoneBacklogItems()[0.0];
+            PageViewModel pageViewModel = this.cardPresenter.GetCurrentPageViewModel(backlogItems);
+            
+            return jsonSerializer.Serialize(pageViewModel);
+        }
+    }
+}

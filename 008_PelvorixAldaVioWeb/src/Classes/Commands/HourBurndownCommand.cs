@@ -1,0 +1,61 @@
+using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Web.Classes.Dto;
+using Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard;
+using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;
+using Pelvorix.AldaVio.Web.UI.Pages;
+using Pelvorix.AldaVio.Web.AldaVio.Classes.Commands;
+using Pelvorix.AldaVio.Web.AldaVio.UI.Pages;
+using Pelvorix.AldaVio.Services.Serialization;
+using Resources = Pelvorix.AldaVio.Properties.Resources;
+
+namespace Pelvorix.AldaVio.Web.Classes.Commands
+{
+    /// <summary>
+    /// The planning board, task board and report viewer all get the same burndown JSON, and the
+    /// parameters are ignored.
+    /// </summary>
+    public class HourBurndownCommand : IPlanningBoardCommand, ITaskBoardCommand, IReportViewerCommand
+    {
+        private readonly IHourBurndownService hourBurndown;
+        private readonly JsonSerializationService jsonSerializer;
+
+        public HourBurndownCommand(IHourBurndownService hourBurndown, JsonSerializationService jsonSerializer)
+        {
+            this.jsonSerializer = jsonSerializer;
+            this.hourBurndown = hourBurndown;
+        }
+
+        public string Execute(IPlanningBoard planningBoard, string parameters)
+        {
+            return Execute(parameters);
+        }
+
+        public string Execute(ITaskBoard taskBoard, string parameters)
+        {
+            return Execute(parameters);
+        }
+
+        public string Execute(IReportViewer reportViewer, string parameters)
+        {
+            return Execute(parameters);
+        }
+
+        private string Execute(string parameters)
+        {
+            // Labels come from resources, and the unit "h" marks the values as hours.
+            BurndownDataDto burndownDataOutput = new BurndownDataDto
+            {
+                Points = this.hourBurndown.GetHourBurndownPoints().ToArray(),
+                ChartTitle = Resources.BurndownTitle,
+                BurndownRemainingLegendLabel = Resources.BurndownRemaining,
+                BurndownIdealTrendLegendLabel = Resources.BurndownIdealTrend,
+                NoDataMessage = Resources.NoHourBurndownDatas,
+                DateTooltipLabel = Resources.Date,
+                RemainingTooltipLabel = Resources.BurndownRemaining,
+                ChartUnit = "h"
+            };
+
+            return this.jsonSerializer.Serialize(burndownDataOutput);
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using Pelvorix.AldaVio.Repositories;
+using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Services.Configuration;
+using Pelvorix.AldaVio.Settings;
+using Pelvorix.AldaVio.Web.UI.Pages;
+using Pelvorix.AldaVio.Models;
+
+namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
+{
+    public class MoveCardsToAreaCommand : IPlanningBoardCommand
+    {
+        private readonly IBacklogItemService backlogItemService;
+        private readonly IAreaRepository areaRepository;
+        private readonly IBacklogItemCacheService backlogItemCacheService;
+        private readonly IUserContext userContext;
+        private readonly IBacklogItemRepository backlogItemRepository;
+        private readonly IGlobalSettingRepository globalSettingRepository;
+
+        public MoveCardsToAreaCommand(IBacklogItemService backlogItemService, IAreaRepository areaRepository, IBacklogItemCacheService backlogItemCacheService, IUserContext userContext, IGlobalSettingRepository globalSettingRepository, IBacklogItemRepository backlogItemRepository)
+        {
+            this.backlogItemService = backlogItemService;
+            this.areaRepository = areaRepository;
+            this.backlogItemCacheService = backlogItemCacheService;
+            this.userContext = userContext;
+            this.globalSettingRepository = globalSettingRepository;
+            this.backlogItemRepository = backlogItemRepository;
+        }
+
+        #region IPlanningBoardCommand Members
+
+        /// <summary>
+        /// Parameters are "areaId,itemId,itemId,...", e.g. "12,101,102" moves items 101 and 102 to
+        /// area 12.
+        /// </summary>
+        public string Execute(IPlanningBoard planningBoard, string parameters)
+        {
+            List<int> backlogItemIdList = GetBacklogItemIdList(parameters);
+            Area destinationArea = GetDestinationArea(parameters, userContext.Project.CurrentProject.Id);
+
+            // When the setting allows it, descendants are read from the repository, so items
+            // hidden by the board's filter move too.
+            if(globalSettingRepository.CanMoveFilteredItems())
+            {
+                var descendantBacklogItem = backlogItemRepository.GetDescendantBacklogItems(backlogItemIdList);
+                backlogItemService.TransferBacklogItems(descendantBacklogItem, destinationArea);
+            }
+            else
+            {
+                // Otherwise only items in the cached board view are moved.
+                var backlogItems = backlogItemCacheService.GetCurrentBacklogItems();
+                var backlogItemsToMove = backlogItems.GetBacklogItemsToMove(backlogItemIdList);
+
+                backlogItemService.TransferBacklogItems(backlogItemsToMove, destinationArea);
+            }
+
+            // The view is refreshed after the transfer so the board stops showing stale area data.
+            planningBoard.PlanningViewChanged();
+            planningBoard.UpdateSidePanel();
+
+            return string.Empty;
+        }
+
+        #endregion
+
+        private List<int> GetBacklogItemIdList(string parameters)
+        {
+            List<string> parameterSplitList = parameters.Split(',').ToList();
+            // The first value is the destination area id, not an item.
+            parameterSplitList.RemoveAt(0);
+
+            // A non-numeric id throws FormatException and nothing is moved.
+            return parameterSplitList.Select(id => int.Parse(id)).ToList();
+        }
+
+        private Area GetDestinationArea(string parameters, int projectId)
+        {
+            int destinationAreaId = int.Parse(parameters.Split(',')[0]);
+            return areaRepository.FindById(projectId, destinationAreaId);
+        }
+        
+    }
+}

@@ -1,0 +1,87 @@
+using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Repositories;
+using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Settings;
+using Pelvorix.AldaVio.Web.UI.Pages;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
+{
+    /// <summary>
+    /// Moves the selected cards to an iteration. Failures are shown on the board instead of being
+    /// thrown.
+    /// </summary>
+    public class MoveCardsToIterationCommand : IPlanningBoardCommand
+    {
+        private readonly IBacklogItemService backlogItemService;
+        private readonly IBacklogItemCacheService backlogItemCacheService;
+        private readonly IBacklogItemRepository backlogItemRepository;
+        private readonly IGlobalSettingRepository globalSettingRepository;
+
+        public MoveCardsToIterationCommand(IBacklogItemService backlogItemService, IBacklogItemCacheService backlogItemCacheService, IBacklogItemRepository backlogItemRepository, IGlobalSettingRepository globalSettingRepository)
+        {
+            this.backlogItemService = backlogItemService;
+            this.backlogItemCacheService = backlogItemCacheService;
+            this.backlogItemRepository = backlogItemRepository;
+            this.globalSettingRepository = globalSettingRepository;
+        }
+
+        /// <summary>
+        /// parameters takes the form "iterationId,id1,id2,...". For example, "12,5,7" moves items 5
+        /// and 7 to iteration 12.
+        /// </summary>
+        public string Execute(IPlanningBoard planningBoard, string parameters)
+        {
+            List<int> backlogItemIdList = GetBacklogItemIdList(parameters);
+            Backlog destinationBacklog = GetDestinationBacklog(parameters);
+
+            try
+            {
+                // This setting decides whether the move starts from the items and their
+                // descendants or from the current cached backlog.
+                if (globalSettingRepository.CanMoveFilteredItems())
+                {
+                    BacklogItems backlogItemsAndDescendants = backlogItemRepository.GetDescendantBacklogItems(backlogItemIdList);
+                    backlogItemService.TransferBacklogItems(backlogItemsAndDescendants, destinationBacklog);
+                }
+                else
+                {
+                    BacklogItems currentBacklogItems = backlogItemCacheService.GetCurrentBacklogItems();
+                    backlogItemService.TransferBacklogItems(currentBacklogItems, backlogItemIdList, destinationBacklog);
+                }
+                planningBoard.PlanningViewChanged();
+                planningBoard.UpdateSidePanel();
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                planningBoard.DisplayErrorMessage(Resources.NoWorkItemToMove);
+            }
+            catch (ArgumentException)
+            {
+                planningBoard.DisplayErrorMessage(Resources.IterationNotFound);
+            }
+
+            return string.Empty;
+        }
+
+        private List<int> GetBacklogItemIdList(string parameters)
+        {
+            List<string> ids = parameters.Split(',').ToList();
+            // Drops the iteration id so that only item ids remain. A string holding only an id
+            // gives an empty list.
+            ids.RemoveAt(0);
+
+            return ids.Select(id => int.Parse(id)).ToList();
+        }
+
+        private Backlog GetDestinationBacklog(string parameters)
+        {
+            int iterationId = int.Parse(parameters.Split(',')[0]);
+            // Only the Id is set; the transfer resolves the iteration from it.
+            return new Backlog { Id = iterationId };
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using Pelvorix.AldaVio.Daos;
+using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Web.Classes.Dto;
+using Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard;
+using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;
+using Pelvorix.AldaVio.Web.UI.Pages;
+using Pelvorix.AldaVio.Web.AldaVio.Classes.Commands;
+using Pelvorix.AldaVio.Web.AldaVio.UI.Pages;
+
+namespace Pelvorix.AldaVio.Web.Classes.Commands
+{
+    public class StoryPointBurndownCommand : IPlanningBoardCommand, ITaskBoardCommand, IReportViewerCommand
+    {
+        private readonly IStoryPointBurndownService storyPointBurndown;
+        private readonly JsonSerializationService jsonSerializer;
+
+        public StoryPointBurndownCommand(IStoryPointBurndownService storyPointBurndown, JsonSerializationService jsonSerializer)
+        {
+            this.jsonSerializer = jsonSerializer;
+            this.storyPointBurndown = storyPointBurndown;
+        }
+
+        public string Execute(IPlanningBoard planningBoard, string parameters)
+        {
+            return Execute(parameters);
+        }
+
+        public string Execute(ITaskBoard taskBoard, string parameters)
+        {
+            return Execute(parameters);
+        }
+
+        public string Execute(IReportViewer reportViewer, string parameters)
+        {
+            return Execute(parameters);
+        }
+
+        private string Execute(string parameters)
+        {
+            var result = new BurndownDataDto
+            {
+                Points = storyPointBurndown.GetStoryPointBurndownPoints().ToArray(),
+                ChartTitle = Resources.StoryPointBurndown,
+                BurndownRemainingLegendLabel = Resources.StoryPointsRemaining,
+                BurndownIdealTrendLegendLabel = Resources.BurndownIdealTrend,
+                NoDataMessage = Resources.NoHourBurndownDatas,
+                DateTooltipLabel = Resources.Date,
+                RemainingTooltipLabel = Resources.StoryPointsRemaining,
+                ChartUnit = "pts"
+            };
+
+            return jsonSerializer.Serialize(result);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Web;
+
+namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
+{
+    public class ContainerService : IWebApplicationService
+    {
+        public void Init(HttpApplication context)
+        {
+            // Runs when the web application initializes, so the container is in place before
+            // controls resolve from it.
+            ClientContainer.Initialize(new WindsorContainerFactory());
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Web.Classes.Models.ViewModels.EstimationZone;
+using System.Collections.Generic;
+using System.Web.UI.WebControls;
+
+namespace Pelvorix.AldaVio.Web.UI.Controls.EstimationZone {
+    public class Cards : AldaVioControl {
+
+        protected Repeater cardLoader;
+
+        public IEnumerable<CardViewModel> CardViewModels { get; set; }
+
+        /// <summary>
+        /// Binds on every render, so CardViewModels must be set before rendering; a null source
+        /// renders no cards.
+        /// </summary>
+        protected override void RenderUserControl() {
+            base.RenderUserControl();
+            cardLoader.DataSource = CardViewModels;
+            cardLoader.DataBind();
+        }
+
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using System.Web.UI;
+using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Web.Extensions;
+using Pelvorix.AldaVio.Web.Classes;
+using Pelvorix.AldaVio.Web.Classes.Dto;
+using Pelvorix.AldaVio.Services.Configuration.CardItems;
+using Pelvorix.AldaVio.Services.Configuration.Types;
+
+namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
+{
+    public partial class Card : Common.CardBase
+    {
+        private readonly JsonSerializationService jsonSerializer;
+
+        public Card()
+        {
+            jsonSerializer = ClientContainer.Instance.Resolve<JsonSerializationService>();
+        }
+
+        public int ParentId { get; set; }
+
+        /// <summary>
+        /// Looked up on each access from the current project's template configuration.
+        /// </summary>
+        private Pelvorix.AldaVio.Services.Configuration.VisibleWorkItemTypes VisibleWorkItemTypes
+        {
+            get { return userContext.Project.CurrentProject.TemplateConfiguration.VisibleWorkItemTypes; }
+        }
+
+        protected override void PreRenderUserControl(EventArgs e)
+        {
+            base.PreRenderUserControl(e);
+            ApplyConfiguration();
+            AddCardScript();
+        }
+
+        private void AddCardScript()
+        {
+            var cardItemDto = new TaskBoardCardItemDto(BacklogItem, userContext.Project.CurrentProject);
+            string json = jsonSerializer.Serialize(cardItemDto);
+
+            string script = GetAddCardScript(json);
+            // One key per item, so registering the same card twice in a request adds its script
+            // only once.
+            string key = string.Format("AddCard{0}", BacklogItemId);
+
+            Page.RegisterScript(key, script);
+        }
+
+        private string GetAddCardScript(string json)
+        {
+            // The card is added under its parent's client card set, so ParentId must be set before
+            // pre-render.
+            return string.Format("TaskBoard.parentCards.get({0}).cards.add({1});",
+                                 ParentId,
+                                 json);
+        }
+
+        private void ApplyConfiguration()
+        {
+            // Sections are taken by position; a card type with fewer than three leaves the rest as
+            // null for Display to handle.
+            var sections = templateConfiguration.TaskBoard.ColumnCards.GetCard(BacklogItem.BacklogItemType).Sections;
+            var backlogItem = BacklogItem;
+
+            mainLine.Display(backlogItem, sections.ElementAtOrDefault(0), templateConfiguration);
+            footerLeft.Display(backlogItem, sections.ElementAtOrDefault(1), templateConfiguration);
+            footerRight.Display(backlogItem, sections.ElementAtOrDefault(2), templateConfiguration);
+        }
+
+        protected string GetAddChildScript()
+        {
+            return string.Format("TaskBoard.parentCards.get({0}).cards.get({1}).openAddChildMenu();", 
+                                  ParentId, 
+                                  BacklogItemId);
+        }
+
+        protected string GetRemoveCardScript()
+        {
+            return string.Format("TaskBoard.parentCards.get({0}).cards.get({1}).remove();", 
+                                  ParentId, 
+                                  BacklogItemId);
+        }
+
+        protected bool IsBlocked()
+        {
+            var visibleWorkItemType = VisibleWorkItemTypes.GetWorkItemType(BacklogItem.BacklogItemType.Name);
+            
+            if (ContainsBlockField(visibleWorkItemType))
+            {
+                string blockedFieldValue = Convert.ToString(BacklogItem.Fields[visibleWorkItemType.BlockedField].Value);
+
+                // With no blocked value set, any non-empty field value counts as blocked.
+                if (string.IsNullOrEmpty(visibleWorkItemType.BlockedValue))
+                    return !string.IsNullOrEmpty(blockedFieldValue);
+
+                // Compared without regard to case, so "Yes" matches "yes".
+                return blockedFieldValue.ToLower() == visibleWorkItemType.BlockedValue.ToLower();
+            }
+
+            return false;
+        }
+
+		protected bool CanRemoveCard()
+		{
+			var configurationEngine = userContext.Project.CurrentProject.ConfigurationEngine;
+			return configurationEngine.CanBeDeleted(BacklogItem);
+		}
+
+        private bool ContainsBlockField(VisibleWorkItemType visibleWorkItemType)
+        {
+            // A type with no blocked field is never blocked.
+            if (visibleWorkItemType.BlockedField == null)
+                return false;
+
+            return BacklogItem.Fields.ContainsKey(visibleWorkItemType.BlockedField);
+        }
+    }
+}
