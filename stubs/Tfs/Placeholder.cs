@@ -1,1 +1,0 @@
-// TFS stand-in
