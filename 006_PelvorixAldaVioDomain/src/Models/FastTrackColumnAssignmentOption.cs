@@ -1,11 +1,11 @@
 namespace Pelvorix.AldaVio.Domain.Models
 {
 	/// <summary>
-	/// None leaves the fast-track column assignment as it is.
+	/// Donotchange leaves the fast-track column assignment as it is.
 	/// </summary>
 	public enum FastTrackColumnAssignmentOption
 	{
-		None,
+		Donotchange,
 		Assign,
 		Unassign
 	}

@@ -31,6 +31,9 @@ namespace Microsoft.TeamFoundation.Client
 
         internal TfsIdentity AuthorizedTfsIdentity { get; set; }
 
+        /// <summary>The identity that the connection acts as.</summary>
+        public TeamFoundationIdentity AuthorizedIdentity => AuthorizedTfsIdentity == null ? null : new TeamFoundationIdentity(AuthorizedTfsIdentity);
+
         public void Authenticate()
         {
             if (AuthorizedTfsIdentity == null)

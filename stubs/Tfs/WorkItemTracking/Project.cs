@@ -126,9 +126,12 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
         public string Description => Data.Description;
 
-        public FieldDefinitionCollection FieldDefinitions => new FieldDefinitionCollection(Data.Fields.Select(f => new FieldDefinition(f)));
+        public FieldDefinitionCollection FieldDefinitions => new FieldDefinitionCollection(Data.Fields.Select(f => new FieldDefinition(f, Data)));
 
         public WorkItem NewWorkItem() => new WorkItem(this);
+
+        /// <summary>The type's definition as WITD XML: its fields and its workflow.</summary>
+        public System.Xml.XmlDocument Export(bool includeGlobalListsFlag) => WorkItemTypeDefinition.Export(Data);
     }
 
     public class WorkItemTypeCollection : IEnumerable<WorkItemType>
@@ -153,6 +156,15 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
         }
 
         public bool Contains(string name) => project.Data.FindType(name) != null;
+
+        /// <summary>Adds or replaces a type from its WITD XML definition.</summary>
+        public void Import(System.Xml.XmlElement element)
+        {
+            lock (project.Store.Server.Lock)
+            {
+                WorkItemTypeDefinition.Import(project.Data, element);
+            }
+        }
 
         public IEnumerator<WorkItemType> GetEnumerator() => project.Data.WorkItemTypes.Select(t => new WorkItemType(project, t)).ToList().GetEnumerator();
 
@@ -182,9 +194,12 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
     public class FieldDefinition
     {
-        internal FieldDefinition(FieldData data)
+        private readonly WorkItemTypeData type;
+
+        internal FieldDefinition(FieldData data, WorkItemTypeData type = null)
         {
             Data = data;
+            this.type = type;
         }
 
         internal FieldData Data { get; }
@@ -194,6 +209,9 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
         public string ReferenceName => Data.ReferenceName;
 
         public FieldType FieldType => (FieldType)Enum.Parse(typeof(FieldType), Data.Type);
+
+        /// <summary>The values the field takes; for the state field, the states of the type.</summary>
+        public AllowedValuesCollection AllowedValues => new AllowedValuesCollection(Data.ReferenceName == "System.State" && type != null ? type.States : Data.AllowedValues);
 
     }
 
@@ -227,6 +245,26 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
         }
 
         public IEnumerator<FieldDefinition> GetEnumerator() => definitions.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class AllowedValuesCollection : IEnumerable<string>
+    {
+        private readonly List<string> values;
+
+        internal AllowedValuesCollection(IEnumerable<string> values)
+        {
+            this.values = values.ToList();
+        }
+
+        public int Count => values.Count;
+
+        public string this[int index] => values[index];
+
+        public bool Contains(string value) => values.Contains(value);
+
+        public IEnumerator<string> GetEnumerator() => values.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

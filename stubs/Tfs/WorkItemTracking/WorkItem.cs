@@ -252,6 +252,17 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
         public bool IsValid => Status == FieldStatus.Valid;
 
+        /// <summary>The values the field may take now; for the state, the states the item can move to.</summary>
+        public AllowedValuesCollection AllowedValues
+        {
+            get
+            {
+                if (Data.ReferenceName != "System.State") return new AllowedValuesCollection(Data.AllowedValues);
+                string from = (string)OriginalValue;
+                return new AllowedValuesCollection(workItem.Type.Data.States.Where(s => workItem.Type.Data.AllowsTransition(from, s)));
+            }
+        }
+
         public FieldStatus Status
         {
             get

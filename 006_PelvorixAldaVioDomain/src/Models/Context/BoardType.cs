@@ -1,5 +1,8 @@
 namespace Pelvorix.AldaVio.Domain.Models.Context
 {
+	/// <summary>
+	/// The board a request is made for. Names that the pages of one board use stand for that board.
+	/// </summary>
 	public enum BoardType
 	{
 		PlanningBoard,
@@ -10,6 +13,24 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
 		Daily,
 		ProductManagement,
 		Admin,
-		Other
+		Other,
+		ProductBacklog = PlanningBoard,
+		Planning = PlanningBoard,
+		Backlog = PlanningBoard,
+		FastTrack = CustomBoards,
+		Estimation = EstimationBoard,
+		DailyBoard = Daily,
+		Standup = Daily,
+		Product = ProductManagement,
+		Relationship = ProductManagement,
+		Features = ProductManagement,
+		FeatureBoard = ProductManagement,
+		Settings = Admin,
+		ProjectLevel = Other + 1,
+		About,
+		AnyBoard,
+		Diagnostics,
+		InvalidLicense,
+		Survey
 	}
 }

@@ -11,11 +11,11 @@ namespace Pelvorix.AldaVio.Domain.Models.Context {
 		}
 
 		/// <summary>
-		/// Any context other than My maps to the team dashboard, which matches DashboardSettings
+		/// Any context other than Personal maps to the team dashboard, which matches DashboardSettings
 		/// writing to the team store for every name but "my".
 		/// </summary>
 		public string DashboardName() {
-			return (applicationContext.View.DashboardContext == DashboardContext.My) ? MyDashboard : TeamDashboard;
+			return (applicationContext.View.DashboardContext == DashboardContext.Personal) ? MyDashboard : TeamDashboard;
 		}
 	}
 }

@@ -1,7 +1,10 @@
 namespace Pelvorix.AldaVio.Domain.Models.Context
 {
+	using System;
+	using System.Collections.Generic;
 	using Microsoft.TeamFoundation.Client;
 	using Microsoft.TeamFoundation.Framework.Server;
+	using Microsoft.TeamFoundation.ProcessConfiguration.Client;
 	using Microsoft.TeamFoundation.Server;
 	using Microsoft.TeamFoundation.Server.WebAccess;
 	using Microsoft.TeamFoundation.WorkItemTracking.Client;
@@ -34,6 +37,8 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
 		IDashboardSettings DashboardSettings { get; }
 
 		IWorkItemQueryContext QueryContext { get; set; }
+
+		Dictionary<Guid, TeamSettings> TeamSettings { get; }
 
 		/// <summary>
 		/// Tells whether the stored session context has lapsed, so callers can check it before

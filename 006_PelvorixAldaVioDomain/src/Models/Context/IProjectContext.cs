@@ -34,5 +34,7 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
 		bool RetainSelectionAcrossBoards { get; set; }
 
 		string TeamField { get; set; }
+
+		BacklogItems CurrentBacklogItems { get; set; }
 	}
 }

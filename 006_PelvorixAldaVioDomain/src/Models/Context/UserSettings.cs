@@ -1,9 +1,8 @@
-using Pelvorix.AldaVio.Domain.Models.WorkItemTypes;
 using Pelvorix.AldaVio.Domain.Services.Licensing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.TeamFoundation.WorkItemTracking.Client.Node;
+using static Microsoft.TeamFoundation.WorkItemTracking.Client.Node;
 
 namespace Pelvorix.AldaVio.Domain.Models.Context
 {
@@ -377,7 +376,7 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
         /// </summary>
         private string ReadUserSetting(string settingName)
         {
-            return storage.ReadGlobalUserSetting(settingName);
+            return storage.ReadGlobalUserSetting(settingName, null);
         }
 
 

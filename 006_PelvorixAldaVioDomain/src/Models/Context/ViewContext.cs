@@ -1,26 +1,27 @@
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Pelvorix.AldaVio.Services.Caching;
 
-namespace Pelvorix.AldaVio.Web.Classes.Session
+namespace Pelvorix.AldaVio.Domain.Models.Context
 {
+    /// <summary>
+    /// How the user views the boards: kept in the session, or in the user settings where those
+    /// hold it.
+    /// </summary>
     public class ViewContext : IViewContext
     {
         private const string BoardTypeSessionKey = "BoardType";
         private const string TaskBoardParentsViewSessionKey = "TaskBoardParentsView";
+        private const string FastTrackParentsViewSessionKey = "FastTrackParentsView";
         private const string PlanningBoardParentsViewSessionKey = "PlanningBoardParentsView";
         private const string PlanningBoardIterationViewSessionKey = "PlanningBoardIterationView";
+        private const string PlanningBoardAreaViewSessionKey = "PlanningBoardAreaView";
         private const string CurrentStackSessionKey = "CurrentStack";
         private const string SelectedTabSessionKey = "SelectedTab";
-        private const string ReadOnlySessionKey = "CanWrite";
         private const string TaskBoardCurrentPageSessionKey = "TaskBoardCurrentPage";
+        private const string DashboardContextSessionKey = "DashboardContext";
+        private const string DashboardTvModeSessionKey = "DashboardTvMode";
+        private const string ProductBacklogSplitterSizeSessionKey = "ProductBacklogSplitterSize";
 
-        private readonly IUserContext userContext;
-
-        public bool CanWrite
-        {
-            get { return userContext.GetPropertyOrDefault(ReadOnlySessionKey, false); }
-            set { userContext.SetProperty(ReadOnlySessionKey, value); }
-        }
+        private readonly IApplicationContext userContext;
 
         public int TaskBoardCurrentPage
         {
@@ -40,6 +41,12 @@ namespace Pelvorix.AldaVio.Web.Classes.Session
             set { userContext.SetProperty(TaskBoardParentsViewSessionKey, value); }
         }
 
+        public ParentsView FastTrackParentsView
+        {
+            get { return userContext.GetPropertyOrDefault(FastTrackParentsViewSessionKey, new ParentsView()); }
+            set { userContext.SetProperty(FastTrackParentsViewSessionKey, value); }
+        }
+
         public ParentsView PlanningBoardParentsView
         {
             get { return userContext.GetPropertyOrDefault(PlanningBoardParentsViewSessionKey, new ParentsView()); }
@@ -52,6 +59,12 @@ namespace Pelvorix.AldaVio.Web.Classes.Session
             set { userContext.SetProperty(PlanningBoardIterationViewSessionKey, value); }
         }
 
+        public AreasView PlanningBoardAreaView
+        {
+            get { return userContext.GetPropertyOrDefault(PlanningBoardAreaViewSessionKey, new AreasView()); }
+            set { userContext.SetProperty(PlanningBoardAreaViewSessionKey, value); }
+        }
+
         public int CurrentStack
         {
             get { return userContext.GetIntProperty(CurrentStackSessionKey, 1, 0); }
@@ -60,7 +73,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Session
 
         public SidePanelTab SelectedTab
         {
-            get { return userContext.GetPropertyOrDefault(SelectedTabSessionKey, SidePanelTab.Iteration); }
+            get { return userContext.GetPropertyOrDefault(SelectedTabSessionKey, SidePanelTab.Backlog); }
             set { userContext.SetProperty(SelectedTabSessionKey, value); }
         }
 
@@ -76,7 +89,43 @@ namespace Pelvorix.AldaVio.Web.Classes.Session
             set { userContext.UserSettings.QuickAddVisibleState = value; }
         }
 
-        public ViewContext(IUserContext userContext)
+        public string QuickAddParentWorkItemType
+        {
+            get { return userContext.UserSettings.QuickAddParentWorkItemType; }
+            set { userContext.UserSettings.QuickAddParentWorkItemType = value; }
+        }
+
+        public string QuickAddChildWorkItemType
+        {
+            get { return userContext.UserSettings.QuickAddChildWorkItemType; }
+            set { userContext.UserSettings.QuickAddChildWorkItemType = value; }
+        }
+
+        public DashboardContext DashboardContext
+        {
+            get { return userContext.GetPropertyOrDefault(DashboardContextSessionKey, DashboardContext.Personal); }
+            set { userContext.SetProperty(DashboardContextSessionKey, value); }
+        }
+
+        public bool DashboardTvMode
+        {
+            get { return userContext.GetPropertyOrDefault(DashboardTvModeSessionKey, false); }
+            set { userContext.SetProperty(DashboardTvModeSessionKey, value); }
+        }
+
+        public int ProductBacklogSplitterSize
+        {
+            get { return userContext.GetPropertyOrDefault(ProductBacklogSplitterSizeSessionKey, 0); }
+            set { userContext.SetProperty(ProductBacklogSplitterSizeSessionKey, value); }
+        }
+
+        public bool DisplayFeatureLinks
+        {
+            get { return userContext.UserSettings.DisplayFeatureLinks; }
+            set { userContext.UserSettings.DisplayFeatureLinks = value; }
+        }
+
+        public ViewContext(IApplicationContext userContext)
         {
             this.userContext = userContext;
         }
