@@ -12,6 +12,7 @@ using Pelvorix.AldaVio.Domain.Projects;
 using Pelvorix.AldaVio.Domain.Services.Actions;
 using Pelvorix.AldaVio.Domain.Services.Configuration;
 using Castle.Core.Internal;
+using Pelvorix.AldaVio.Domain.CommonExtensions;
 
 namespace Pelvorix.AldaVio.Domain.Repositories
 {

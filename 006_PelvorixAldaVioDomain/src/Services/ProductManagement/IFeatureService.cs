@@ -13,11 +13,11 @@ namespace Pelvorix.AldaVio.Domain.Services.ProductManagement
         /// <summary>
         /// Only features related to the given backlog ids are returned.
         /// </summary>
-        FeatureCollection FindFeaturesFor(int iterationId, int areaId, IEnumerable<int> backlogIds);
+        FeatureCollection FindFeaturesFor(int currentRootIterationId, int currentRootAreaId, IEnumerable<int> backlogItemIds);
 
         /// <summary>
-        /// Only items whose ids appear in idsToTransfer are linked to featureId.
+        /// Only items whose ids appear in backlogItemIds are linked to featureId.
         /// </summary>
-        void LinkToFeature(BacklogItems backlogItems, List<int> idsToTransfer, int featureId);
+        void LinkToFeature(BacklogItems backlogItems, List<int> backlogItemIds, int featureId);
     }
 }

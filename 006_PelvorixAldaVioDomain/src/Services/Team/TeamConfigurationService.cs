@@ -5,12 +5,11 @@ namespace Pelvorix.AldaVio.Domain.Services.Team
     using System.Collections.Generic;
     using System.Linq;
     using Models.Context;
-    using Core.Tfs.Adapter;
     using Microsoft.TeamFoundation.Client;
     using Microsoft.TeamFoundation.WorkItemTracking.Client;
     using Tfs;
 
-    public class TeamConfigurationService : ITeamConfigurationService
+    public class TeamConfigurationService : ITeamConfigurationService, Services.ITeamConfigurationService
     {
         private readonly IApplicationContext applicationContext;
         private readonly ITeamSettingsProxyService teamSettingsProxyService;

@@ -1,6 +1,6 @@
-using Pelvorix.AldaVio.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
 
-namespace Pelvorix.AldaVio.Daos.Wiql.Estimation
+namespace Pelvorix.AldaVio.Domain.Daos.Wiql.Estimation
 {
     /// <summary>
     /// Restricts the query to items whose effort field is non-zero.

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Text;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Pelvorix.AldaVio.Projects;
-using Pelvorix.AldaVio.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Projects;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
 
-namespace Pelvorix.AldaVio.Daos.Wiql.Estimation
+namespace Pelvorix.AldaVio.Domain.Daos.Wiql.Estimation
 {
   /// <summary>
   /// Builds the WIQL query for project items that have an effort field, with the most recently
@@ -21,7 +23,10 @@ namespace Pelvorix.AldaVio.Daos.Wiql.Estimation
       this.configurationEngine = configurationEngine;
     }
 
-    public Query CreateQuery(WorkItemStore store)
+    /// <summary>
+    /// The team's iterations and areas narrow the query; an empty list leaves it open.
+    /// </summary>
+    public Query CreateQuery(WorkItemStore store, IEnumerable<int> teamIterationIds, List<int> teamAreaIds)
     {
       // @project is bound through this dictionary rather than concatenated, so quotes in a project
       // name cannot break the query text.
@@ -29,15 +34,15 @@ namespace Pelvorix.AldaVio.Daos.Wiql.Estimation
         {
           {"project", this.project.Name}
         };
-      var columns = this.project.TemplateConfiguration.GetUsedFields(this.project);
-      var result = new Query(store, this.FormatQuery(), variables);
+      var columns = this.project.AldaVioConfiguration.GetUsedFields(this.project);
+      var result = new Query(store, this.FormatQuery(teamIterationIds, teamAreaIds), variables);
 
       columns.ForEach(field => result.DisplayFieldList.Add(field));
 
       return result;
     }
 
-    private string FormatQuery()
+    private string FormatQuery(IEnumerable<int> teamIterationIds, List<int> teamAreaIds)
     {
       var queryBuilder = new StringBuilder();
 
@@ -47,10 +52,18 @@ namespace Pelvorix.AldaVio.Daos.Wiql.Estimation
       // trailing space, as the literal parts do.
       queryBuilder.Append(new WorkItemTypeClause(project, configurationEngine));
       queryBuilder.Append(new EffortFieldClause(configurationEngine));
-      queryBuilder.Append(new CloakedStateClause(project.TemplateConfiguration.Features.CloakedState.Value));
+      queryBuilder.Append(new CloakedStateClause { Value = project.AldaVioConfiguration.Features.CloakedState.Value });
+      queryBuilder.Append(IdsClause("System.IterationId", teamIterationIds));
+      queryBuilder.Append(IdsClause("System.AreaId", teamAreaIds));
       queryBuilder.Append("ORDER BY [System.ChangedDate] DESC ");
 
       return queryBuilder.ToString();
+    }
+
+    private static string IdsClause(string field, IEnumerable<int> ids)
+    {
+      var list = ids.Select(id => id.ToString(CultureInfo.InvariantCulture)).ToArray();
+      return list.Length == 0 ? string.Empty : string.Format("AND [{0}] IN ({1}) ", field, string.Join(",", list));
     }
   }
 }

@@ -1,8 +1,8 @@
 using System.Linq;
-using Pelvorix.AldaVio.Projects;
-using Pelvorix.AldaVio.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Projects;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
 
-namespace Pelvorix.AldaVio.Daos.Wiql.Estimation
+namespace Pelvorix.AldaVio.Domain.Daos.Wiql.Estimation
 {
     public class WorkItemTypeClause
     {
