@@ -56,8 +56,8 @@ namespace Pelvorix.AldaVio.Domain.Models
             this.backlogItem = backlogItem;
             // Field names are resolved once, so later template changes don't reach an existing
             // instance.
-            this.startDateField = backlogItem.Project.TemplateConfiguration.Features.ProductManagement.StartDateField.ReferenceName;
-            this.endDateField = backlogItem.Project.TemplateConfiguration.Features.ProductManagement.EndDateField.ReferenceName;
+            this.startDateField = backlogItem.Project.AldaVioConfiguration.Features.ProductManagement.StartDateField.ReferenceName;
+            this.endDateField = backlogItem.Project.AldaVioConfiguration.Features.ProductManagement.EndDateField.ReferenceName;
             BacklogItems = new BacklogItems();
         }
 

@@ -5,6 +5,6 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration
     /// </summary>
     public interface ITemplateConfigurationReader
     {
-        TemplateConfigurations GetTemplateConfigurations();
+        AldaVioConfigurations GetTemplateConfigurations();
     }
 }

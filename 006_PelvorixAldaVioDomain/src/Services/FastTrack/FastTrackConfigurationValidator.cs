@@ -57,7 +57,7 @@ namespace Pelvorix.AldaVio.Domain.Services.FastTrack
 
         public bool IsConfigurationMappingFileFastTrackFieldDefined()
         {
-            return !applicationContext.Project.CurrentProject.TemplateConfiguration.Features.FastTrackField.IsEmpty;
+            return !applicationContext.Project.CurrentProject.AldaVioConfiguration.Features.FastTrackField.IsEmpty;
         }
 
         public bool AreAnyFastTrackColumnDefined()

@@ -23,7 +23,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation
         /// A null configuration throws NullReferenceException before any section is checked. The
         /// sections are checked in the order below.
         /// </summary>
-        public void Validate(TemplateConfiguration configuration, IProject project)
+        public void Validate(AldaVioConfiguration configuration, IProject project)
         {
             // Features are the only section checked together with the system fields.
             featuresValidator.Validate(configuration.Features, configuration.SystemFields, project);

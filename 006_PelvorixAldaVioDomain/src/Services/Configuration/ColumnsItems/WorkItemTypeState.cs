@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-namespace Pelvorix.AldaVio.Services.Configuration.ColumnsItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.ColumnsItems
 {
     /// <summary>
     /// Lists, for one work item type, the states treated as done by NotDoneClause.

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Types
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Types
 {
     /// <summary>
     /// Names a work item type together with a link type, both stored as XML attributes.

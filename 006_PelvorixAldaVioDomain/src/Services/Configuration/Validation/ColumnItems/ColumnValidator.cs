@@ -1,6 +1,6 @@
-using Pelvorix.AldaVio.Projects;
+using Pelvorix.AldaVio.Domain.Projects;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Validation.ColumnItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.ColumnItems
 {
   public class ColumnValidator
   {

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace Pelvorix.AldaVio.Services.Configuration.FeaturesItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems
 {
     public class FeatureState
     {

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace Pelvorix.AldaVio.Services.Configuration.CardItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.CardItems
 {
     public class CardStyle
     {

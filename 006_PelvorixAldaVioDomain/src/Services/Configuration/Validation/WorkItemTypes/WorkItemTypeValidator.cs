@@ -1,8 +1,8 @@
-using Pelvorix.AldaVio.Projects;
-using Pelvorix.AldaVio.Services.Configuration.Types;
-using Pelvorix.AldaVio.Services.Configuration.Validation.Fields;
+using Pelvorix.AldaVio.Domain.Projects;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Validation.Fields;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Validation.WorkItemTypes
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.WorkItemTypes
 {
     public class WorkItemTypeValidator : IWorkItemTypeValidator
     {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Pelvorix.AldaVio.Projects;
-using Pelvorix.AldaVio.Services.Configuration.Types;
+using Pelvorix.AldaVio.Domain.Projects;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Validation.WorkItemTypes
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.WorkItemTypes
 {
     /// <summary>
     /// Checks every visible work item type. The first ConfigurationValidationException stops the

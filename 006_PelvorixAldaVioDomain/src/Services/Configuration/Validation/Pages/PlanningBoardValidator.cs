@@ -1,8 +1,8 @@
-using Pelvorix.AldaVio.Services.Configuration.Pages;
-using Pelvorix.AldaVio.Services.Configuration.Validation.CardItems;
-using Pelvorix.AldaVio.Projects;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Pages;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Validation.CardItems;
+using Pelvorix.AldaVio.Domain.Projects;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Validation.Pages
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.Pages
 {
     public class PlanningBoardValidator
     {

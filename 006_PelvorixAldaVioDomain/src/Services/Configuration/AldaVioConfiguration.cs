@@ -17,14 +17,14 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration
     /// remembered on the instance.
     /// </summary>
     [XmlRoot]
-    public class TemplateConfiguration
+    public class AldaVioConfiguration
     {
         private static readonly ILog ConfigurationValidationLog = LogManager.GetLogger("AldaVioXmlConfigurationValidation");
 
         [XmlAttribute]
         public string Name { get; set; }
 
-        public TemplateConfiguration()
+        public AldaVioConfiguration()
         {
             VisibleWorkItemTypes = new VisibleWorkItemTypes();
             CardStyles = new CardStyles();

@@ -3,9 +3,9 @@ using System.Linq;
 
 namespace Pelvorix.AldaVio.Domain.Services.Configuration
 {
-    public class TemplateConfigurations: List<TemplateConfiguration>
+    public class AldaVioConfigurations: List<AldaVioConfiguration>
     {
-        public TemplateConfiguration FindByTemplateName(string templateName)
+        public AldaVioConfiguration FindByTemplateName(string templateName)
         {
             // Exact, case-sensitive match; among duplicate names the first wins, and no match
             // gives null.

@@ -10,26 +10,26 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration
     /// Loads every XML file in the configuration folder; a file that fails to parse still yields an
     /// entry marked invalid, so one bad file doesn't stop the rest.
     /// </summary>
-    public class TemplateConfigurationReader : ITemplateConfigurationReader
+    public class AldaVioConfigurationReader : IAldaVioConfigurationReader, ITemplateConfigurationReader
     {
         private readonly ILog configurationValidationLog;
         private readonly ISerializationService serializationService;
 
-        public TemplateConfigurationReader()
+        public AldaVioConfigurationReader()
             : this(LogManager.GetLogger("AldaVioXmlConfigurationValidation"), new XmlSerializationService())
         {
         }
 
-        public TemplateConfigurationReader(ILog configurationValidationLog, ISerializationService serializationService)
+        public AldaVioConfigurationReader(ILog configurationValidationLog, ISerializationService serializationService)
         {
             this.configurationValidationLog = configurationValidationLog;
             this.serializationService = serializationService;
         }
 
-        public TemplateConfigurations GetTemplateConfigurations()
+        public AldaVioConfigurations GetTemplateConfigurations()
         {
             var configDirectory = AldaVioInstallation.FindApplicationDirectory(@"Areas\AldaVio\Configuration");
-            var templateConfigurations = new TemplateConfigurations();
+            var templateConfigurations = new AldaVioConfigurations();
             foreach (var file in Directory.GetFiles(configDirectory))
             {
                 // Contains rather than equality, so extensions like ".xmlx" match as well; the
@@ -43,7 +43,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration
             return templateConfigurations;
         }
 
-        private TemplateConfiguration ReadConfiguration(string configFilePath)
+        private AldaVioConfiguration ReadConfiguration(string configFilePath)
         {
             // The file is opened outside the try, so a file that can't be opened throws out of
             // GetTemplateConfigurations.
@@ -51,7 +51,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration
             {
                 try
                 {
-                    var template = serializationService.Deserialize<TemplateConfiguration>(input);
+                    var template = serializationService.Deserialize<AldaVioConfiguration>(input);
                     return template;
                 }
                 catch (Exception ex)
@@ -64,7 +64,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration
                     configurationValidationLog.Warn(errorMessage);
                     // Name holds the file name here, so FindByTemplateName finds this entry only
                     // when that equals the template name.
-                    return new TemplateConfiguration { Name = fileName, IsNotValid = true, ValidationMessage = errorMessage };
+                    return new AldaVioConfiguration { Name = fileName, IsNotValid = true, ValidationMessage = errorMessage };
                 }
             }
         }

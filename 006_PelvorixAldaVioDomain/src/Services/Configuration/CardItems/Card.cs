@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
-namespace Pelvorix.AldaVio.Services.Configuration.CardItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.CardItems
 {
   public class Card
   {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using Pelvorix.AldaVio.Services.Configuration.CardItems;
-using Pelvorix.AldaVio.Projects;
+using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
+using Pelvorix.AldaVio.Domain.Projects;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Pages
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Pages
 {
     [XmlRoot]
     public class PlanningBoard

@@ -2,9 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using Pelvorix.AldaVio.Projects;
+using Pelvorix.AldaVio.Domain.Projects;
 
-namespace Pelvorix.AldaVio.Services.Configuration.FeaturesItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems
 {
     public class StatisticFields
     {

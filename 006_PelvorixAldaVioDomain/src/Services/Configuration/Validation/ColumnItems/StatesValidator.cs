@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Pelvorix.AldaVio.Exceptions;
-using Pelvorix.AldaVio.Projects;
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Exceptions;
+using Pelvorix.AldaVio.Domain.Projects;
+using Pelvorix.AldaVio.Domain.Properties;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Validation.ColumnItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.ColumnItems
 {
     public class StatesValidator
     {

@@ -1,8 +1,8 @@
-using Pelvorix.AldaVio.Services.Configuration.CardItems;
-using Pelvorix.AldaVio.Projects;
-using Pelvorix.AldaVio.Services.Configuration.Validation.Fields;
+using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
+using Pelvorix.AldaVio.Domain.Projects;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Validation.Fields;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Validation.CardItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.CardItems
 {
     public class CardValidator
     {

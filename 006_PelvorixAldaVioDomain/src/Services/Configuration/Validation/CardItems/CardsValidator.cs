@@ -1,7 +1,7 @@
-using Pelvorix.AldaVio.Services.Configuration.CardItems;
-using Pelvorix.AldaVio.Projects;
+using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
+using Pelvorix.AldaVio.Domain.Projects;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Validation.CardItems
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.CardItems
 {
     public class CardsValidator
     {

@@ -1,8 +1,8 @@
-using Pelvorix.AldaVio.Exceptions;
-using Pelvorix.AldaVio.Projects;
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Exceptions;
+using Pelvorix.AldaVio.Domain.Projects;
+using Pelvorix.AldaVio.Domain.Properties;
 
-namespace Pelvorix.AldaVio.Services.Configuration.Validation
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation
 {
     public class BacklogItemTypeValidator
     {
