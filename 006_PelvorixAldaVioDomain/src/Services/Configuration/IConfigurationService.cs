@@ -1,5 +1,6 @@
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Pelvorix.AldaVio.Domain.Projects;
+using Project = Microsoft.TeamFoundation.WorkItemTracking.Client.Project;
 
 namespace Pelvorix.AldaVio.Domain.Services.Configuration
 {

@@ -13,6 +13,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems
             WorkRemainingField = new FeatureField();
             OriginalEstimateField = new FeatureField();
             StoryPointsField = new FeatureField();
+            BusinessValueField = new FeatureField();
         }
         
         [XmlElement("WorkRemaining")]
@@ -23,6 +24,9 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems
 
         [XmlElement("StoryPoints")]
         public FeatureField StoryPointsField { get; set; }
+
+        [XmlElement("BusinessValue")]
+        public FeatureField BusinessValueField { get; set; }
 
         /// <summary>
         /// The set removes duplicates when two statistics name the same reference field.
@@ -37,6 +41,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems
                 if (WorkRemainingField.IsConfigured) fields.Add(WorkRemainingField.ReferenceName);
                 if (OriginalEstimateField.IsConfigured) fields.Add(OriginalEstimateField.ReferenceName);
                 if (StoryPointsField.IsConfigured) fields.Add(StoryPointsField.ReferenceName);
+                if (BusinessValueField.IsConfigured) fields.Add(BusinessValueField.ReferenceName);
 
                 return fields.ToList();
             }

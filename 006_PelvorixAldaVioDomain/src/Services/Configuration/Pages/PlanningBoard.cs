@@ -18,6 +18,12 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.Pages
         public Cards ListCards { get; set; }
 
         /// <summary>
+        /// Number of backlog items loaded per page of the planning board.
+        /// </summary>
+        [XmlAttribute]
+        public int PageSize { get; set; }
+
+        /// <summary>
         /// Fields come from the one card for this type, with duplicates removed.
         /// </summary>
         public List<string> GetUsedFields(BacklogItemType backlogItemType)

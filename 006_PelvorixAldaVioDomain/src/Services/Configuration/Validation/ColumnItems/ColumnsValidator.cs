@@ -25,9 +25,10 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.ColumnItems
             {
                 ColumnValidator.Validate(column, project);
             }
-            if (columns.GroupBy(c => c.ColumnType).Any(g => g.Count() > 1))
+            var sharedColumnType = columns.GroupBy(c => c.ColumnType).FirstOrDefault(g => g.Count() > 1);
+            if (sharedColumnType != null)
             {
-                throw new ConfigurationValidationException(Resources.ColumnTypeMustBeUnique);
+                throw new ConfigurationValidationException(string.Format(Resources.ColumnTypeMustBeUnique, sharedColumnType.Key));
             }
         }
     }

@@ -26,7 +26,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.TaskBoard
             // template order, and the title is the raw column type. No headers are added when the
             // template defines no columns.
             toolbarViewModel.ColumnHeaders.AddRange(
-                applicationContext.Project.CurrentProject.TemplateConfiguration.TaskBoard.Columns.Select(c => new ColumnHeaderViewModel
+                applicationContext.Project.CurrentProject.AldaVioConfiguration.TaskBoard.Columns.Select(c => new ColumnHeaderViewModel
                                                                                                                    {
                                                                                                                        Title = c.ColumnType,
                                                                                                                        ColumnType = c.ColumnType,

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Pelvorix.AldaVio.Domain.Services.Configuration.Types
+{
+    public class WorkItemLinks : List<WorkItemLink>
+    {
+    }
+}
