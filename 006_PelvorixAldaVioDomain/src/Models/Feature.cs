@@ -2,7 +2,6 @@ using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Pelvorix.AldaVio.Domain.Projects;
 using System;
 using Pelvorix.AldaVio.Domain.Properties;
-using Extensions = Pelvorix.AldaVio.Domain.Projects.Extensions;
 
 namespace Pelvorix.AldaVio.Domain.Models
 {

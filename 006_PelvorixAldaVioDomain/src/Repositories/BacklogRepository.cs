@@ -7,8 +7,8 @@ using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Projects;
 using Pelvorix.AldaVio.Domain.Services;
-using Pelvorix.AldaVio.Domain.Services.Team;
 using Project = Microsoft.TeamFoundation.WorkItemTracking.Client.Project;
+using ITeamConfigurationService = Pelvorix.AldaVio.Domain.Services.Team.ITeamConfigurationService;
 
 namespace Pelvorix.AldaVio.Domain.Repositories
 {

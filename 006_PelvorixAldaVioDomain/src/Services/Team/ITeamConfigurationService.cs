@@ -1,5 +1,6 @@
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
+using Project = Microsoft.TeamFoundation.WorkItemTracking.Client.Project;
 using Pelvorix.AldaVio.Domain.Projects;
 using Pelvorix.AldaVio.Domain.Services.Configuration;
 using System.Collections.Generic;
