@@ -19,5 +19,11 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.ColumnsItems
 
         [XmlArray, XmlArrayItem("WorkItemType")]
         public ColumnStates ColumnStates { get; set; }
+
+        /// <summary>
+        /// Whom an item moved into the column is assigned to.
+        /// </summary>
+        [XmlAttribute]
+        public AssigneeRestrictionType AssigneeRestriction { get; set; }
     }
 }

@@ -1,10 +1,8 @@
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services;
-using Pelvorix.AldaVio.Services.Configuration.ColumnsItems;
-using Pelvorix.AldaVio.Models.Context;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Services.Configuration.ColumnsItems;
+using Pelvorix.AldaVio.Domain.Models.Context;
 
-namespace Pelvorix.AldaVio.Services.Actions
+namespace Pelvorix.AldaVio.Domain.Services.Actions
 {
     public class WorkItemActionFactory : IWorkItemActionFactory
     {
@@ -16,12 +14,17 @@ namespace Pelvorix.AldaVio.Services.Actions
         }
 
         /// <summary>
-        /// Each action gets the application context. Only ChangeStateAction works from the target
+        /// Each action gets the application context. Only the state actions work from the target
         /// state alone.
         /// </summary>
         public IWorkItemAction AssignmentOnColumnChange(Column nextColumn)
         {
             return new AssignmentOnColumnChangeAction(applicationContext, nextColumn);
+        }
+
+        public IWorkItemAction AssignmentOnCustomBoardsColumnChange(FastTrackColumn nextColumn)
+        {
+            return new AssignmentOnCustomBoardsColumnChangeAction(applicationContext, nextColumn);
         }
 
         public IWorkItemAction ClearWorkRemainingOnColumnChange(Column nextColumn)
@@ -37,6 +40,11 @@ namespace Pelvorix.AldaVio.Services.Actions
         public IWorkItemAction ResetWorkRemainingWhenRequiredAction()
         {
             return new ResetWorkRemainingWhenRequiredAction(applicationContext);
+        }
+
+        public IWorkItemAction ChangeFastTrackStateAction(string fastTrackState)
+        {
+            return new ChangeFastTrackStateAction(applicationContext, fastTrackState);
         }
     }
 }
