@@ -14,6 +14,12 @@ namespace Pelvorix.Licensing.AldaVio4
         TrialExtension,
 
         [Description("Commercial")]
-        Commercial
+        Commercial,
+
+        [Description("Beta")]
+        Beta,
+
+        [Description("Enterprise")]
+        ENTERPRISE
     }
 }

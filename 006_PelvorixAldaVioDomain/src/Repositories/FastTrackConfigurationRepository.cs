@@ -29,7 +29,7 @@ namespace Pelvorix.AldaVio.Domain.Repositories
             TfsWebContext tfsWebContext = applicationContext.TfsWebContext;
 
             // Without this license, reads act as if nothing is stored. Save does no license check.
-            var hasLicense = licensingService.Validate(tfsWebContext.TfsRequestContext, "{91409993-41D6-438F-AC01-54726BC4261A}");
+            var hasLicense = licensingService.Validate("{91409993-41D6-438F-AC01-54726BC4261A}");
 
             if (!hasLicense)
                 return new FastTrackConfiguration();

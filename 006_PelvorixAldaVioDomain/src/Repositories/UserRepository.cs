@@ -47,6 +47,26 @@ namespace Pelvorix.AldaVio.Domain.Repositories
                 .Any(i => i.IsContainer);
         }
 
+        /// <summary>
+        /// The individual members of the given team, for callers that have a request context but
+        /// no web context.
+        /// </summary>
+        public static IEnumerable<string> FindTeamMembers(IVssRequestContext context, TeamFoundationTeam team)
+        {
+            return context
+                .GetService<TeamFoundationTeamService>()
+                .ReadTeamMembers(context, team, MembershipQuery.Expanded, ReadIdentityOptions.None)
+                .Where(identity => !identity.IsContainer)
+                .Select(identity => identity.DisplayName);
+        }
+
+        public static bool HasGroupsInTeamMembers(IVssRequestContext context, TeamFoundationTeam team)
+        {
+            return context.GetService<TeamFoundationTeamService>()
+                .ReadTeamMembers(context, team, MembershipQuery.Expanded, ReadIdentityOptions.None)
+                .Any(i => i.IsContainer);
+        }
+
         private TeamFoundationTeam Team()
         {
             return contextProvider.WebContext.Team;

@@ -1,4 +1,5 @@
 using System;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Pelvorix.AldaVio.Domain.Services.Serialization;
 

@@ -1,3 +1,5 @@
+using Pelvorix.AldaVio.Domain.Models;
+
 namespace Pelvorix.AldaVio.Domain.Core.Configuration
 {
 	public interface IActivatedProjectsRepository

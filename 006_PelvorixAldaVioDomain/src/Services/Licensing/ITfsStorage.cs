@@ -21,7 +21,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Licensing
         /// <summary>
         /// Returns defaultValue when the setting is absent.
         /// </summary>
-        string ReadGlobalUserSetting(string settingName, string defaultValue);
+        string ReadGlobalUserSetting(string settingName, string defaultValue = null);
 
         void WriteUserSetting(string settingName, object value);
 
@@ -39,7 +39,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Licensing
         /// <summary>
         /// Project settings are keyed by project guid plus setting name.
         /// </summary>
-        T ReadProjectSetting<T>(Guid projectGuid, string settingName, T defalutValue);
+        T ReadProjectSetting<T>(Guid projectGuid, string settingName, T defalutValue = default);
 
         void WriteProjectSetting(Guid projectGuid, string featureWorkItemTypeRegistryKey, object value);
     }

@@ -1,4 +1,4 @@
-using Pelvorix.Licensing;
+using Microsoft.TeamFoundation.Framework.Server;
 using Pelvorix.Licensing.AldaVio4;
 using Pelvorix.AldaVio.Domain.Core.Licensing;
 using Pelvorix.AldaVio.Domain.Services.Serialization;
@@ -12,6 +12,10 @@ namespace Pelvorix.AldaVio.Domain.Services.Licensing
 
         private const string HolderNamePropertyName = "/AldaVio/licensing/productlicense/holder";
 
+        private const string CommunityProjectPropertyName = "/AldaVio/licensing/productlicense/community/project";
+
+        private const string CommunityTeamPropertyName = "/AldaVio/licensing/productlicense/community/team";
+
         private readonly ITfsStorage tfsStorage;
 
         private readonly XmlSerializationService xmlSerializationService = new XmlSerializationService();
@@ -19,6 +23,42 @@ namespace Pelvorix.AldaVio.Domain.Services.Licensing
         public LicenseRegistry(ITfsStorage tfsStorage)
         {
             this.tfsStorage = tfsStorage;
+        }
+
+        /// <summary>
+        /// Reads and writes the registry of the given request's collection.
+        /// </summary>
+        public LicenseRegistry(TeamFoundationRequestContext requestContext)
+            : this(new TfsStorage(requestContext))
+        {
+        }
+
+
+        /// <summary>
+        /// The project and team that the community licence is activated for; empty until
+        /// activation.
+        /// </summary>
+        public string ReadCommunityProject()
+        {
+            return ReadProperty(CommunityProjectPropertyName);
+        }
+
+
+        public string ReadCommunityTeam()
+        {
+            return ReadProperty(CommunityTeamPropertyName);
+        }
+
+
+        public void WriteCommunityProject(string project)
+        {
+            WriteProperty(CommunityProjectPropertyName, project);
+        }
+
+
+        public void WriteCommunityTeam(string team)
+        {
+            WriteProperty(CommunityTeamPropertyName, team);
         }
 
 

@@ -14,6 +14,7 @@ using Pelvorix.AldaVio.Domain.Properties;
 using Pelvorix.AldaVio.Domain.Services.Licensing.Compatibility;
 using Pelvorix.AldaVio.Domain.Tfs;
 using LicenseRegistry = Pelvorix.AldaVio.Domain.Services.Licensing.Compatibility.LicenseRegistry;
+using ILicense = Pelvorix.Licensing.ILicense;
 
 namespace Pelvorix.AldaVio.Domain.Services.Licensing
 {
@@ -195,7 +196,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Licensing
         {
             // Builds the compatibility registry directly from the context provider. The old entry
             // is deleted only after the new licence has been processed without an exception.
-            LicenseRegistry licenseRegistry = new LicenseRegistry(this.contextProvider);
+            Compatibility.LicenseRegistry licenseRegistry = new Compatibility.LicenseRegistry(this.contextProvider);
             if (!string.IsNullOrEmpty(licenseRegistry.Read()))
             {
                 licenseRegistry.Delete();
