@@ -35,5 +35,13 @@ namespace Pelvorix.AldaVio.Domain
         {
             return date >= DateTime.Now;
         }
+
+        /// <summary>
+        /// The last moment of the day.
+        /// </summary>
+        public static DateTime EndOfDay(this DateTime date)
+        {
+            return date.Date.AddDays(1).AddTicks(-1);
+        }
     }
 }

@@ -5,6 +5,10 @@ namespace Pelvorix.AldaVio.Domain.Models
     /// </summary>
     public class BacklogItemField
     {
+        public string ReferenceName { get; set; }
+
         public object Value { get; set; }
+
+        public bool IsEditable { get; set; }
     }
 }

@@ -208,6 +208,12 @@ namespace Pelvorix.AldaVio.Domain.Repositories
             return GetFlatBacklogList(project, ActiveTeam, false, false).FirstOrDefault(b => b.Id == backlogId) ?? root;
         }
 
+        public Backlog GetFastTrackBacklog(IProject project)
+        {
+            var iterationId = applicationContext.UserSettings.FastTrackBoardIterationId;
+            return iterationId == -1 ? null : FindById(project, iterationId);
+        }
+
         public IterationDetails GetBacklogDetails(Backlog backlog)
         {
             return iterationDetailsRepository.LoadIterationDetails(backlog.Id);

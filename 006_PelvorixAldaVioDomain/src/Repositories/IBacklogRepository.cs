@@ -193,6 +193,11 @@ namespace Pelvorix.AldaVio.Domain.Repositories
         /// <summary>
         /// Loads details for a backlog already fetched without them.
         /// </summary>
+        /// <summary>
+        /// The iteration selected on the custom boards, or null when none is selected.
+        /// </summary>
+        Backlog? GetFastTrackBacklog(IProject project);
+
         IterationDetails GetBacklogDetails(Backlog backlog);
     }
 }

@@ -25,7 +25,7 @@ namespace Pelvorix.AldaVio.Domain.Services
         public IEnumerable<TeamFoundationTeam> FindTeams(Project project)
         {
             var teamService = this.applicationContext.TfsTeamProjectCollection.GetService<TfsTeamService>();
-            return teamService.QueryTeams(project.Guid.ToString(CultureInfo.InvariantCulture));
+            return teamService.QueryTeams(project.Guid.ToString());
         }
 
         public Node FindTeamRootIteration(Project project, string teamId)

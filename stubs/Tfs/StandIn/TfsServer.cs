@@ -208,7 +208,7 @@ namespace TfsStandIn
         {
             NodeData root = area ? AreaRoot : IterationRoot;
             string trimmed = (path ?? string.Empty).Trim('\\');
-            if (string.Equals(trimmed, Name, StringComparison.OrdinalIgnoreCase)) return root;
+            if (trimmed.Length == 0 || string.Equals(trimmed, Name, StringComparison.OrdinalIgnoreCase)) return root;
             if (trimmed.StartsWith(Name + "\\", StringComparison.OrdinalIgnoreCase))
             {
                 NodeData full = root.Descendants().FirstOrDefault(n => string.Equals(n.Path, trimmed, StringComparison.OrdinalIgnoreCase));

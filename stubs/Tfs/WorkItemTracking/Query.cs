@@ -25,12 +25,15 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
         public bool IsLinkQuery => query.IsLinkQuery;
 
+        /// <summary>The fields to read besides those the query selects.</summary>
+        public List<string> DisplayFieldList { get; } = new List<string>();
+
         public WorkItemCollection RunQuery()
         {
             lock (store.Server.Lock)
             {
                 List<Item> items = Items().Where(i => query.Where == null || query.Where.Evaluate(new Row(i, null, null))).ToList();
-                return new WorkItemCollection(Order(items).Select(i => new WorkItem(store, i.Data)));
+                return new WorkItemCollection(Order(items).Select(i => new WorkItem(store, i.Data, query.AsOf.HasValue ? i.Values : null)));
             }
         }
 

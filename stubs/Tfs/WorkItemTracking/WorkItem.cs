@@ -34,12 +34,13 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             Fields = new FieldCollection(this);
         }
 
-        internal WorkItem(WorkItemStore store, WorkItemData data)
+        /// <summary>Opens the item at its latest revision, or at the revision given (an as-of query).</summary>
+        internal WorkItem(WorkItemStore store, WorkItemData data, Dictionary<string, object> revision = null)
         {
             Store = store;
             Data = data;
             Type = new WorkItemType(new Project(store, data.Project), data.Type);
-            Load();
+            Load(revision);
             Fields = new FieldCollection(this);
         }
 
@@ -141,9 +142,9 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             }
         }
 
-        private void Load()
+        private void Load(Dictionary<string, object> revision = null)
         {
-            original = Data.Current;
+            original = revision ?? Data.Current;
             Values = new Dictionary<string, object>(original, StringComparer.OrdinalIgnoreCase);
             Values.Remove("System.History");
         }
@@ -251,6 +252,9 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
         }
 
         public bool IsValid => Status == FieldStatus.Valid;
+
+        /// <summary>The server keeps the identity, revision, type, project and change stamps.</summary>
+        public bool IsEditable => !new[] { "System.Id", "System.Rev", "System.WorkItemType", "System.TeamProject", "System.ChangedDate", "System.ChangedBy", "System.CreatedDate", "System.CreatedBy" }.Contains(Data.ReferenceName);
 
         /// <summary>The values the field may take now; for the state, the states the item can move to.</summary>
         public AllowedValuesCollection AllowedValues
