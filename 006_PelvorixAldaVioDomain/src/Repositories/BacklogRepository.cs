@@ -138,21 +138,19 @@ namespace Pelvorix.AldaVio.Domain.Repositories
 
         /// <summary>
         /// The iterations without children below the iteration (the iteration itself when it has
-        /// none); the project or the team's root stand for all of the team's iterations.
+        /// none), among the team's iterations; the project stands for all of them.
         /// </summary>
         public List<Backlog> GetLeafBacklogsUnder(IProject project, string teamId, bool ignoreTeamClassification, int iterationId)
         {
             var tfsProject = projectDao.GetProject(project.Id);
-            var root = teamConfigurationService.FindTeamRootIteration(tfsProject, teamId);
-            IEnumerable<Node> nodes;
-            if (iterationId == project.Id || (root != null && root.Id == iterationId))
-                nodes = teamConfigurationService.FindTeamRootIterations(tfsProject, teamId, ignoreTeamClassification);
-            else
-            {
-                var node = tfsProject.FindNodeInSubTree(iterationId);
-                nodes = node.HasChildNodes ? node.ChildNodes.Cast<Node>() : new[] { node };
-            }
-            return nodes.ToBacklogFromNodes(iterationDatesService, tfsProject, true).ToList();
+            var nodes = iterationId == project.Id
+                ? teamConfigurationService.FindTeamRootIterations(tfsProject, teamId, ignoreTeamClassification)
+                : new[] { tfsProject.FindNodeInSubTree(iterationId) };
+            var leaves = nodes.ToBacklogFromNodes(iterationDatesService, tfsProject, true);
+            if (ignoreTeamClassification)
+                return leaves.ToList();
+            var teamIterationIds = teamConfigurationService.FindTeamIterationIds(tfsProject, teamId).ToList();
+            return leaves.Where(b => teamIterationIds.Contains(b.Id)).ToList();
         }
 
         /// <summary>
