@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="Microsoft.TeamFoundation.Server.WebAccess.WebAccessApplication" %>
