@@ -67,6 +67,7 @@ namespace Pelvorix.AldaVio.Tests.Support
                 Component.For<ISerializationService>().ImplementedBy<XmlSerializationService>(),
                 Component.For<IStatisticsService>().ImplementedBy<StatisticsService>(),
                 Component.For<ITeamFieldService>().ImplementedBy<TeamFieldService>(),
+                Component.For<ITeamSettingsProxyService>().ImplementedBy<TeamSettingsProxyService>(),
                 Component.For<IWorkItemActionFactory>().ImplementedBy<WorkItemActionFactory>(),
                 Component.For<ILicensingService>().ImplementedBy<LicensingService>(),
                 Component.For<Pelvorix.AldaVio.Domain.Core.Configuration.IActivatedProjectsRepository>().ImplementedBy<Pelvorix.AldaVio.Domain.Core.Configuration.ActivatedProjectsRepository>(),

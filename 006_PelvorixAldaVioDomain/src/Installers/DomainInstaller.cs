@@ -31,7 +31,6 @@ namespace Pelvorix.AldaVio.Domain.Installers
             // One team configuration service answers both of its interfaces.
             container.Register(Component.For<Services.Team.ITeamConfigurationService, Services.ITeamConfigurationService>()
                 .ImplementedBy<Services.Team.TeamConfigurationService>());
-            container.Register(Component.For<ITeamSettingsProxyService>().ImplementedBy<TeamSettingsProxyService>());
 
             container.Register(Component.For<ILinkService>().ImplementedBy<LinkService>());
             container.Register(Component.For<IFeatureService>().ImplementedBy<FeatureService>());
