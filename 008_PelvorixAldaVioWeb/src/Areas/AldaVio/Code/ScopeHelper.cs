@@ -13,7 +13,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code
         public static WidgetConfigurationScope GetScope(string dashboardName)
         {
             return dashboardName == "my" 
-                ? WidgetConfigurationScope.User : WidgetConfigurationScope.Team;
+                ? WidgetConfigurationScope.Personal : WidgetConfigurationScope.Team;
         }
     }
 }
