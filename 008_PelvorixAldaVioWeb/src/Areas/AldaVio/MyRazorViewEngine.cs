@@ -10,6 +10,8 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio
     {
         public MyRazorViewEngine()
         {
+            FileExtensions = new[] { "jft" };
+
             // {2} is the area, {1} the controller and {0} the view. For example, area AldaVio,
             // controller Board and view Index give ~/Areas/AldaVio/Views/Board/Index.jft.
             AreaViewLocationFormats = new[]
