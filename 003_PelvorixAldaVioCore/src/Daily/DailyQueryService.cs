@@ -140,6 +140,11 @@ namespace Pelvorix.AldaVio.Core.Daily
 
         private WorkItemQuery FilterByIterationAndArea(WorkItemQuery query, string projectName, int? iterationId, int? areaId)
         {
+            if (!iterationId.HasValue && !areaId.HasValue)
+            {
+                return query;
+            }
+
             var projectGuid = new Guid(projectDao.GetProject(projectName).Guid);
             if (iterationId.HasValue)
             {
