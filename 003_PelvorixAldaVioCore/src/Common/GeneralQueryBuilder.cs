@@ -168,6 +168,11 @@ namespace Pelvorix.AldaVio.Core.Common
                                 .InProject(projectConfig.ProjectName)
                                 .ExcludeTargetState(projectConfig.HiddenState);
 
+            foreach (string witn in workItemTypes)
+            {
+                query.IncludeTargetType(witn);
+            }
+
             // Restrictions only narrow the children; a child outside the team areas is left out
             // even when the parent is shown.
             if (teamRestrictions != null)

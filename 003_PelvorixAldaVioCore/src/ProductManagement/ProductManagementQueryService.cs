@@ -146,7 +146,7 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
             return _queryService.GetWorkItems(query).TrySelect(x => TypeMapper.ToFeatureWork(x, config, iterations));
         }
 
-        public IEnumerable<Feature> GetAllFeatures(ProjectConfiguration projectConfig,Guid? teamId)
+        public IEnumerable<Feature> GetAllFeatures(ProjectConfiguration projectConfig,Guid? teamId = null)
         {
             var project = _projectDao.GetProject(projectConfig.ProjectName);
             var teamRestrictions = _projectDao.GetTeamRestrictions(project.Name, teamId);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Pelvorix.AldaVio.Core.Common;
 using Pelvorix.AldaVio.Core.Configuration;
 using Pelvorix.AldaVio.Core.Ranking;
-using Pelvorix.AldaVio.Core.Tfs.Facade;
 using Pelvorix.AldaVio.Core.Tfs;
 
 namespace Pelvorix.AldaVio.Core.ProductManagement

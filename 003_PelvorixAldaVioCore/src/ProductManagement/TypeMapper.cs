@@ -11,9 +11,9 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
     /// Maps raw work items from the server into domain objects; every mapper starts BacklogPriority
     /// at 0 and only overwrites it when a ranking field is configured.
     /// </summary>
-    public class TypeMapper
+    public static class TypeMapper
     {
-        public static Feature ToFeature(IWorkItem workItem, ProjectConfiguration projectConfig)
+        public static Feature ToFeature(this IWorkItem workItem, ProjectConfiguration projectConfig)
         {
             var feature = new Feature
             {
@@ -140,6 +140,7 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
             var wi = new WorkItem
             {
                 Id = workItem.Id,
+                Title = workItem.Title,
                 BacklogPriority = 0,
             };
             if (projectConfig.RankingField.HasValue())

@@ -19,6 +19,14 @@ namespace Pelvorix.AldaVio.Core.ConfigurableBoards.Configuration
         IsConfigured = 0,
         ProductManagementNotConfigured = 1,
         BoardColumnMappingFieldNotConfigured = 2,
-        BoardNotConfigured = 3
+        BoardNotConfigured = 3,
+
+        /// <summary>
+        /// The names the web layer uses: fully configured, not configured for moving cards (the
+        /// column mapping field is missing), and a stored board that needs to be updated.
+        /// </summary>
+        FullyConfigured = IsConfigured,
+        NotConfigured = BoardColumnMappingFieldNotConfigured,
+        ConfigurationNeedsUpdating = BoardNotConfigured
     }
 }
