@@ -8,24 +8,14 @@ using Pelvorix.AldaVio.Core.ConfigurableBoards.Configuration;
 using Pelvorix.AldaVio.Core.Daily;
 using Pelvorix.AldaVio.Core.Daily.Configuration;
 using Pelvorix.AldaVio.Core.Legacy;
-using Pelvorix.AldaVio.Core.Metrics;
-using Pelvorix.AldaVio.Core.Metrics.Configuration;
-using Pelvorix.AldaVio.Core.Metrics.Target;
 using Pelvorix.AldaVio.Core.ProductBacklog;
 using Pelvorix.AldaVio.Core.ProductManagement;
 using Pelvorix.AldaVio.Core.ProductManagement.Statistics;
-using Pelvorix.AldaVio.Core.SprintBurndown;
-using Pelvorix.AldaVio.Core.SprintBurnup;
 using Pelvorix.AldaVio.Core.Tfs;
 using Pelvorix.AldaVio.Core.Tfs.Adapter;
-using Pelvorix.AldaVio.Core.Tfs.Adapter.Rest;
 using Pelvorix.AldaVio.Core.Tfs.RestServices;
-using Pelvorix.AldaVio.Core.Tfs.Adapter.TeamSettings;
-using Pelvorix.AldaVio.Core.Tfs.TeamSettings;
-using Pelvorix.AldaVio.Core.UserStories;
 using Pelvorix.AldaVio.Core.FeatureBoard.Configuration;
 using Pelvorix.AldaVio.Domain.Core;
-using Pelvorix.AldaVio.Domain.Metrics;
 using Pelvorix.AldaVio.Domain.Services.Team;
 using ITeamService = Pelvorix.AldaVio.Core.Tfs.ITeamService;
 using Pelvorix.AldaVio.Core.Daily.History;
@@ -51,7 +41,7 @@ namespace Pelvorix.AldaVio.Core.Installers
 			container.Register(Component.For<IWorkItemQueryService, Tfs2013WorkItemQueryService>());
 			container.Register(Component.For<IWorkItemLinkQueryService, Tfs2013WorkItemLinkQueryService>());
 			
-			container.Register(Component.For<ITeamSettingsProxyService>().ImplementedBy<TfsTeamSettingsRestfulService>());
+			container.Register(Component.For<ITeamSettingsProxyService>().ImplementedBy<TeamSettingsProxyService>());
 			container.Register(Component.For<IWorkItemRevisionService>().ImplementedBy<RestfulWorkItemRevisionService>());
 
 			container.Register(Component.For<ITeamDao, TfsTeamDao>());

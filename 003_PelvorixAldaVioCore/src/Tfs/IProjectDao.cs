@@ -14,7 +14,7 @@ namespace Pelvorix.AldaVio.Core.Tfs
 
 
         IEnumerable<Iteration> GetAllIterations(Guid projectGuid);
-        IEnumerable<Iteration> GetTeamIterations(string projectName, Guid teamId, bool showHiddenIterations);
+        IEnumerable<Iteration> GetTeamIterations(string projectName, Guid teamId, bool showHiddenIterations = false);
         IEnumerable<Iteration> GetTeamIterations(Guid projectGuid, Guid teamId, bool showHiddenIterations);
         Iteration GetIteration(Guid projectGuid, int iterationId);
         Iteration GetIteration(Guid projectGuid, string iterationPath);
@@ -29,12 +29,12 @@ namespace Pelvorix.AldaVio.Core.Tfs
         /// Hidden areas are excluded unless showHiddenAreas is set.
         /// </summary>
         IEnumerable<Area> GetTeamAreas(Guid projectGuid, Guid teamId, bool showHiddenAreas);
-        IEnumerable<Area> GetTeamAreas(string projectName, Guid teamId, bool showHiddenAreas);
+        IEnumerable<Area> GetTeamAreas(string projectName, Guid teamId, bool showHiddenAreas = false);
         
         
         /// <summary>
         /// A null team id is allowed here, unlike the other team lookups.
         /// </summary>
-        TeamRestriction GetTeamRestrictions(string projectName, Guid? teamId, bool showHiddenIterations);
+        TeamRestriction GetTeamRestrictions(string projectName, Guid? teamId, bool showHiddenIterations = false);
     }
 }

@@ -29,17 +29,17 @@ namespace Pelvorix.AldaVio.Core.Tfs
         /// <summary>
         /// Unlike the other getters, GetLong has a non-nullable default.
         /// </summary>
-        long GetLong(string fieldName, long defaultValue);
-        double? GetDouble(string effortField, double? i);
+        long GetLong(string fieldName, long defaultValue = 0);
+        double? GetDouble(string effortField, double? i = null);
         int? GetInt(string fieldName, int? defaultValue);
-        DateTime? GetDate(string featureStartDateField, DateTime? defaultValue);
+        DateTime? GetDate(string featureStartDateField, DateTime? defaultValue = null);
 
         /// <summary>
         /// Call HasField first when a type might not define the field.
         /// </summary>
         void Set(string fieldName, object value);
         bool HasField(string fieldName);
-        string GetString(string fieldName, string defaultValue);
+        string GetString(string fieldName, string defaultValue = null);
         List<T> GetAllowedValues<T>(string microsoftVstsCommonSeverity);
     }
 }

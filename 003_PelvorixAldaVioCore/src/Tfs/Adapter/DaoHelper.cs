@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace Pelvorix.AldaVio.Core.Tfs.Adapter
 {
+    using Project = Microsoft.TeamFoundation.WorkItemTracking.Client.Project;
+
     internal static class DaoHelper
     {
         /// <summary>
@@ -22,7 +24,12 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
             }
         }
 
-        internal static bool HasGlobalTeamField(Project project)
+        internal static Guid GetGuid(this Project project)
+        {
+            return project.Guid;
+        }
+
+        internal static bool HasGlobalTeamField(this Project project)
         {
             bool result = false;
 
@@ -42,7 +49,7 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
 
         }
 
-        internal static string ToPrefixedName(string path, string nodeName)
+        internal static string ToPrefixedName(this string path, string nodeName)
         {
             if (path == null || nodeName == null) return nodeName;
 

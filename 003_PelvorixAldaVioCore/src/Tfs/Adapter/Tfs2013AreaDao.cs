@@ -9,6 +9,8 @@ using Microsoft.TeamFoundation.WorkItemTracking.Client;
 
 namespace Pelvorix.AldaVio.Core.Tfs.Adapter
 {
+    using Project = Microsoft.TeamFoundation.WorkItemTracking.Client.Project;
+
     /// <summary>
     /// Adapts a project's area tree into Area values, narrowing it to the team's field values
     /// unless the project uses a global team field, the team owns the root with children, or hidden

@@ -11,6 +11,8 @@ using Microsoft.TeamFoundation.WorkItemTracking.Client;
 
 namespace Pelvorix.AldaVio.Core.Tfs.Adapter
 {
+    using Project = Microsoft.TeamFoundation.WorkItemTracking.Client.Project;
+
     /// <summary>
     /// Adapts a project's iteration tree into Iteration values with dates, limited by the team's
     /// backlog iteration and selected paths unless hidden iterations are requested.
