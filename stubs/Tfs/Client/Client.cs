@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using Microsoft.TeamFoundation.Framework.Client;
+using Microsoft.TeamFoundation.Framework.Common;
 using Microsoft.TeamFoundation.ProcessConfiguration.Client;
 using Microsoft.TeamFoundation.Server;
 using TfsStandIn;
@@ -108,19 +109,41 @@ namespace Microsoft.TeamFoundation.Client
             ProjectData project = connection.Server.FindProject(projectUri);
             return project?.DefaultTeam?.Id ?? Guid.Empty;
         }
+
+        /// <summary>The team with the id, or null when no project has it.</summary>
+        public TeamFoundationTeam ReadTeam(Guid teamId, IEnumerable<string> propertyNames)
+        {
+            lock (connection.Server.Lock)
+            {
+                TeamData team = connection.Server.FindTeam(teamId);
+                return team == null ? null : new TeamFoundationTeam(team);
+            }
+        }
     }
 
     public class TeamFoundationTeam
     {
         internal TeamFoundationTeam(TeamData data)
         {
+            Data = data;
             Name = data.Name;
             Identity = new TeamFoundationIdentity(data.Identity);
         }
 
+        internal TeamData Data { get; }
+
         public string Name { get; }
 
         public TeamFoundationIdentity Identity { get; }
+
+        /// <summary>The team's members as the stand-in keeps them; groups among them are not expanded.</summary>
+        public TeamFoundationIdentity[] GetMembers(TfsTeamProjectCollection collection, MembershipQuery queryMembership)
+        {
+            lock (collection.Server.Lock)
+            {
+                return Data.Members.Select(m => new TeamFoundationIdentity(m)).ToArray();
+            }
+        }
     }
 }
 

@@ -133,6 +133,7 @@ namespace Microsoft.TeamFoundation.ProcessConfiguration.Client
             IterationPaths = team.IterationPaths.ToArray();
             TeamField = team.TeamField;
             TeamFieldValues = team.TeamFieldValues.Select(v => new TeamFieldValue(v.Key, v.Value)).ToArray();
+            WorkingDays = Enum.GetValues(typeof(DayOfWeek)).Cast<DayOfWeek>().Where(d => !team.DaysOff.Contains(d)).ToArray();
         }
 
         public string BacklogIterationPath { get; }
@@ -142,6 +143,9 @@ namespace Microsoft.TeamFoundation.ProcessConfiguration.Client
         public string TeamField { get; }
 
         public TeamFieldValue[] TeamFieldValues { get; }
+
+        /// <summary>The days of the week the team works: all but its weekend days.</summary>
+        public DayOfWeek[] WorkingDays { get; }
     }
 
     public class TeamFieldValue

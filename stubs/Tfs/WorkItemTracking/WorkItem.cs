@@ -92,6 +92,22 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
         public WorkItemLinkCollection WorkItemLinks => new WorkItemLinkCollection(this);
 
+        /// <summary>The number of the revision the item was opened at; 0 for a new item.</summary>
+        public int Rev => Data == null ? 0 : Convert.ToInt32(original["System.Rev"]);
+
+        /// <summary>The saved revisions, oldest first, each with the field values it held.</summary>
+        public RevisionCollection Revisions
+        {
+            get
+            {
+                if (Data == null) return new RevisionCollection(new List<Revision>());
+                lock (Store.Server.Lock)
+                {
+                    return new RevisionCollection(Data.Revisions.Select((r, i) => new Revision(this, r.Values, i)).ToList());
+                }
+            }
+        }
+
         public bool IsDirty => LinkChanges.Count > 0 || Values.Any(v => !Equals(v.Value, original.TryGetValue(v.Key, out object o) ? o : null));
 
         /// <summary>The fields whose values the type does not allow.</summary>
@@ -173,6 +189,48 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             }
             Values[reference] = value;
         }
+    }
+
+    /// <summary>One saved state of a work item; its fields read the values of that revision.</summary>
+    public class Revision
+    {
+        private readonly WorkItem revision;
+
+        internal Revision(WorkItem workItem, Dictionary<string, object> values, int index)
+        {
+            WorkItem = workItem;
+            // Opened as of the revision, with the revision's history text kept.
+            revision = new WorkItem(workItem.Store, workItem.Data, values);
+            revision.Values = new Dictionary<string, object>(values, StringComparer.OrdinalIgnoreCase);
+            Index = index;
+        }
+
+        public WorkItem WorkItem { get; }
+
+        /// <summary>The position in the item's revisions, from 0.</summary>
+        public int Index { get; }
+
+        public FieldCollection Fields => revision.Fields;
+
+        public object this[string name] => revision[name];
+    }
+
+    public class RevisionCollection : IEnumerable<Revision>
+    {
+        private readonly List<Revision> revisions;
+
+        internal RevisionCollection(List<Revision> revisions)
+        {
+            this.revisions = revisions;
+        }
+
+        public int Count => revisions.Count;
+
+        public Revision this[int index] => revisions[index];
+
+        public IEnumerator<Revision> GetEnumerator() => revisions.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public enum FieldStatus
