@@ -1,4 +1,5 @@
 using Microsoft.TeamFoundation.Client;
+using Pelvorix.AldaVio.Domain.Projects.Queries;
 
 namespace Pelvorix.AldaVio.Core.Tfs.RestServices
 {
