@@ -1,6 +1,6 @@
 // TFS stand-in: a work item as the client object model sees it: a working copy of the latest
 // revision, validated against its type (states, transitions, allowed values, paths, required
-// fields) and saved as a new revision with its link changes.
+// fields) and saved as a new revision with its link changes; its saved revisions can be read back.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -91,9 +91,6 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
         }
 
         public WorkItemLinkCollection WorkItemLinks => new WorkItemLinkCollection(this);
-
-        /// <summary>The number of the revision the item was opened at; 0 for a new item.</summary>
-        public int Rev => Data == null ? 0 : Convert.ToInt32(original["System.Rev"]);
 
         /// <summary>The saved revisions, oldest first, each with the field values it held.</summary>
         public RevisionCollection Revisions
