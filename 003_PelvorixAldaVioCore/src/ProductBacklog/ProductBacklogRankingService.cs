@@ -32,7 +32,7 @@ namespace Pelvorix.AldaVio.Core.ProductBacklog
         /// </summary>
         public void MoveAfter(int previousId, int[] idsToMove, string project)
         {
-            var items = _backlogItemRepository.GetBacklogItemsUnderBacklog();
+            var items = GetBacklogInRankOrder();
             Place(items, GetRankableItems(items, idsToMove), previousId, true);
         }
 
@@ -42,7 +42,7 @@ namespace Pelvorix.AldaVio.Core.ProductBacklog
         /// </summary>
         public void MoveToTop(int[] selectedIds, int nextId, string project)
         {
-            var items = _backlogItemRepository.GetBacklogItemsUnderBacklog();
+            var items = GetBacklogInRankOrder();
             var selected = GetRankableItems(items, selectedIds);
             if (items.GetById(nextId) == null) return;
             Place(items, selected, nextId, false);
@@ -53,7 +53,7 @@ namespace Pelvorix.AldaVio.Core.ProductBacklog
         /// </summary>
         public void MoveToUnordered(int[] selectedIds, string project)
         {
-            var items = _backlogItemRepository.GetBacklogItemsUnderBacklog();
+            var items = GetBacklogInRankOrder();
             var selected = GetRankableItems(items, selectedIds);
             foreach (var item in selected)
             {
@@ -71,7 +71,7 @@ namespace Pelvorix.AldaVio.Core.ProductBacklog
         {
             if (previousId == 0 && nextId == 0) return;
 
-            var items = _backlogItemRepository.GetBacklogItemsUnderBacklog();
+            var items = GetBacklogInRankOrder();
             var selected = GetRankableItems(items, backlogItemIds);
             if (nextId == 0)
                 Place(items, selected, previousId, true);
@@ -88,7 +88,7 @@ namespace Pelvorix.AldaVio.Core.ProductBacklog
         {
             try
             {
-                var items = _backlogItemRepository.GetBacklogItemsUnderBacklog();
+                var items = GetBacklogInRankOrder();
                 var rankable = items.ExcludingUnprioritizedItems().Where(item => item.Rankable).ToList();
                 long rank = 0;
                 foreach (var item in rankable)
@@ -104,6 +104,16 @@ namespace Pelvorix.AldaVio.Core.ProductBacklog
             {
                 return e.Message;
             }
+        }
+
+        /// <summary>
+        /// The domain ranking reads neighbours from the list order, so the backlog is put in rank
+        /// order first, items without a rank last.
+        /// </summary>
+        private BacklogItems GetBacklogInRankOrder()
+        {
+            var items = _backlogItemRepository.GetBacklogItemsUnderBacklog();
+            return new BacklogItems(items.OrderBy(item => item.Rank.HasValue ? 0 : 1).ThenBy(item => item.Rank));
         }
 
         private static IBacklogItem[] GetRankableItems(BacklogItems items, int[] ids)

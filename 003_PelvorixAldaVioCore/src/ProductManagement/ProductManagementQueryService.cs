@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.TeamFoundation.Server;
-using Pelvorix.AldaVio.Core.Adapter;
 using Pelvorix.AldaVio.Core.Common;
 using Pelvorix.AldaVio.Core.Configuration;
 using Pelvorix.AldaVio.Core.Tfs;
