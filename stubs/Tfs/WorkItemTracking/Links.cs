@@ -191,6 +191,12 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
     internal class LinkChange
     {
+        /// <summary>The stored links that the removals among the changes take away.</summary>
+        public static List<LinkData> Removed(TfsServer server, IEnumerable<LinkChange> changes)
+        {
+            return changes.Where(c => !c.Added).SelectMany(c => server.ActiveLinks.Where(l => c.Link.Matches(l))).ToList();
+        }
+
         public WorkItemLink Link;
         public bool Added;
 
@@ -200,8 +206,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             return forward ? (owner.Id, Link.TargetId) : (Link.TargetId, owner.Id);
         }
 
-        /// <summary>Refuses a link to a missing item, a second parent or a loop in a tree.</summary>
-        public void Check(TfsServer server, WorkItem owner)
+        /// <summary>
+        /// Refuses a link to a missing item, a second parent or a loop in a tree; links that the same
+        /// save removes do not count.
+        /// </summary>
+        public void Check(TfsServer server, WorkItem owner, ICollection<LinkData> removed)
         {
             if (!Added) return;
             if (!server.WorkItems.ContainsKey(Link.TargetId))
@@ -209,13 +218,14 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             LinkTypeData type = Link.LinkTypeEnd.LinkType.Data;
             if (type.Topology != "Tree" || owner.Id == 0) return;
             (int source, int target) = Stored(owner);
-            if (server.ActiveLinks.Any(l => l.LinkType == type && l.TargetId == target && l.SourceId != source))
+            List<LinkData> links = server.ActiveLinks.Where(l => !removed.Contains(l)).ToList();
+            if (links.Any(l => l.LinkType == type && l.TargetId == target && l.SourceId != source))
                 throw new WorkItemLinkValidationException("TF201065: You can not add a " + type.ForwardName + " link from work item " + source + " to work item " + target + ". A work item can only have one " + type.ReverseName + " link.");
             for (int ancestor = source; ancestor != 0;)
             {
                 if (ancestor == target)
                     throw new WorkItemLinkValidationException("TF201036: You cannot add a " + type.ForwardName + " link between work items " + source + " and " + target + " because it would create a circular relationship.");
-                ancestor = server.ActiveLinks.Where(l => l.LinkType == type && l.TargetId == ancestor).Select(l => l.SourceId).FirstOrDefault();
+                ancestor = links.Where(l => l.LinkType == type && l.TargetId == ancestor).Select(l => l.SourceId).FirstOrDefault();
             }
         }
 

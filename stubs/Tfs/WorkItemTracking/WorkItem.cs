@@ -123,7 +123,8 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             {
                 if (Data != null && Data.Revisions.Count != Convert.ToInt32(original["System.Rev"]))
                     throw new ValidationException("TF26201: This work item has unsaved changes and was changed by someone else since it was opened. Refresh it and save again.");
-                foreach (LinkChange change in LinkChanges) change.Check(server, this);
+                List<LinkData> removed = LinkChange.Removed(server, LinkChanges);
+                foreach (LinkChange change in LinkChanges) change.Check(server, this, removed);
 
                 DateTime now = server.NextChangeTime();
                 string user = Store.User.DisplayName;
@@ -149,7 +150,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
                     ["System.ChangedBy"] = user
                 };
                 Data.Revisions.Add(new RevisionData { Rev = Data.Revisions.Count + 1, ChangedDate = now, Values = revision });
-                foreach (LinkChange change in LinkChanges) change.Apply(server, this, now);
+                foreach (LinkChange change in LinkChanges.OrderBy(c => c.Added)) change.Apply(server, this, now);
                 LinkChanges.Clear();
                 Load();
             }

@@ -17,15 +17,14 @@ namespace Pelvorix.AldaVio.Domain.Services.ProductManagement
     {
         private readonly IWorkItemDao workItemDao;
         private readonly IApplicationContext applicationContext;
+        private const string HierarchyLinkType = "System.LinkTypes.Hierarchy";
         private readonly IProductManagementConfigurationService productManagementConfigurationService;
-        private readonly ILinkService linkService;
 
-        public FeatureService(IWorkItemDao workItemDao, IApplicationContext applicationContext, IProductManagementConfigurationService productManagementConfigurationService, ILinkService linkService)
+        public FeatureService(IWorkItemDao workItemDao, IApplicationContext applicationContext, IProductManagementConfigurationService productManagementConfigurationService)
         {
             this.workItemDao = workItemDao;
             this.applicationContext = applicationContext;
             this.productManagementConfigurationService = productManagementConfigurationService;
-            this.linkService = linkService;
         }
 
         public FeatureCollection FindAll(int iterationId, int areaId)
@@ -48,10 +47,20 @@ namespace Pelvorix.AldaVio.Domain.Services.ProductManagement
             return ToFeatures(features, links);
         }
 
+        /// <summary>
+        /// Each item gets the feature as its only parent.
+        /// </summary>
         public void LinkToFeature(BacklogItems backlogItems, List<int> backlogItemIds, int featureId)
         {
+            var hierarchy = applicationContext.WorkItemStore.WorkItemLinkTypes[HierarchyLinkType];
             foreach (var backlogItem in backlogItems.Where(item => backlogItemIds.Contains(item.Id)))
-                linkService.RelinkItem(backlogItem.Id, featureId);
+            {
+                var workItem = workItemDao.GetWorkItem(backlogItem.Id);
+                var parentLinks = workItem.WorkItemLinks.Cast<WorkItemLink>().Where(l => l.LinkTypeEnd.ImmutableName == hierarchy.ReverseEnd.ImmutableName).ToList();
+                parentLinks.ForEach(l => workItem.WorkItemLinks.Remove(l));
+                workItem.WorkItemLinks.Add(new WorkItemLink(hierarchy.ReverseEnd, featureId));
+                workItemDao.Save(workItem);
+            }
         }
 
         private FeatureCollection ToFeatures(IEnumerable<WorkItem> workItems, IEnumerable<WorkItemLinkInfo> links)
