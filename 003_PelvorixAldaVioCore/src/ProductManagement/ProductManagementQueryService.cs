@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.TeamFoundation.Server;
-using Pelvorix.AldaVio.Core.Adapter;
 using Pelvorix.AldaVio.Core.Common;
 using Pelvorix.AldaVio.Core.Configuration;
 using Pelvorix.AldaVio.Core.Tfs;
@@ -146,7 +145,7 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
             return _queryService.GetWorkItems(query).TrySelect(x => TypeMapper.ToFeatureWork(x, config, iterations));
         }
 
-        public IEnumerable<Feature> GetAllFeatures(ProjectConfiguration projectConfig,Guid? teamId)
+        public IEnumerable<Feature> GetAllFeatures(ProjectConfiguration projectConfig,Guid? teamId = null)
         {
             var project = _projectDao.GetProject(projectConfig.ProjectName);
             var teamRestrictions = _projectDao.GetTeamRestrictions(project.Name, teamId);
