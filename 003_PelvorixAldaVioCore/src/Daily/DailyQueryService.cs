@@ -14,25 +14,32 @@ namespace Pelvorix.AldaVio.Core.Daily
     /// <summary>
     /// Reads the stand-up's work items. Requirements are the visible types that allow children on
     /// the sprint backlog and tasks the visible types that allow none, as the project's AldaVio
-    /// configuration sets them; impediments are the template's Impediment items that are not done.
+    /// configuration sets them; impediments are the template's Impediment items not yet closed. A
+    /// chosen iteration or area narrows the team's iterations or areas to those under it, or, when
+    /// none of them is under it, gives the whole subtree, as the widget queries do.
     /// </summary>
     public class DailyQueryService : IDailyQueryService
     {
         private const string ImpedimentWorkItemType = "Impediment";
         private const string AssignedToField = "System.AssignedTo";
         private const string TagsField = "System.Tags";
+        private const string ClosedDateField = "Microsoft.VSTS.Common.ClosedDate";
 
         private readonly IWorkItemQueryService queryService;
         private readonly IWorkItemLinkQueryService linkQueryService;
         private readonly IProjectDao projectDao;
+        private readonly IIterationDao iterationDao;
+        private readonly IAreaDao areaDao;
         private readonly IConfigurationEngine configurationEngine;
 
         public DailyQueryService(IWorkItemQueryService queryService, IWorkItemLinkQueryService linkQueryService,
-            IProjectDao projectDao, IConfigurationEngine configurationEngine)
+            IProjectDao projectDao, IIterationDao iterationDao, IAreaDao areaDao, IConfigurationEngine configurationEngine)
         {
             this.queryService = queryService;
             this.linkQueryService = linkQueryService;
             this.projectDao = projectDao;
+            this.iterationDao = iterationDao;
+            this.areaDao = areaDao;
             this.configurationEngine = configurationEngine;
         }
 
@@ -41,16 +48,16 @@ namespace Pelvorix.AldaVio.Core.Daily
         /// </summary>
         public IEnumerable<DailyWorkItem> GetAllWorkItems(string projectName, int? iterationId, int? areaId, ProjectConfiguration projectConfiguration, Guid? teamId)
         {
-            var query = GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, GetTeamRestrictions(projectName, teamId), GetRequirementTypes());
-            var requirements = GetDailyWorkItems(FilterByIterationAndArea(query, projectName, iterationId, areaId), projectConfiguration);
+            var requirements = GetDailyWorkItems(projectName, iterationId, areaId, projectConfiguration, teamId,
+                restriction => GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, restriction, GetRequirementTypes()));
             AddChildren(projectName, requirements, projectConfiguration, teamId);
             return requirements;
         }
 
         public IEnumerable<DailyWorkItem> GetBlockedTasks(string projectName, int? iterationId, int? areaId, ProjectConfiguration projectConfiguration, Guid? teamId)
         {
-            var query = GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, GetTeamRestrictions(projectName, teamId), GetTaskTypes());
-            return GetDailyWorkItems(FilterByIterationAndArea(query, projectName, iterationId, areaId), projectConfiguration)
+            return GetDailyWorkItems(projectName, iterationId, areaId, projectConfiguration, teamId,
+                    restriction => GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, restriction, GetTaskTypes()))
                 .Where(task => task.IsBlocked)
                 .ToList();
         }
@@ -73,10 +80,9 @@ namespace Pelvorix.AldaVio.Core.Daily
 
         public IEnumerable<DailyWorkItem> GetImpediments(string projectName, int? iterationId, int? areaId, ProjectConfiguration projectConfiguration, Guid? teamId)
         {
-            var query = GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, GetTeamRestrictions(projectName, teamId), new[] { ImpedimentWorkItemType });
-            return GetDailyWorkItems(FilterByIterationAndArea(query, projectName, iterationId, areaId), projectConfiguration)
-                .Where(impediment => !projectConfiguration.IsDone(impediment.Type, impediment.State))
-                .ToList();
+            return GetDailyWorkItems(projectName, iterationId, areaId, projectConfiguration, teamId,
+                restriction => GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, restriction, new[] { ImpedimentWorkItemType }).IncludeField(ClosedDateField),
+                workItem => workItem.GetDate(ClosedDateField, null) == null);
         }
 
         /// <summary>
@@ -85,8 +91,8 @@ namespace Pelvorix.AldaVio.Core.Daily
         /// </summary>
         public IEnumerable<DailyWorkItem> GetWorkItem(string project, int requirementId, int? iterationId, int? areaId, ProjectConfiguration projectConfiguration, Guid teamId)
         {
-            var query = GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, GetTeamRestrictions(project, teamId), new[] { requirementId }, Enumerable.Empty<string>());
-            var requirements = GetDailyWorkItems(FilterByIterationAndArea(query, project, iterationId, areaId), projectConfiguration);
+            var requirements = GetDailyWorkItems(project, iterationId, areaId, projectConfiguration, teamId,
+                restriction => GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, restriction, new[] { requirementId }, Enumerable.Empty<string>()));
             AddChildren(project, requirements, projectConfiguration, teamId);
             return requirements;
         }
@@ -99,9 +105,9 @@ namespace Pelvorix.AldaVio.Core.Daily
                 return new List<DailyWorkItem>();
             }
 
-            var query = GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, GetTeamRestrictions(projectName, teamId), ids, Enumerable.Empty<string>())
+            var query = GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfiguration, projectDao.GetTeamRestrictions(projectName, teamId, false), ids, Enumerable.Empty<string>())
                 .OrderBy(projectConfiguration.RankingField);
-            return GetDailyWorkItems(query, projectConfiguration);
+            return GetDailyWorkItems(query, projectConfiguration, workItem => true);
         }
 
         /// <summary>
@@ -133,33 +139,48 @@ namespace Pelvorix.AldaVio.Core.Daily
             }
         }
 
-        private TeamRestriction GetTeamRestrictions(string projectName, Guid? teamId)
+        /// <summary>
+        /// Builds the query for the team's iterations and areas under the chosen ones, adds the
+        /// chosen subtree for a kind the team does not restrict, and reads the items that pass the
+        /// filter.
+        /// </summary>
+        private List<DailyWorkItem> GetDailyWorkItems(string projectName, int? iterationId, int? areaId, ProjectConfiguration projectConfiguration, Guid? teamId,
+            Func<TeamRestriction, WorkItemQuery> buildQuery, Func<IWorkItem, bool> filter = null)
         {
-            return projectDao.GetTeamRestrictions(projectName, teamId, false);
+            string iterationPath = null;
+            string areaPath = null;
+            if (iterationId.HasValue || areaId.HasValue)
+            {
+                var projectGuid = new Guid(projectDao.GetProject(projectName).Guid);
+                iterationPath = iterationId.HasValue ? projectDao.GetIteration(projectGuid, iterationId.Value).Path : null;
+                areaPath = areaId.HasValue ? projectDao.GetArea(projectGuid, areaId.Value).Path : null;
+            }
+
+            TeamRestriction restriction = null;
+            if (teamId.HasValue)
+            {
+                restriction = new TeamRestriction
+                {
+                    Iterations = iterationDao.GetTeamIterationRestrictionsUnder(iterationPath, projectName, teamId.Value, false).ToList(),
+                    Areas = areaDao.GetTeamAreaRestrictionsUnder(areaPath ?? projectName, projectName, teamId.Value, false).ToList()
+                };
+            }
+
+            var query = buildQuery(restriction);
+            if (iterationPath != null && (restriction == null || !restriction.Iterations.Any()))
+            {
+                query.UnderIterationPath(iterationPath);
+            }
+
+            if (areaPath != null && (restriction == null || !restriction.Areas.Any()))
+            {
+                query.UnderAreaPath(areaPath);
+            }
+
+            return GetDailyWorkItems(query, projectConfiguration, filter ?? (workItem => true));
         }
 
-        private WorkItemQuery FilterByIterationAndArea(WorkItemQuery query, string projectName, int? iterationId, int? areaId)
-        {
-            if (!iterationId.HasValue && !areaId.HasValue)
-            {
-                return query;
-            }
-
-            var projectGuid = new Guid(projectDao.GetProject(projectName).Guid);
-            if (iterationId.HasValue)
-            {
-                query.UnderIterationPath(projectDao.GetIteration(projectGuid, iterationId.Value).Path);
-            }
-
-            if (areaId.HasValue)
-            {
-                query.UnderAreaPath(projectDao.GetArea(projectGuid, areaId.Value).Path);
-            }
-
-            return query;
-        }
-
-        private List<DailyWorkItem> GetDailyWorkItems(WorkItemQuery query, ProjectConfiguration projectConfiguration)
+        private List<DailyWorkItem> GetDailyWorkItems(WorkItemQuery query, ProjectConfiguration projectConfiguration, Func<IWorkItem, bool> filter)
         {
             foreach (var field in GetFields(projectConfiguration))
             {
@@ -168,6 +189,7 @@ namespace Pelvorix.AldaVio.Core.Daily
 
             var visibleTypes = configurationEngine.GetVisibleWorkItemTypes();
             return queryService.GetWorkItems(query)
+                .Where(filter)
                 .Select(workItem => ToDailyWorkItem(workItem, projectConfiguration, visibleTypes.GetWorkItemType(workItem.Type)))
                 .ToList();
         }

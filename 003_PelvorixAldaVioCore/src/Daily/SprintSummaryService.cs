@@ -21,7 +21,7 @@ namespace Pelvorix.AldaVio.Core.Daily
             var summary = new SprintSummary
             {
                 IterationId = iteration.Id,
-                Name = iteration.Name,
+                Name = iteration.Path.TakeLastPath(),
                 Path = iteration.Path,
                 StartDate = iteration.StartDate,
                 EndDate = iteration.EndDate

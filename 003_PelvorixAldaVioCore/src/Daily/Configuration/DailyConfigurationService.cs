@@ -5,7 +5,8 @@ namespace Pelvorix.AldaVio.Core.Daily.Configuration
 {
     /// <summary>
     /// Gives the team's saved configuration, or one built from the project's template statuses:
-    /// the first state of each type is to do, the done states are done, the others in progress.
+    /// the first state of each type is to do, the done states are done (the last state for a type
+    /// the project gives no done states), the others in progress.
     /// </summary>
     public class DailyConfigurationService : IDailyConfigurationService
     {
@@ -42,10 +43,12 @@ namespace Pelvorix.AldaVio.Core.Daily.Configuration
             foreach (var statuses in templateService.GetTemplateStatuses(projectName).GroupBy(s => s.WorkItemType))
             {
                 var firstState = statuses.First().State;
+                var lastState = statuses.Last().State;
+                var hasDoneStates = projectConfiguration.DoneStates.ContainsKey(statuses.Key);
                 foreach (var status in statuses.Where(s => !configuration.StateSections.ContainsKey(s.State)))
                 {
                     string section;
-                    if (projectConfiguration.IsDone(status.WorkItemType, status.State))
+                    if (hasDoneStates ? projectConfiguration.IsDone(status.WorkItemType, status.State) : status.State == lastState)
                         section = DailyConfiguration.Done;
                     else if (status.State == firstState)
                         section = DailyConfiguration.ToDo;

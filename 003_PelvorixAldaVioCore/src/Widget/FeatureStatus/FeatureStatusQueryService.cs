@@ -17,10 +17,16 @@ namespace Pelvorix.AldaVio.Core.Widget.FeatureStatus
         }
 
         /// <summary>
-        /// The items in the chosen states, in rank order, at most MaxItemCount of them.
+        /// The items in the chosen states, in rank order, at most MaxItemCount of them; none when the
+        /// project has no feature type configured.
         /// </summary>
         public IEnumerable<FeatureStatusItem> GetFeatureStatusItems(FeatureStatusConfiguration data, ProjectConfiguration projectConfig)
         {
+            if (!projectConfig.IsFeatureWorkItemTypeConfigured())
+            {
+                return new List<FeatureStatusItem>();
+            }
+
             var businessValueField = GetBusinessValueField(data, projectConfig);
             var effortField = GetEffortField(data, projectConfig);
 
