@@ -1,6 +1,5 @@
 // Stand-in for Castle Windsor's per-web-request lifestyle: one instance per HTTP request, kept in
-// the request's items and released when the request ends; outside a request, one instance for the
-// process.
+// the request's items; outside a request, one instance for the process.
 using System.Web;
 using Castle.MicroKernel.Context;
 using Castle.MicroKernel.Lifestyle;
@@ -31,7 +30,6 @@ namespace Castle.MicroKernel.Registration
             {
                 scope = new DefaultLifetimeScope();
                 httpContext.Items[Key] = scope;
-                httpContext.AddOnRequestCompleted(c => scope.Dispose());
             }
             return scope;
         }

@@ -28,6 +28,8 @@ using TfsStandIn;
 
 namespace Pelvorix.AldaVio.Tests.Support
 {
+    using Core = Pelvorix.AldaVio.Core;
+
     /// <summary>
     /// The domain's container as the program builds it, with the domain registrations that the
     /// web installer makes, over a fresh stand-in. The web access's session and cache are plain
@@ -42,6 +44,7 @@ namespace Pelvorix.AldaVio.Tests.Support
         public DomainContainer(string project = "Phoenix", string team = "Phoenix Team")
         {
             TfsServer.Reset();
+            Container.Kernel.Resolver.AddSubResolver(new Castle.MicroKernel.Resolvers.SpecializedResolvers.CollectionResolver(Container.Kernel));
             Container.Register(Component.For<IContextStore>().Instance(new DictionaryStore()));
             Container.Register(Component.For<IValueCache>().Instance(new DictionaryCache()));
             Container.Register(Component.For<IContextProvider, IContextInitializer>().Instance(contextProvider));
@@ -67,13 +70,29 @@ namespace Pelvorix.AldaVio.Tests.Support
                 Component.For<ISerializationService>().ImplementedBy<XmlSerializationService>(),
                 Component.For<IStatisticsService>().ImplementedBy<StatisticsService>(),
                 Component.For<ITeamFieldService>().ImplementedBy<TeamFieldService>(),
-                Component.For<ITeamSettingsProxyService>().ImplementedBy<TeamSettingsProxyService>(),
                 Component.For<IWorkItemActionFactory>().ImplementedBy<WorkItemActionFactory>(),
                 Component.For<ILicensingService>().ImplementedBy<LicensingService>(),
                 Component.For<Pelvorix.AldaVio.Domain.Core.Configuration.IActivatedProjectsRepository>().ImplementedBy<Pelvorix.AldaVio.Domain.Core.Configuration.ActivatedProjectsRepository>(),
                 Component.For<IBurndownRepository>().ImplementedBy<BurndownRepository>().LifestyleTransient(),
                 Component.For<IHourBurndownService>().ImplementedBy<HourBurndownService>().LifestyleTransient(),
                 Component.For<IStoryPointBurndownService>().ImplementedBy<StoryPointBurndownService>().LifestyleTransient());
+            Container.Register(
+                Component.For<Core.ConfigurableBoards.IBoardService>().ImplementedBy<Core.ConfigurableBoards.BoardService>().LifestyleTransient(),
+                Component.For<Core.ConfigurableBoards.Configuration.IBoardConfigurationRepository>().ImplementedBy<Core.ConfigurableBoards.Configuration.BoardConfigurationRepository>().LifestyleTransient(),
+                Component.For<Core.ConfigurableBoards.Model.BoardConfigurationValidationParameters>(),
+                Component.For<Core.ProductManagement.Configuration.IProductManagementAdminService>().ImplementedBy<Core.ProductManagement.Configuration.ProductManagementAdminService>(),
+                Component.For<Core.ProductBacklog.IProductBacklogRankingService>().ImplementedBy<Core.ProductBacklog.ProductBacklogRankingService>(),
+                Component.For<Core.ProductBacklog.ProductBacklogLinkingService>(),
+                Component.For<Core.ProductBacklog.Templates.BacklogItemTemplateRepository>(),
+                Component.For<Core.ProductManagement.Statistics.FeatureStatisticsSource, Core.ProductManagement.Statistics.IFeatureStatistics>().ImplementedBy<Core.ProductManagement.Statistics.FeatureStatisticsSource>(),
+                Component.For<Core.ProductManagement.Statistics.IFeatureStatisticsCache>().Instance(new StatisticsCache()),
+                Component.For<Core.Widget.IWidgetConfigurationStore>().ImplementedBy<Core.Widget.WidgetConfigurationStore>().LifestyleTransient(),
+                Component.For<Core.Widget.IWidgetQueryBuilder>().ImplementedBy<Core.Widget.WidgetQueryBuilder>(),
+                Component.For<Core.Widget.FeatureStatus.IFeatureStatusQueryBuilder>().ImplementedBy<Core.Widget.FeatureStatus.FeatureStatusQueryBuilder>(),
+                Component.For<Core.Widget.FeatureStatus.IFeatureStatusQueryService>().ImplementedBy<Core.Widget.FeatureStatus.FeatureStatusQueryService>(),
+                Component.For<Core.Widget.WorkItemStatus.IWorkItemStatusQueryBuilder>().ImplementedBy<Core.Widget.WorkItemStatus.WorkItemStatusQueryBuilder>(),
+                Component.For<Core.Widget.WorkItemStatus.IWorkItemStatusQueryService>().ImplementedBy<Core.Widget.WorkItemStatus.WorkItemStatusQueryService>());
+            Container.Install(new Core.Installers.CoreInstaller());
             Container.Install(new DomainInstaller());
             Open(project, team);
         }
@@ -132,6 +151,17 @@ namespace Pelvorix.AldaVio.Tests.Support
             public TfsWebContext WebContext { get; set; }
 
             public Microsoft.TeamFoundation.Framework.Server.IVssRequestContext RequestContext => WebContext.TfsRequestContext;
+        }
+
+        private sealed class StatisticsCache : Core.ProductManagement.Statistics.IFeatureStatisticsCache
+        {
+            private readonly Dictionary<int, Core.ProductManagement.Statistics.ChildrenStatistics> values = new Dictionary<int, Core.ProductManagement.Statistics.ChildrenStatistics>();
+
+            public void Set(int id, Core.ProductManagement.Statistics.ChildrenStatistics statistics) => values[id] = statistics;
+
+            public Core.ProductManagement.Statistics.ChildrenStatistics Get(int id) => values.TryGetValue(id, out var statistics) ? statistics : null;
+
+            public void Invalidate(int id) => values.Remove(id);
         }
 
         private sealed class DictionaryStore : IContextStore
