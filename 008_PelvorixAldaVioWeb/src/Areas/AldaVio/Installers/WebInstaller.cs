@@ -289,10 +289,10 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Installers
                 .ImplementedBy<TeamFieldService>()
                 );
 
-            // IUserRepository is fulfilled by RestfulTeamMemberService; consumers of the
-            // repository interface get the REST-backed member service.
+            // IUserRepository is fulfilled by the domain's UserRepository, which reads the team's
+            // members through the request context.
             container.Register(Component.For<IUserRepository>()
-                .ImplementedBy<RestfulTeamMemberService>()
+                .ImplementedBy<UserRepository>()
             );
 
             container.Register(Component.For<IWorkItemActionFactory>()
@@ -307,8 +307,8 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Installers
                 .ImplementedBy<LicensingService>()
             );
 
-            container.Register(Component.For<IActivatedProjectsRepository>()
-                .ImplementedBy<ActivatedProjectsRepository>()
+            container.Register(Component.For<Domain.Core.Configuration.IActivatedProjectsRepository>()
+                .ImplementedBy<Domain.Core.Configuration.ActivatedProjectsRepository>()
                 );
 
             // Registered under its concrete type as a singleton, so every resolve gets the same
@@ -363,12 +363,6 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Installers
 
             container.Register(Component.For<IProductManagementAdminService>()
                 .ImplementedBy<ProductManagementAdminService>()
-            );
-
-            // IConfigurationMigrationService is served by an adapter from the Core.Legacy
-            // namespace.
-            container.Register(Component.For<IConfigurationMigrationService>()
-                .ImplementedBy<Core.Legacy.ConfigurationMigrationServiceAdapter>()
             );
 
             container.Register(Component.For<IWidgetRepository>()
@@ -479,7 +473,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Installers
             );
 
             container.Register(Component.For<ITeamCapacityInformationProviderFactory>()
-                       .ImplementedBy<TfsRestfulTeamCapacityInformationProviderFactory>()
+                       .ImplementedBy<Tfs2013TeamCapacityInformationProviderFactory>()
             );
 
             // Forwarding gives FeatureStatisticsSource and IFeatureStatistics one shared instance.
