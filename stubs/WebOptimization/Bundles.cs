@@ -3,9 +3,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Web;
+using System.Web.Hosting;
 
 namespace System.Web.Optimization
 {
@@ -22,11 +24,33 @@ namespace System.Web.Optimization
 
         public IEnumerable<string> Files => files;
 
+        /// <summary>Kept for the caller; the files are rendered in the order they were included.</summary>
+        public IBundleOrderer Orderer { get; set; }
+
         public Bundle Include(params string[] virtualPaths)
         {
             files.AddRange(virtualPaths);
             return this;
         }
+
+        /// <summary>Includes the files of the directory that match the pattern, by name (none outside a web application).</summary>
+        public Bundle IncludeDirectory(string directoryVirtualPath, string searchPattern)
+        {
+            string directory = HostingEnvironment.MapPath(directoryVirtualPath);
+            if (directory != null && Directory.Exists(directory))
+                files.AddRange(Directory.GetFiles(directory, searchPattern).OrderBy(f => f, StringComparer.OrdinalIgnoreCase)
+                    .Select(f => directoryVirtualPath.TrimEnd('/') + "/" + System.IO.Path.GetFileName(f)));
+            return this;
+        }
+    }
+
+    public interface IBundleOrderer
+    {
+        IEnumerable<FileInfo> OrderFiles(BundleContext context, IEnumerable<FileInfo> files);
+    }
+
+    public class BundleContext
+    {
     }
 
     public class ScriptBundle : Bundle
