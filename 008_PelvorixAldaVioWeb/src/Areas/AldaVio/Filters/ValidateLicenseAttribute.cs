@@ -1,6 +1,7 @@
 using Microsoft.TeamFoundation.Server.WebAccess;
 using Pelvorix.AldaVio.Domain.Core.Configuration;
 using Pelvorix.AldaVio.Domain.Exceptions;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Pelvorix.AldaVio.Domain.Tfs;

@@ -2,6 +2,7 @@ using System;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.Server.WebAccess;
 using Pelvorix.AldaVio.Domain.Core.Configuration;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Properties;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers;

@@ -9,6 +9,9 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services
 {
     public interface IPermissionService
     {
+        /// <summary>
+        /// Tells whether the current user may use the given controller.
+        /// </summary>
         bool HasPermission(ControllerBase controller);
     }
 

@@ -1,5 +1,4 @@
 using Microsoft.TeamFoundation.Framework.Server;
-using Pelvorix.AldaVio.Domain.Services.Formulation;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services
 {

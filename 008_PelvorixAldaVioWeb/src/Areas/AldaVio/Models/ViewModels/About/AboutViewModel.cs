@@ -1,7 +1,6 @@
 using Pelvorix.AldaVio.Domain.Properties;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Client;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Shared;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Shared.Client;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;

@@ -10,6 +10,11 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Shared
     {
         public string FeatureId { get; set; }
 
+        /// <summary>
+        /// The feature's licence message, empty when there is none.
+        /// </summary>
+        public string Message { get; set; }
+
         public ClientContext ToClientContext()
         {
             var urlHelper = UrlHelperFactory.GetUrlHelper();
