@@ -7,10 +7,12 @@ using Pelvorix.AldaVio.Domain.Core.Configuration;
 using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Microsoft.TeamFoundation.Server.WebAccess.Admin;
 using System.Web.Script.Serialization;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.Admin;
+using IActivatedProjectsRepository = Pelvorix.AldaVio.Domain.Core.Configuration.IActivatedProjectsRepository;
 
 
 

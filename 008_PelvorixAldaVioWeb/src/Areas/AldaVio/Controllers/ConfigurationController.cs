@@ -12,7 +12,6 @@ using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.InputModels;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.InputModels.Configuration;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.Configuration;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.Shared;
 using Pelvorix.AldaVio.Domain.Services.Configuration;

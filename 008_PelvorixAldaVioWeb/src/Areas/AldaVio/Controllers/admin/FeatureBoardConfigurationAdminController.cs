@@ -15,7 +15,6 @@ using Pelvorix.AldaVio.Core.ProductManagement.Configuration;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.api;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.BacklogItemTemplate;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.FeatureBoard;
-using Pelvorix.AldaVio.Web.DataServices;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.admin
 {

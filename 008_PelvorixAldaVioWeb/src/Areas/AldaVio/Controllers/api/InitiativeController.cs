@@ -11,7 +11,6 @@ using Pelvorix.AldaVio.Core.ProductManagement;
 using Pelvorix.AldaVio.Core.ProductManagement.Statistics;
 using Pelvorix.AldaVio.Core.Ranking;
 using Pelvorix.AldaVio.Core.Tfs;
-using Pelvorix.AldaVio.Core.Tfs.Exceptions;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Helpers;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.api
