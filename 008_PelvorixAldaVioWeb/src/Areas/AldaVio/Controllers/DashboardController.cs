@@ -170,7 +170,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
                 // tags of a link to tab 2 of the configuration page. A message without
                 // placeholders passes through unchanged. Any other brace in the message makes
                 // string.Format throw a FormatException instead.
-                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { tabId = 2 });
+                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { selectedTab = 2 });
                 throw new AldaVioException(string.Format(e.Message, "<a href='" + url + "'>", "</a>"));
             }
         }
@@ -208,7 +208,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
             {
                 // Same rewrap as the budget graph: {0} and {1} in the message become a link to
                 // configuration tab 2.
-                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { tabId = 2 });
+                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { selectedTab = 2 });
                 throw new AldaVioException(string.Format(e.Message, "<a href='" + url + "'>", "</a>"));
             }
         }
@@ -247,7 +247,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
             {
                 // Same rewrap as the budget graph: {0} and {1} in the message become a link to
                 // configuration tab 2.
-                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { tabId = 2 });
+                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { selectedTab = 2 });
                 throw new AldaVioException(string.Format(e.Message, "<a href='" + url + "'>", "</a>"));
             }
         }

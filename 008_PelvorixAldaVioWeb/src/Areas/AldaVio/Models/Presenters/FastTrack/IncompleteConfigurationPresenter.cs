@@ -40,12 +40,12 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.FastTrack
             if (!testResults[FastTrackConfigurationTest.FastTrackIterationDefined])
             {
                 // The resource text takes the configuration page URL, pointing at tab 1, as {0}.
-                var urlParsedMessage = string.Format(Resources.NoFastTrackIterationSelected, urlHelper.Action("IndexWithTab", "Configuration", new { tab = 1 }));
+                var urlParsedMessage = string.Format(Resources.NoFastTrackIterationSelected, urlHelper.Action("IndexWithTab", "Configuration", new { selectedTab = 1 }));
                 errorMessages.Add(urlParsedMessage);
             }
             if (!testResults[FastTrackConfigurationTest.FastTrackColumnAreDefined])
             {
-                var urlParsedMessage = string.Format(Resources.NoFastTrackColumnDefined, urlHelper.Action("IndexWithTab", "Configuration", new { tab = 1 }));
+                var urlParsedMessage = string.Format(Resources.NoFastTrackColumnDefined, urlHelper.Action("IndexWithTab", "Configuration", new { selectedTab = 1 }));
                 errorMessages.Add(urlParsedMessage);
             }
 
