@@ -19,6 +19,7 @@ using Pelvorix.AldaVio.Domain.Core;
 using Pelvorix.AldaVio.Domain.Services.Team;
 using ITeamService = Pelvorix.AldaVio.Core.Tfs.ITeamService;
 using Pelvorix.AldaVio.Core.Daily.History;
+using Pelvorix.AldaVio.Core.Survey;
 
 namespace Pelvorix.AldaVio.Core.Installers
 {
@@ -93,6 +94,8 @@ namespace Pelvorix.AldaVio.Core.Installers
 			// collection.
 			container.Register(Classes.FromThisAssembly().BasedOn<IHistoricElement>().WithService.FromInterface().LifestyleSingleton().AllowMultipleMatches());
             container.Register(Component.For<ISprintSummaryService>().ImplementedBy<SprintSummaryService>());
+			container.Register(Component.For<TrialSurvey>());
+			container.Register(Component.For<NpsSurvey>());
 
 
         }

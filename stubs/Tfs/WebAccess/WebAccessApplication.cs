@@ -28,9 +28,10 @@ namespace Microsoft.TeamFoundation.Server.WebAccess
         public static void MapRoutes(RouteCollection routes)
         {
             string[] namespaces = AreaNamespaces();
-            foreach (string level in new[] { "{collection}/{project}/{team}/", "{collection}/{project}/", "{collection}/" })
+            // Admin routes first, so that "_admin" is never taken for a project or team name.
+            foreach (string admin in new[] { "_admin/", string.Empty })
             {
-                foreach (string admin in new[] { string.Empty, "_admin/" })
+                foreach (string level in new[] { "{collection}/{project}/{team}/", "{collection}/{project}/", "{collection}/" })
                 {
                     Route route = routes.MapRoute(level + admin + "AldaVio", level + admin + "_aldavio/{controller}/{action}/{id}",
                         new { action = "Index", id = UrlParameter.Optional }, namespaces);

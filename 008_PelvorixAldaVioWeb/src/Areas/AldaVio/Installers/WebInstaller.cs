@@ -31,6 +31,7 @@ using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Domain.Services.Statistics;
 using Pelvorix.AldaVio.Domain.Services.Team;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Session;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget;
@@ -493,6 +494,10 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Installers
 
             container.Register(Component.For<IProjectNameWidgetService>()
                 .ImplementedBy<ProjectNameWidgetService>()
+                .LifestyleTransient()
+            );
+
+            container.Register(Component.For<NavigationHubService>()
                 .LifestyleTransient()
             );
 
