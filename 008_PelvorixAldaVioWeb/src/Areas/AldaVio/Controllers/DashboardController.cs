@@ -4,9 +4,7 @@ using System.Web.Mvc;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Pelvorix.AldaVio.Core.Widget;
 using Pelvorix.AldaVio.Core.Widget.HourBurndown;
-using Pelvorix.AldaVio.Core.Widget.SunsetGraph;
 using Pelvorix.AldaVio.Core.Widget.VelocityChart;
-using Pelvorix.AldaVio.Core.Widget.WorkItemList;
 using Pelvorix.AldaVio.Core.Widget.StoryPointBurndown;
 using Pelvorix.AldaVio.Domain.Exceptions;
 using Pelvorix.AldaVio.Domain.Models.Context;
@@ -34,6 +32,8 @@ using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Dashboard;
 using Microsoft.TeamFoundation.Server.WebAccess;
 using Microsoft.TeamFoundation.Server.WebAccess.Routing;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters;
+using ITeamConfigurationService = Pelvorix.AldaVio.Domain.Services.Team.ITeamConfigurationService;
+using Project = Microsoft.TeamFoundation.WorkItemTracking.Client.Project;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
 {

@@ -1,5 +1,4 @@
 using Pelvorix.AldaVio.Core.Widget.FeatureStatus;
-using System.Diagnostics.CodeAnalysis;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
 {
@@ -7,7 +6,6 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
     /// Builds the editor model for the feature status widget. The refresh method reloads editor
     /// data after the configuration changes.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public interface IFeatureStatusEditorService
     {
         object GetEditorViewModel(FeatureStatusConfiguration featureStatusConfig);

@@ -1,12 +1,10 @@
 using Pelvorix.AldaVio.Core.Widget.ProjectName;
-using System.Diagnostics.CodeAnalysis;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
 {
     /// <summary>
     /// Gets the data shown by the project name widget for a given configuration.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public interface IProjectNameWidgetService
     {
         ProjectNameWidgetViewModel GetData(ProjectNameConfiguration widgetConfiguration);

@@ -1,5 +1,4 @@
 using Pelvorix.AldaVio.Core.Widget.TeamMembers;
-using System.Diagnostics.CodeAnalysis;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
 {
@@ -7,7 +6,6 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
     /// Builds the editor model for the team members widget and refreshes it when the configuration
     /// changes.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public interface ITeamMembersEditorService
     {
         object GetEditorViewModel(TeamMembersConfiguration teamMembersConfig);

@@ -1,5 +1,4 @@
 using Pelvorix.AldaVio.Core.Widget;
-using System.Diagnostics.CodeAnalysis;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
 {
@@ -7,7 +6,6 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
     /// Stores widgets per configuration scope. The same widget id is looked up within the scope it
     /// is passed.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public interface IWidgetRepository
     {
         void Delete(string widgetId, WidgetConfigurationScope scope);

@@ -6,9 +6,6 @@ using Pelvorix.AldaVio.Core.Common;
 using Pelvorix.AldaVio.Core.Configuration;
 using Pelvorix.AldaVio.Core.Tfs;
 using Pelvorix.AldaVio.Core.Widget;
-using Pelvorix.AldaVio.Core.Widget.Backlog;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Json;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Json.Backlog;
 using Project = Pelvorix.AldaVio.Core.Tfs.Project;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
@@ -121,6 +118,16 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
 			if (found != null) return found;
 
 			return model.Projects.First();
+		}
+
+		/// <summary>
+		/// The work item types the team's configuration shows, those named in
+		/// selectedWorkItemTypes marked selected.
+		/// </summary>
+		public IEnumerable<SelectListItem> GetWorkItemTypes(Guid projectGuid, string teamId, IEnumerable<string> selectedWorkItemTypes)
+		{
+			var workItemTypes = _projectConfigurationService.GetProjectCardConfigurations(projectGuid, teamId).Keys;
+			return workItemTypes.Select(t => WorkItemTypeToSelectListItem(t, selectedWorkItemTypes));
 		}
 
 		private SelectListItem WorkItemTypeToSelectListItem(string workItemType, IEnumerable<string> selectedWorkItemTypes)

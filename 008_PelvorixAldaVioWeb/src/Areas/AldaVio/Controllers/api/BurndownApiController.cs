@@ -5,7 +5,6 @@ using Microsoft.TeamFoundation.Server.WebAccess.Routing;
 using Pelvorix.Licensing;
 using Pelvorix.AldaVio.Core.Common;
 using Pelvorix.AldaVio.Core.Configuration;
-using Pelvorix.AldaVio.Core.Configuration.Models;
 using Pelvorix.AldaVio.Domain.Daos;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Repositories;

@@ -66,7 +66,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.api
         public ActionResult GetIterations(string project)
         {
             var tfsProject = _projectRepository.GetProject(project);
-            var iterations = _backlogRepository.GetFlatBacklogList(tfsProject, CurrentTeamId.ToString(), true);
+            var iterations = _backlogRepository.GetFlatBacklogList(tfsProject, CurrentTeamId.ToString(), true, false);
             return Json(new { data = iterations });
         }
 

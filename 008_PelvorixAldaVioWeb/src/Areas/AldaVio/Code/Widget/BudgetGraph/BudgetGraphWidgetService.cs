@@ -1,3 +1,4 @@
+using Microsoft.TeamFoundation.Server.WebAccess;
 using Pelvorix.AldaVio.Core.Widget;
 using Pelvorix.AldaVio.Domain.Daos;
 using Pelvorix.AldaVio.Domain.Models;

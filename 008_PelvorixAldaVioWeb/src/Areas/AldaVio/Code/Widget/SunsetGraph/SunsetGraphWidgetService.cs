@@ -111,7 +111,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget.SunsetGraph
 			IList<SunsetGraphPlannedBacklogPoint> pointList = sunsetGraphService.BuildPointList( widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, referenceIterationId, referenceAreaId );
 			Backlog referenceBacklog = backlogRepository.GetBacklog( widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, referenceIterationId );
 			Area referenceArea = areaRepository.FindById( widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, referenceAreaId );
-			SunsetGraphViewModel model = sunsetGraphPresenter.GetSunsetGraphViewModel( pointList, referenceBacklog, referenceArea );
+			SunsetGraphViewModel model = sunsetGraphPresenter.GetSunsetGraphViewModel( new List<SunsetGraphPlannedBacklogPoint>( pointList ), referenceBacklog, referenceArea );
 
 			return model;
 		}

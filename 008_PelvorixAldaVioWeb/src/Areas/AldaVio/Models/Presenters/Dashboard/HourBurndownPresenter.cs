@@ -12,10 +12,10 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.Dashboard
         public HourBurndownViewModel GetHourBurndownViewModel( BurndownPoints burndownPoints, string iterationName, String areaName )
         {
             // An empty series is an error, not an empty chart: callers get
-            // InvalidOperationException with the NoHourBurndownData text.
+            // InvalidOperationException with the NoBurndownData text.
             if (burndownPoints.Count == 0)
             {
-                throw new InvalidOperationException(Resources.NoHourBurndownData);
+                throw new InvalidOperationException(Resources.NoBurndownData);
             }
 
             var viewModel = new HourBurndownViewModel
