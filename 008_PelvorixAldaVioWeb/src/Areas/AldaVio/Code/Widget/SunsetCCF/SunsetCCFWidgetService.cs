@@ -52,7 +52,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget.SunsetCCF
 		/// </summary>
 		public object GetEditorViewModel( WidgetConfiguration widgetConfiguration, Microsoft.TeamFoundation.Server.WebAccess.TfsWebContext tfsWebContext)
 		{
-			Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Dashboard.SingleIterationEditorViewModel editorViewModel = singleIterationEditorPresenter.GetSingleIterationEditorViewModel( tfsWebContext, widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, Convert.ToInt32( widgetConfiguration.IterationId ) );
+			Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Dashboard.SingleIterationEditorViewModel editorViewModel = singleIterationEditorPresenter.GetSingleIterationEditorViewModel( tfsWebContext, widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, Convert.ToInt32( widgetConfiguration.IterationId ), 2, 2 );
 			return editorViewModel;
 		}
 

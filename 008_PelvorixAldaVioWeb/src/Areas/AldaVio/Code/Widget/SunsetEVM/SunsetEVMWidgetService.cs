@@ -47,7 +47,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget.SunsetEVM
 		/// </summary>
 		public object GetEditorViewModel( WidgetConfiguration widgetConfiguration, Microsoft.TeamFoundation.Server.WebAccess.TfsWebContext tfsWebContext)
 		{
-			SingleIterationEditorViewModel editorViewModel = singleIterationEditorPresenter.GetSingleIterationEditorViewModel( tfsWebContext, widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, Convert.ToInt32( widgetConfiguration.IterationId ) );
+			SingleIterationEditorViewModel editorViewModel = singleIterationEditorPresenter.GetSingleIterationEditorViewModel( tfsWebContext, widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, Convert.ToInt32( widgetConfiguration.IterationId ), 2, 2 );
 			return editorViewModel;
 		}
 

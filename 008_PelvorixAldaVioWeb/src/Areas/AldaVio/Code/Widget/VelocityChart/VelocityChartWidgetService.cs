@@ -43,7 +43,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget.VelocityChart
         public VelocityChartEditorViewModel GetEditorViewModel(
             VelocityChartConfiguration widgetConfiguration, TfsWebContext tfsWebContext)
         {
-            var iterations = this.GetIterationList(widgetConfiguration);
+            var iterations = GetIterationList(widgetConfiguration);
             var editorViewModel = this.velocityChartEditorPresenter.GetEditorViewModel(tfsWebContext, widgetConfiguration.Project,
                 widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, iterations, Convert.ToInt32(widgetConfiguration.AreaId));
 
