@@ -28,13 +28,16 @@ namespace Microsoft.TeamFoundation.Server.WebAccess
         public static void MapRoutes(RouteCollection routes)
         {
             string[] namespaces = AreaNamespaces();
-            // Admin routes first, so that "_admin" is never taken for a project or team name.
-            foreach (string admin in new[] { "_admin/", string.Empty })
+            // "_admin" is never taken for a project or team name.
+            var notAdmin = new RouteValueDictionary { { "project", "(?!_admin$).*" }, { "team", "(?!_admin$).*" } };
+            foreach (string level in new[] { "{collection}/{project}/{team}/", "{collection}/{project}/", "{collection}/" })
             {
-                foreach (string level in new[] { "{collection}/{project}/{team}/", "{collection}/{project}/", "{collection}/" })
+                foreach (string admin in new[] { string.Empty, "_admin/" })
                 {
                     Route route = routes.MapRoute(level + admin + "AldaVio", level + admin + "_aldavio/{controller}/{action}/{id}",
                         new { action = "Index", id = UrlParameter.Optional }, namespaces);
+                    foreach (var constraint in notAdmin.Where(c => route.Url.Contains("{" + c.Key + "}")))
+                        route.Constraints.Add(constraint.Key, constraint.Value);
                     route.DataTokens["area"] = AreaName;
                     route.DataTokens["UseNamespaceFallback"] = false;
                 }
