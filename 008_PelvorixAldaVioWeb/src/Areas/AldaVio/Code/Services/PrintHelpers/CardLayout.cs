@@ -1,7 +1,7 @@
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
 
-namespace Pelvorix.AldaVio.Web.Classes.Services.PrintHelpers
+namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services.PrintHelpers
 {
     /// <summary>
     /// Lays out one printed card as a three-column table in centimetres: a title row over a footer
