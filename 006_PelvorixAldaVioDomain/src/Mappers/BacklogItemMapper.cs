@@ -60,7 +60,7 @@ namespace Pelvorix.AldaVio.Domain.Mappers
 
             backlogItem.Fields.Clear();
             foreach (var field in configuration.GetUsedFields(backlogItemType, backlogItem.Project).Where(f => workItem.Fields.Contains(f)))
-                backlogItem.Fields[field] = new BacklogItemField { ReferenceName = field, Value = workItem[field], IsEditable = workItem.Fields[field].IsEditable };
+                backlogItem.Fields[field] = new BacklogItemField { ReferenceName = field, Name = workItem.Fields[field].Name, HelpText = workItem.Fields[field].FieldDefinition.HelpText, Value = workItem[field], IsEditable = workItem.Fields[field].IsEditable };
 
             backlogItem.AllowedStates.Clear();
             backlogItem.AllowedStates.AddRange(workItem.Fields["System.State"].AllowedValues);
@@ -88,7 +88,7 @@ namespace Pelvorix.AldaVio.Domain.Mappers
             {
                 var fastTrackValue = Convert.ToString(workItem[fastTrackField.ReferenceName]);
                 backlogItem.IsExpedite = FastTrackStateValue.IsExpedite(fastTrackValue);
-                backlogItem.Fields[fastTrackField.ReferenceName] = new BacklogItemField { ReferenceName = fastTrackField.ReferenceName, Value = FastTrackStateValue.StateOf(fastTrackValue), IsEditable = true };
+                backlogItem.Fields[fastTrackField.ReferenceName] = new BacklogItemField { ReferenceName = fastTrackField.ReferenceName, Name = workItem.Fields[fastTrackField.ReferenceName].Name, HelpText = workItem.Fields[fastTrackField.ReferenceName].FieldDefinition.HelpText, Value = FastTrackStateValue.StateOf(fastTrackValue), IsEditable = true };
             }
 
             var teamFieldConfiguration = backlogItem.Project.TeamFieldConfiguration;

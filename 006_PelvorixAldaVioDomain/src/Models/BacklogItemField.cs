@@ -1,3 +1,5 @@
+using System;
+
 namespace Pelvorix.AldaVio.Domain.Models
 {
     /// <summary>
@@ -7,8 +9,23 @@ namespace Pelvorix.AldaVio.Domain.Models
     {
         public string ReferenceName { get; set; }
 
+        /// <summary>
+        /// The field's display name.
+        /// </summary>
+        public string Name { get; set; }
+
+        public string HelpText { get; set; }
+
         public object Value { get; set; }
 
         public bool IsEditable { get; set; }
+
+        /// <summary>
+        /// The value as text; no value gives an empty string.
+        /// </summary>
+        public string FormatValue()
+        {
+            return Convert.ToString(Value);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Pelvorix.AldaVio.Domain.Models
 {
@@ -17,5 +18,13 @@ namespace Pelvorix.AldaVio.Domain.Models
         public string Name { get; set; }
 
         public List<FastTrackColumn> Columns { get; set; }
+
+        /// <summary>
+        /// The column of that name; null when the board has none.
+        /// </summary>
+        public FastTrackColumn FindColumn(string name)
+        {
+            return Columns.FirstOrDefault(c => c.Name == name);
+        }
     }
 }

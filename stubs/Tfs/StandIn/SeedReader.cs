@@ -68,7 +68,8 @@ namespace TfsStandIn
                     ReferenceName = (string)f.Attribute("ref"),
                     Name = (string)f.Attribute("name"),
                     Type = (string)f.Attribute("type"),
-                    Required = (bool?)f.Attribute("required") ?? false
+                    Required = (bool?)f.Attribute("required") ?? false,
+                    HelpText = (string)f.Attribute("helptext")
                 };
                 string values = (string)f.Attribute("values");
                 if (values != null) field.AllowedValues.AddRange(values.Split('|'));

@@ -253,6 +253,7 @@ namespace TfsStandIn
         public string Type { get; set; }
         public List<string> AllowedValues { get; } = new List<string>();
         public bool Required { get; set; }
+        public string HelpText { get; set; }
     }
 
     public sealed class TransitionData

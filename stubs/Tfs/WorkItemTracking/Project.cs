@@ -210,6 +210,8 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
         public FieldType FieldType => (FieldType)Enum.Parse(typeof(FieldType), Data.Type);
 
+        public string HelpText => Data.HelpText;
+
         /// <summary>The values the field takes; for the state field, the states of the type.</summary>
         public AllowedValuesCollection AllowedValues => new AllowedValuesCollection(Data.ReferenceName == "System.State" && type != null ? type.States : Data.AllowedValues);
 
