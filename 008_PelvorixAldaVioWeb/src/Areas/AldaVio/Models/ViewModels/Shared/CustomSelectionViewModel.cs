@@ -1,5 +1,3 @@
-using Pelvorix.AldaVio.Domain.Model;
-
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Shared
 {
     /// <summary>

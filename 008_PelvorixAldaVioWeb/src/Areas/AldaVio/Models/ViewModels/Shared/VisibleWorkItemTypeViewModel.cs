@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard
+namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Shared
 {
 	public class VisibleWorkItemTypeViewModel
 	{
@@ -12,5 +12,6 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard
 		/// Holds either selected="selected" or an empty string.
 		/// </summary>
 		public string SelectedAttribute { get; set; }
+		public string Color { get; set; }
 	}
 }

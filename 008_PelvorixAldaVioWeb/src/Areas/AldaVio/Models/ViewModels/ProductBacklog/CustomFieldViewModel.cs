@@ -1,4 +1,4 @@
-namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard
+namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog
 {
 	public class CustomFieldViewModel
 	{
@@ -10,6 +10,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard
 		public bool UseSections { get; set; }
 		public string ReferenceName { get; set; }
 		public int? DecimalPrecision { get; set; }
+		public int Index { get; set; }
 
 		/// <summary>
 		/// Null parts format as empty, e.g. "Estimate 5 h", or "Estimate 5 " without units.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Resources = Pelvorix.AldaVio.Domain.Properties.Resources;
 
-namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard
+namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog
 {
 	public class IterationStatisticsViewModel
 	{
@@ -22,6 +22,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard
 		public double PercentWorkItems { get; set; }
 
 		public double DoneHours { get; set; }
+		public double RamainingHours { get; set; }
 		public double TotalHours { get; set; }
 		public double PercentHours { get; set; }
 	            

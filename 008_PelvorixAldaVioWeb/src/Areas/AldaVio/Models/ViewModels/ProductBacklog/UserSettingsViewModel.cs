@@ -1,8 +1,11 @@
-namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard
+namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog
 {
 	public class UserSettingsViewModel
 	{
 		public bool QuickAddVisibleState { get; set; }
+		public int SelectedTreeOrientation { get; set; }
+		public int SelectedTreeGrouping { get; set; }
+		public bool ShowWelcomeDialog { get; set; }
 
 		/// <summary>
 		/// Serializes all public properties, e.g. {"QuickAddVisibleState":true}.
