@@ -1561,6 +1561,14 @@ namespace Pelvorix.AldaVio.Domain.Properties {
             }
         }
         
+        /// <summary>The configuration mapping file does not define the fast track field..
+        ///</summary>
+        public static string ConfigurationMappingFileFastTrackFieldNotDefined {
+            get {
+                return ResourceManager.GetString("ConfigurationMappingFileFastTrackFieldNotDefined", resourceCulture);
+            }
+        }
+        
         /// <summary>Configuration does not match Product Backlog rules: {0}..
         ///</summary>
         public static string ConfigurationProductBacklogSection {
@@ -4294,6 +4302,30 @@ namespace Pelvorix.AldaVio.Domain.Properties {
         public static string NoDataToShow {
             get {
                 return ResourceManager.GetString("NoDataToShow", resourceCulture);
+            }
+        }
+        
+        /// <summary>No fast track column is defined. Define the columns on the &lt;a href='{0}'&gt;configuration page&lt;/a&gt;..
+        ///</summary>
+        public static string NoFastTrackColumnDefined {
+            get {
+                return ResourceManager.GetString("NoFastTrackColumnDefined", resourceCulture);
+            }
+        }
+        
+        /// <summary>No fast track iteration is selected. Select one on the &lt;a href='{0}'&gt;configuration page&lt;/a&gt;..
+        ///</summary>
+        public static string NoFastTrackIterationSelected {
+            get {
+                return ResourceManager.GetString("NoFastTrackIterationSelected", resourceCulture);
+            }
+        }
+        
+        /// <summary>No work item type has the fast track state field..
+        ///</summary>
+        public static string NoFastTrackStateFieldDefined {
+            get {
+                return ResourceManager.GetString("NoFastTrackStateFieldDefined", resourceCulture);
             }
         }
         
