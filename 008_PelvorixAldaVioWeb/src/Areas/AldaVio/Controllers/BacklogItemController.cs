@@ -121,7 +121,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
                     try
                     {
                         var backlogItem = _backlogItemRepository.GetBacklogItem(id);
-                        _backlogItemService.UpdateState(backlogItem : backlogItem, newItemState : state);
+                        _backlogItemService.UpdateState(backlogItem, state);
                     }
                     catch (Exception)
                     {
@@ -474,7 +474,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
         public ActionResult ChangeState(int backlogItemId, string allowedState)
         {
             var bi = _backlogItemRepository.GetBacklogItem(backlogItemId);
-            _backlogItemService.UpdateState(backlogItem: bi, newItemState: allowedState);
+            _backlogItemService.UpdateState(bi, allowedState);
 
             // The item is read again after the update so the view model shows the saved state, not
             // the object that was passed to UpdateState.
@@ -542,7 +542,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
             // out with ToArray before the stream is disposed.
             using (var output = new MemoryStream())
             {
-                _backlogPrinter.CreatePrintableBacklog(backlogItems: items, outputStream: output);
+                _backlogPrinter.CreatePrintableBacklog(backlogItems: items, stream: output);
                 HttpContext.Response.AddHeader("content-disposition", "attachment; filename=backlog.pdf");
 
                 return File(output.ToArray(), "application/pdf");

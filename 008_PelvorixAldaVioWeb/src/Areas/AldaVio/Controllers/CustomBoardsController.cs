@@ -132,7 +132,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
                 .GetBacklog(
                     ApplicationContext.Project.CurrentProject,
                     ApplicationContext.Project.IterationId,
-                    loadWorkItemDetails: true);
+                    includeDetails: true);
 
             // If no board exists for the backlog's board id, an empty board is used so the
             // contents can still render. UpdateState and GetChildItemsPopup do not do this.
@@ -181,7 +181,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
                 .GetBacklog(
                     ApplicationContext.Project.CurrentProject,
                     ApplicationContext.Project.IterationId,
-                    loadWorkItemDetails: true);
+                    includeDetails: true);
 
             FastTrackBoard fastTrackBoard = fastTrackBoardRepository.FindById(backlog.Details.BoardId);
             // The target column is looked up by its type name, then the item's state is changed to
@@ -253,7 +253,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
                 .GetBacklog(
                     ApplicationContext.Project.CurrentProject,
                     ApplicationContext.Project.IterationId,
-                    loadWorkItemDetails: true);
+                    includeDetails: true);
             FastTrackBoard fastTrackBoard = fastTrackBoardRepository.FindById(backlog.Details.BoardId);
             ChildItemsPopupViewModel viewModel = fastTrackChildItemsPopupPresenter.GetChildItemPopupModel(parentItem, fastTrackBoard);
 

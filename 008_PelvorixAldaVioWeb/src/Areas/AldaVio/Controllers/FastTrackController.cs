@@ -12,7 +12,6 @@ using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Domain.Services.Configuration;
 using Pelvorix.AldaVio.Domain.Services.FastTrack;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.ExtensionMethods;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Filters;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters;
@@ -90,14 +89,17 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
                 }
             }
 
-            var viewModel = fastTrackPresenter.GetFastTrackViewModel(TfsRequestContext);
+            var viewModel = fastTrackPresenter.GetFastTrackViewModel();
             return View(viewModel);
         }
 
         [HttpGet]
         public ActionResult RefreshCards() {
             var backlogItems = backlogItemRepository.GetBacklogItemsUnderBacklog();
-            var viewModel = fastTrackParentItemsPresenter.GetParentItemsViewModel(backlogItems);
+            // The board is the team's fast-track configuration, whose columns UpdateState finds by
+            // name.
+            var fastTrackBoard = new FastTrackBoard { Columns = fastTrackColumnRepository.GetFastTrackConfiguration().Columns };
+            var viewModel = fastTrackParentItemsPresenter.GetParentItemsViewModel(fastTrackBoard, backlogItems, ApplicationContext.Project.CurrentBacklog);
             return View("ParentItems", viewModel);
         }
 
@@ -112,7 +114,8 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
             var backlogItem = backlogItems.GetById(backlogItemId);
 
             var allowableTypes = configurationEngine.GetTypesAllowingChildrenOnSprintBacklog();
-            var viewModel = fastTrackCardItemPresenter.GetCardItemViewModel(backlogItem, allowableTypes);
+            var fastTrackBoard = new FastTrackBoard { Columns = fastTrackColumnRepository.GetFastTrackConfiguration().Columns };
+            var viewModel = fastTrackCardItemPresenter.GetCardItemViewModel(fastTrackBoard, backlogItem, allowableTypes);
             return View("CardItem", viewModel);
         }
 

@@ -5,6 +5,9 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services
 {
     public interface IPlanningBoardContextHelper
     {
+        /// <summary>
+        /// Records which tab is selected on the planning board.
+        /// </summary>
         void SelectTab(string tab);
     }
 

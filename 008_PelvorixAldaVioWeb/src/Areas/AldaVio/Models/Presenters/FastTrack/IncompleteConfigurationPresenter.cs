@@ -27,25 +27,25 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.FastTrack
         {
             var errorMessages = new List<string>();
 
-            if (!testResults[FastTrackConfigurationTest.FastTrackFieldExists])
+            if (!testResults[FastTrackConfigurationTest.ConfigurationMappingFileFastTrackFieldDefined])
             {
                 errorMessages.Add(Resources.ConfigurationMappingFileFastTrackFieldNotDefined);
             }
             // Allowed values are checked only once the field exists, so a missing field yields one
             // message, not two.
-            if (testResults[FastTrackConfigurationTest.FastTrackFieldExists] && !testResults[FastTrackConfigurationTest.FastTrackFieldAllowedValuesDefined])
+            if (testResults[FastTrackConfigurationTest.ConfigurationMappingFileFastTrackFieldDefined] && !testResults[FastTrackConfigurationTest.WorkItemTypeFastTrackFieldDefined])
             {
                 errorMessages.Add(Resources.NoFastTrackStateFieldDefined);
             }
-            if (!testResults[FastTrackConfigurationTest.FastTrackIterationDefined])
+            if (!testResults[FastTrackConfigurationTest.IterationSelected])
             {
                 // The resource text takes the configuration page URL, pointing at tab 1, as {0}.
-                var urlParsedMessage = string.Format(Resources.NoFastTrackIterationSelected, urlHelper.Action("IndexWithTab", "Configuration", new { tab = 1 }));
+                var urlParsedMessage = string.Format(Resources.NoFastTrackIterationSelected, urlHelper.Action("IndexWithTab", "Configuration", new { selectedTab = 1 }));
                 errorMessages.Add(urlParsedMessage);
             }
-            if (!testResults[FastTrackConfigurationTest.FastTrackColumnAreDefined])
+            if (!testResults[FastTrackConfigurationTest.FastTrackColumnsDefined])
             {
-                var urlParsedMessage = string.Format(Resources.NoFastTrackColumnDefined, urlHelper.Action("IndexWithTab", "Configuration", new { tab = 1 }));
+                var urlParsedMessage = string.Format(Resources.NoFastTrackColumnDefined, urlHelper.Action("IndexWithTab", "Configuration", new { selectedTab = 1 }));
                 errorMessages.Add(urlParsedMessage);
             }
 

@@ -6,7 +6,7 @@ using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Projects;
 using Pelvorix.AldaVio.Domain.Services.Configuration;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog;
 using Pelvorix.AldaVio.Domain.Properties;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 

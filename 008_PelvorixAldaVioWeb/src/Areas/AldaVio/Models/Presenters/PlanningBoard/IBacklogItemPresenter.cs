@@ -3,7 +3,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.PlanningBoard
     using System.Collections.Generic;
 
     using Pelvorix.AldaVio.Domain.Models;
-    using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog;
 
     public interface IBacklogItemPresenter
     {

@@ -2,7 +2,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.PlanningBoard
 {
     using Pelvorix.AldaVio.Domain.Models;
     using Pelvorix.AldaVio.Domain.Services.Statistics;
-    using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog;
 
     public interface IIterationStatisticsPresenter
     {

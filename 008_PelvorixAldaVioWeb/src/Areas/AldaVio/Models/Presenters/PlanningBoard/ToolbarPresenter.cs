@@ -5,6 +5,7 @@ using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Services.Configuration;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Shared;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.PlanningBoard
 {
@@ -33,8 +34,8 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.PlanningBoard
 			{
 				IterationNodeSelectedCssClass = applicationContext.View.SelectedNodeType == Node.TreeType.Iteration ? "radioOn" : "radioOff",
 				AreaNodeSelectedCssClass = applicationContext.View.SelectedNodeType == Node.TreeType.Area ? "radioOn" : "radioOff",
-				CompletedWorkItemsCssClass = applicationContext.Filters.Contains("NotDoneBacklogItemsFilter") ? "unchecked" : "checked",
-                ChildIterationCssClass = applicationContext.Filters.Contains("HideBacklogItemsFromOtherIterationsFilter") ? "unchecked" : "checked",
+				CompletedWorkItemsCssClass = applicationContext.Filters.GetCurrentFilters().Contains("NotDoneBacklogItemsFilter") ? "unchecked" : "checked",
+                ChildIterationCssClass = applicationContext.Filters.GetCurrentFilters().Contains("HideBacklogItemsFromOtherIterationsFilter") ? "unchecked" : "checked",
 				QuickAddViewModel = quickAddViewModel,
 			};
 		}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Pelvorix.AldaVio.Core.ProductBacklog;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Services.ProductManagement;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog;
 

@@ -91,9 +91,9 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.ProductBacklog
             IProject currentProject = applicationContext.Project.CurrentProject;
             // The backlog is loaded without its work items because only the sprint goal needs it
             // here.
-            Backlog backlog = backlogRepository.GetBacklog(currentProject: currentProject,
-                iterationId: applicationContext.Project.IterationId,
-                withoutWorkItem: true);
+            Backlog backlog = backlogRepository.GetBacklog(currentProject,
+                applicationContext.Project.IterationId,
+                true);
 
             Area area = areaRepository.FindById(currentProject.Id, applicationContext.Project.AreaId);
 
@@ -107,7 +107,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.ProductBacklog
                 ProductBacklogView = applicationContext.UserSettings.ProductBacklogView,
                 LicensingViewModel = licensingPresenter.GetLicensingViewModel("{EE89CD2B-DC53-4EBD-B006-189045590244}"),
                 SprintGoalViewModel = sprintGoalPresenter.GetSprintGoalViewModel(
-                    currentProject: applicationContext.Project.CurrentProject,
+                    project: applicationContext.Project.CurrentProject,
                     backlog: backlog,
                     area: area),
                 BacklogContentViewModel = emptyBacklogContentViewModel
@@ -134,7 +134,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.ProductBacklog
                 RootBacklog = backlogBoxPresenter.GetRootBacklogViewModel(rootIteration),
                 Backlogs = backlogBoxPresenter.GetIterationsViewModels(iterations),
                 Areas = allAreas.Skip(1),
-                SelectedTab = applicationContext.View.SelectedTab == SidePanelTab.Teams ? SidePanelTab.Backlogs.ToString().ToLower() : applicationContext.View.SelectedTab.ToString().ToLower(),
+                SelectedTab = applicationContext.View.SelectedTab == SidePanelTab.TeamField ? SidePanelTab.Backlog.ToString().ToLower() : applicationContext.View.SelectedTab.ToString().ToLower(),
                 TeamFields = new List<TeamFieldViewModel>()
             };
             // Team fields are only listed when the project has a team field configuration;

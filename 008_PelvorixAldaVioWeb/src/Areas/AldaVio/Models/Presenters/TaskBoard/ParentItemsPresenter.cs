@@ -106,7 +106,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.TaskBoard
         {
             var parentState = applicationContext.View.TaskBoardParentsView.GetParentState(backlogItem);
             // Any state other than Opened, including one never saved, renders collapsed.
-            return parentState == ParentState.Opened ? "expanded" : "collapsed";
+            return parentState == ParentState.Expanded ? "expanded" : "collapsed";
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.TaskBoard
 
         private readonly ILicensingPresenter licensingPresenter;
 
-        private readonly IToolbarPresenter toolbarPresenter;
+        private readonly Shared.IToolbarPresenter toolbarPresenter;
 
         private readonly ISprintGoalPresenter sprintGoalPresenter;
 
@@ -28,7 +28,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.TaskBoard
             IBacklogItemConfigurationPresenter backlogItemConfigurationPresenter,
             IUserSettingsPresenter userSettingsPresenter,
             ILicensingPresenter licensingPresenter,
-            IToolbarPresenter toolbarPresenter,
+            Shared.IToolbarPresenter toolbarPresenter,
             ISprintGoalPresenter sprintGoalPresenter,
             IApplicationContext applicationContext,
             IBacklogRepository backlogRepository,

@@ -1,6 +1,5 @@
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Shared;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.TaskBoard;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.FastTrack
 {
@@ -11,7 +10,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.FastTrack
     {
         public BacklogItemConfigurationViewModel BacklogItemConfiguration { get; set; }
         public UserSettingsViewModel UserSettings { get; set; }
-        public ToolbarViewModel ToolbarViewModel { get; set; }
+        public TaskBoard.ToolbarViewModel ToolbarViewModel { get; set; }
         public CustomSelectionViewModel CustomSelectionViewModel { get; set; }
         public LicensingViewModel LicensingViewModel { get; set; }
         public SprintGoalViewModel SprintGoalViewModel { get; set; }

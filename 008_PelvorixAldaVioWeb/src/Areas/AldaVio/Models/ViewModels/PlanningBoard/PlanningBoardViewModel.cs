@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
-using Pelvorix.AldaVio.Domain.Support.Properties;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Chart;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Client;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Configuration;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Dashboard;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Shared;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.TaskBoard;
-using ClientContext = Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Client.ClientContext;
 using Resources = Pelvorix.AldaVio.Domain.Properties.Resources;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.PlanningBoard
