@@ -57,5 +57,13 @@ namespace Pelvorix.AldaVio.Domain.Models
         {
             return IsPast() || IsCurrent();
         }
+
+        /// <summary>
+        /// The iteration's name, as the iteration lists show it.
+        /// </summary>
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 }
