@@ -4,9 +4,7 @@ using System.Web.Mvc;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Pelvorix.AldaVio.Core.Widget;
 using Pelvorix.AldaVio.Core.Widget.HourBurndown;
-using Pelvorix.AldaVio.Core.Widget.SunsetGraph;
 using Pelvorix.AldaVio.Core.Widget.VelocityChart;
-using Pelvorix.AldaVio.Core.Widget.WorkItemList;
 using Pelvorix.AldaVio.Core.Widget.StoryPointBurndown;
 using Pelvorix.AldaVio.Domain.Exceptions;
 using Pelvorix.AldaVio.Domain.Models.Context;
@@ -34,6 +32,8 @@ using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Dashboard;
 using Microsoft.TeamFoundation.Server.WebAccess;
 using Microsoft.TeamFoundation.Server.WebAccess.Routing;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters;
+using ITeamConfigurationService = Pelvorix.AldaVio.Domain.Services.Team.ITeamConfigurationService;
+using Project = Microsoft.TeamFoundation.WorkItemTracking.Client.Project;
 
 namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
 {
@@ -170,7 +170,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
                 // tags of a link to tab 2 of the configuration page. A message without
                 // placeholders passes through unchanged. Any other brace in the message makes
                 // string.Format throw a FormatException instead.
-                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { tabId = 2 });
+                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { selectedTab = 2 });
                 throw new AldaVioException(string.Format(e.Message, "<a href='" + url + "'>", "</a>"));
             }
         }
@@ -208,7 +208,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
             {
                 // Same rewrap as the budget graph: {0} and {1} in the message become a link to
                 // configuration tab 2.
-                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { tabId = 2 });
+                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { selectedTab = 2 });
                 throw new AldaVioException(string.Format(e.Message, "<a href='" + url + "'>", "</a>"));
             }
         }
@@ -247,7 +247,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
             {
                 // Same rewrap as the budget graph: {0} and {1} in the message become a link to
                 // configuration tab 2.
-                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { tabId = 2 });
+                string url = TfsWebContext.Url.Action("IndexWithTab", "Configuration", new { selectedTab = 2 });
                 throw new AldaVioException(string.Format(e.Message, "<a href='" + url + "'>", "</a>"));
             }
         }
