@@ -1085,7 +1085,7 @@ namespace Pelvorix.AldaVio.Domain.Properties {
             }
         }
         
-        /// <summary>Can&apos;t Delete.
+        /// <summary>Can&apos;t delete a {0} in the {1} state.
         ///</summary>
         public static string CantDelete {
             get {
@@ -3734,7 +3734,7 @@ namespace Pelvorix.AldaVio.Domain.Properties {
             }
         }
         
-        /// <summary>Iteration Dates.
+        /// <summary>{0:d} - {1:d}.
         ///</summary>
         public static string IterationDates {
             get {
