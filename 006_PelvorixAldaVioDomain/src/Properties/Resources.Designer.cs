@@ -1085,7 +1085,7 @@ namespace Pelvorix.AldaVio.Domain.Properties {
             }
         }
         
-        /// <summary>Can&apos;t Delete.
+        /// <summary>Can&apos;t delete a {0} in the {1} state.
         ///</summary>
         public static string CantDelete {
             get {
@@ -1558,6 +1558,14 @@ namespace Pelvorix.AldaVio.Domain.Properties {
         public static string ConfigurationHasBeenSaved {
             get {
                 return ResourceManager.GetString("ConfigurationHasBeenSaved", resourceCulture);
+            }
+        }
+        
+        /// <summary>The configuration mapping file does not define the fast track field..
+        ///</summary>
+        public static string ConfigurationMappingFileFastTrackFieldNotDefined {
+            get {
+                return ResourceManager.GetString("ConfigurationMappingFileFastTrackFieldNotDefined", resourceCulture);
             }
         }
         
@@ -3726,7 +3734,7 @@ namespace Pelvorix.AldaVio.Domain.Properties {
             }
         }
         
-        /// <summary>Iteration Dates.
+        /// <summary>{0:d} - {1:d}.
         ///</summary>
         public static string IterationDates {
             get {
@@ -4294,6 +4302,30 @@ namespace Pelvorix.AldaVio.Domain.Properties {
         public static string NoDataToShow {
             get {
                 return ResourceManager.GetString("NoDataToShow", resourceCulture);
+            }
+        }
+        
+        /// <summary>No fast track column is defined. Define the columns on the &lt;a href='{0}'&gt;configuration page&lt;/a&gt;..
+        ///</summary>
+        public static string NoFastTrackColumnDefined {
+            get {
+                return ResourceManager.GetString("NoFastTrackColumnDefined", resourceCulture);
+            }
+        }
+        
+        /// <summary>No fast track iteration is selected. Select one on the &lt;a href='{0}'&gt;configuration page&lt;/a&gt;..
+        ///</summary>
+        public static string NoFastTrackIterationSelected {
+            get {
+                return ResourceManager.GetString("NoFastTrackIterationSelected", resourceCulture);
+            }
+        }
+        
+        /// <summary>No work item type has the fast track state field..
+        ///</summary>
+        public static string NoFastTrackStateFieldDefined {
+            get {
+                return ResourceManager.GetString("NoFastTrackStateFieldDefined", resourceCulture);
             }
         }
         
