@@ -497,6 +497,10 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Installers
                 .LifestyleTransient()
             );
 
+            container.Register(Component.For<Domain.Services.PrintHelpers.IBacklogPrinter>()
+                .ImplementedBy<Code.Services.PrintHelpers.BacklogPrinterAdapter>()
+                );
+
             container.Register(Component.For<NavigationHubService>()
                 .LifestyleTransient()
             );
