@@ -13,7 +13,6 @@ using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Pelvorix.AldaVio.Core.Common;
 using Pelvorix.AldaVio.Domain.Core.Tfs;
 using Pelvorix.AldaVio.Domain.Daos;
-using Pelvorix.AldaVio.Domain.Installers;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Domain.Services;
@@ -24,6 +23,8 @@ using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Domain.Services.Statistics;
 using Pelvorix.AldaVio.Domain.Services.Team;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Installers;
 using TfsStandIn;
 
 namespace Pelvorix.AldaVio.Tests.Support
@@ -31,69 +32,27 @@ namespace Pelvorix.AldaVio.Tests.Support
     using Core = Pelvorix.AldaVio.Core;
 
     /// <summary>
-    /// The domain's container as the program builds it, with the domain registrations that the
-    /// web installer makes, over a fresh stand-in. The web access's session and cache are plain
+    /// The program's container as the area's own Bootstrapper builds it, over a fresh stand-in.
+    /// Only what lives in the web access's request, session and cache is replaced: plain
     /// dictionaries here.
     /// </summary>
     public sealed class DomainContainer : IDisposable
     {
-        public WindsorContainer Container { get; } = new WindsorContainer();
+        public IWindsorContainer Container { get; }
 
         private readonly ContextProvider contextProvider = new ContextProvider();
 
         public DomainContainer(string project = "Phoenix", string team = "Phoenix Team")
         {
             TfsServer.Reset();
-            Container.Kernel.Resolver.AddSubResolver(new Castle.MicroKernel.Resolvers.SpecializedResolvers.CollectionResolver(Container.Kernel));
-            Container.Register(Component.For<IContextStore>().Instance(new DictionaryStore()));
-            Container.Register(Component.For<IValueCache>().Instance(new DictionaryCache()));
-            Container.Register(Component.For<IContextProvider, IContextInitializer>().Instance(contextProvider));
-            Container.Register(Component.For<IApplicationContext>().ImplementedBy<ApplicationContext>());
-            Container.Register(Component.For<IWorkItemStoreProvider>().Instance(new StoreProvider(this)));
+            new Bootstrapper().Register();
+            Container = (IWindsorContainer)typeof(ClientContainer).GetField("windsorContainer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(ClientContainer.Instance);
             Container.Register(
-                Component.For<IConfigurationService>().ImplementedBy<CachedConfigurationService>(),
-                Component.For<IConfigurationEngine>().ImplementedBy<CachedConfigurationEngine>(),
-                Component.For<IIterationDatesService>().ImplementedBy<CachedIterationDatesService>(),
-                Component.For<IProjectConfigurationMappingRepository>().ImplementedBy<ProjectConfigurationMappingRepository>(),
-                Component.For<IFastTrackBoardRepository>().ImplementedBy<FastTrackBoardRepository>(),
-                Component.For<IAldaVioConfigurationReader>().ImplementedBy<AldaVioConfigurationReader>(),
-                Component.For<IStateUpdateService>().ImplementedBy<StateUpdateService>(),
-                Component.For<IAreaRepository>().ImplementedBy<AreaRepository>(),
-                Component.For<IProjectRepository>().ImplementedBy<ProjectRepository>(),
-                Component.For<IProjectDao>().ImplementedBy<ProjectDao>(),
-                Component.For<IWorkItemDao>().ImplementedBy<WorkItemDao>(),
-                Component.For<IBacklogItemRepository>().ImplementedBy<BacklogItemRepository>(),
-                Component.For<IBacklogItemService>().ImplementedBy<BacklogItemService>(),
-                Component.For<IBacklogRepository>().ImplementedBy<BacklogRepository>(),
-                Component.For<IBacklogService>().ImplementedBy<BacklogService>(),
-                Component.For<ICustomBoardService>().ImplementedBy<CustomBoardService>(),
-                Component.For<ISerializationService>().ImplementedBy<XmlSerializationService>(),
-                Component.For<IStatisticsService>().ImplementedBy<StatisticsService>(),
-                Component.For<ITeamFieldService>().ImplementedBy<TeamFieldService>(),
-                Component.For<IWorkItemActionFactory>().ImplementedBy<WorkItemActionFactory>(),
-                Component.For<ILicensingService>().ImplementedBy<LicensingService>(),
-                Component.For<Pelvorix.AldaVio.Domain.Core.Configuration.IActivatedProjectsRepository>().ImplementedBy<Pelvorix.AldaVio.Domain.Core.Configuration.ActivatedProjectsRepository>(),
-                Component.For<IBurndownRepository>().ImplementedBy<BurndownRepository>().LifestyleTransient(),
-                Component.For<IHourBurndownService>().ImplementedBy<HourBurndownService>().LifestyleTransient(),
-                Component.For<IStoryPointBurndownService>().ImplementedBy<StoryPointBurndownService>().LifestyleTransient());
-            Container.Register(
-                Component.For<Core.ConfigurableBoards.IBoardService>().ImplementedBy<Core.ConfigurableBoards.BoardService>().LifestyleTransient(),
-                Component.For<Core.ConfigurableBoards.Configuration.IBoardConfigurationRepository>().ImplementedBy<Core.ConfigurableBoards.Configuration.BoardConfigurationRepository>().LifestyleTransient(),
-                Component.For<Core.ConfigurableBoards.Model.BoardConfigurationValidationParameters>(),
-                Component.For<Core.ProductManagement.Configuration.IProductManagementAdminService>().ImplementedBy<Core.ProductManagement.Configuration.ProductManagementAdminService>(),
-                Component.For<Core.ProductBacklog.IProductBacklogRankingService>().ImplementedBy<Core.ProductBacklog.ProductBacklogRankingService>(),
-                Component.For<Core.ProductBacklog.ProductBacklogLinkingService>(),
-                Component.For<Core.ProductBacklog.Templates.BacklogItemTemplateRepository>(),
-                Component.For<Core.ProductManagement.Statistics.FeatureStatisticsSource, Core.ProductManagement.Statistics.IFeatureStatistics>().ImplementedBy<Core.ProductManagement.Statistics.FeatureStatisticsSource>(),
-                Component.For<Core.ProductManagement.Statistics.IFeatureStatisticsCache>().Instance(new StatisticsCache()),
-                Component.For<Core.Widget.IWidgetConfigurationStore>().ImplementedBy<Core.Widget.WidgetConfigurationStore>().LifestyleTransient(),
-                Component.For<Core.Widget.IWidgetQueryBuilder>().ImplementedBy<Core.Widget.WidgetQueryBuilder>(),
-                Component.For<Core.Widget.FeatureStatus.IFeatureStatusQueryBuilder>().ImplementedBy<Core.Widget.FeatureStatus.FeatureStatusQueryBuilder>(),
-                Component.For<Core.Widget.FeatureStatus.IFeatureStatusQueryService>().ImplementedBy<Core.Widget.FeatureStatus.FeatureStatusQueryService>(),
-                Component.For<Core.Widget.WorkItemStatus.IWorkItemStatusQueryBuilder>().ImplementedBy<Core.Widget.WorkItemStatus.WorkItemStatusQueryBuilder>(),
-                Component.For<Core.Widget.WorkItemStatus.IWorkItemStatusQueryService>().ImplementedBy<Core.Widget.WorkItemStatus.WorkItemStatusQueryService>());
-            Container.Install(new Core.Installers.CoreInstaller());
-            Container.Install(new DomainInstaller());
+                Component.For<IContextStore>().Instance(new DictionaryStore()).IsDefault(),
+                Component.For<IValueCache>().Instance(new DictionaryCache()).IsDefault(),
+                Component.For<IContextProvider, IContextInitializer>().Instance(contextProvider).IsDefault(),
+                Component.For<Core.ProductManagement.Statistics.IFeatureStatisticsCache>().Instance(new StatisticsCache()).IsDefault());
             Open(project, team);
         }
 
@@ -184,22 +143,6 @@ namespace Pelvorix.AldaVio.Tests.Support
             public void Store(string key, object value, TimeSpan duration) => values[key] = value;
 
             public T Get<T>(string key) where T : class => values.TryGetValue(key, out object value) ? value as T : null;
-        }
-
-        private sealed class StoreProvider : IWorkItemStoreProvider
-        {
-            private readonly DomainContainer owner;
-
-            public StoreProvider(DomainContainer owner)
-            {
-                this.owner = owner;
-            }
-
-            public WorkItemStore GetWorkItemStore() => owner.Context.WorkItemStore;
-
-            public TfsTeamProjectCollection ConnectToCollection() => owner.Context.TfsTeamProjectCollection;
-
-            public T GetService<T>() => owner.Context.TfsTeamProjectCollection.GetService<T>();
         }
     }
 }
