@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Microsoft.TeamFoundation.Server.WebAccess;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Installers;
+using TfsStandIn;
+
+namespace Pelvorix.AldaVio.Tests.Support
+{
+    /// <summary>
+    /// Sends a request through MVC as the web access routes it: the controller comes from the
+    /// program's container, as its controller factory resolves it, its filters and action run, and the action's result is
+    /// handed back instead of being written out.
+    /// </summary>
+    public static class Requests
+    {
+        static Requests()
+        {
+            WebAccessApplication.MapRoutes(RouteTable.Routes);
+        }
+
+        public static ActionResult Request(this DomainContainer program, string controller, string action,
+            object values = null, string method = "GET", string project = "Phoenix", string team = "Phoenix Team")
+        {
+            var route = new RouteData();
+            route.Values["collection"] = TfsServer.Instance.CollectionName;
+            if (project != null) route.Values["project"] = project;
+            if (team != null) route.Values["team"] = team;
+            route.Values["controller"] = controller;
+            route.Values["action"] = action;
+            foreach (var value in new RouteValueDictionary(values)) route.Values[value.Key] = value.Value;
+            route.DataTokens["area"] = "AldaVio";
+
+            var httpContext = new Context(new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter())), method);
+            var requestContext = new RequestContext(httpContext, route);
+            var type = typeof(Bootstrapper).Assembly.GetTypes().Single(t => t.Name == controller + "Controller");
+            var instance = (Controller)program.Container.Resolve(type);
+            var invoker = new Invoker();
+            instance.ActionInvoker = invoker;
+            instance.TempDataProvider = new TempData();
+            ((IController)instance).Execute(requestContext);
+            return invoker.Result;
+        }
+
+        private sealed class Invoker : ControllerActionInvoker
+        {
+            public ActionResult Result { get; private set; }
+
+            protected override ResultExecutedContext InvokeActionResultWithFilters(ControllerContext controllerContext, IList<IResultFilter> filters, ActionResult actionResult)
+            {
+                Result = actionResult;
+                return new ResultExecutedContext(controllerContext, actionResult, false, null);
+            }
+        }
+
+        private sealed class TempData : ITempDataProvider
+        {
+            private IDictionary<string, object> values = new Dictionary<string, object>();
+
+            public IDictionary<string, object> LoadTempData(ControllerContext controllerContext) => values;
+
+            public void SaveTempData(ControllerContext controllerContext, IDictionary<string, object> values) => this.values = values;
+        }
+
+        private sealed class Context : HttpContextWrapper
+        {
+            private readonly HttpRequestBase request;
+
+            public Context(HttpContext context, string method) : base(context)
+            {
+                request = new MethodRequest(context.Request, method);
+            }
+
+            public override HttpRequestBase Request => request;
+        }
+
+        private sealed class MethodRequest : HttpRequestWrapper
+        {
+            private readonly string method;
+
+            public MethodRequest(HttpRequest request, string method) : base(request)
+            {
+                this.method = method;
+            }
+
+            public override string HttpMethod => method;
+        }
+    }
+}
