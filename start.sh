@@ -5,9 +5,9 @@
 set -eu
 cd "$(dirname "$0")"
 here=$PWD
-if ! command -v fastcgi-mono-server4 >/dev/null 2>&1 || ! command -v nginx >/dev/null 2>&1 || ! command -v mono >/dev/null 2>&1; then
+if ! command -v fastcgi-mono-server4 >/dev/null 2>&1 || ! command -v nginx >/dev/null 2>&1 || ! command -v mono >/dev/null 2>&1 || ! fc-list | grep -qi dejavu; then
   apt-get update -qq
-  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete mono-fastcgi-server4 nginx-light >/dev/null
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete mono-fastcgi-server4 nginx-light fonts-dejavu-core >/dev/null
 fi
 ./stop.sh >/dev/null 2>&1 || true
 dotnet build 008_PelvorixAldaVioWeb/Pelvorix.AldaVio.Web.csproj -nologo -v q
