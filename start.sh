@@ -53,7 +53,7 @@ echo $! > "$run/nginx.pid.launcher"
 
 url="http://127.0.0.1:8080/DefaultCollection/Phoenix/Phoenix%20Team/_aldavio/About"
 for _ in $(seq 1 60); do
-  if curl -s -o /dev/null "$url"; then break; fi
+  if [ "$(curl -s -o /dev/null -w '%{http_code}' "$url")" = 200 ]; then break; fi
   sleep 1
 done
 echo "Serving the seeded team's pages, for example:"
