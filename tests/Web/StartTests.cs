@@ -6,6 +6,8 @@ using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Pelvorix.AldaVio.Domain.Tfs;
 using Pelvorix.AldaVio.Tests.Support;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Filters;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.About;
 using Pelvorix.Licensing.AldaVio4;
 using TfsStandIn;
@@ -75,14 +77,19 @@ namespace Pelvorix.AldaVio.Tests.Web
         }
 
         [Fact]
-        public void AnInvalidConfigurationSendsALicensedScreenToTheConfigurationPage()
+        public void AnInvalidConfigurationSendsTheScreenToTheConfigurationPage()
         {
             using (var program = new DomainContainer())
             {
-                License(program, FeatureConstants.EstimationBoard);
                 TfsServer.Instance.Projects.First(p => p.Name == "Phoenix").FindType("Product Backlog Item").Name = "User Story";
+                program.Open("Phoenix", "Phoenix Team");
+                var controller = program.Resolve<EstimationBoardController>();
+                controller.ApplicationContext = program.Context;
+                var context = new ActionExecutingContext { Controller = controller };
 
-                var redirect = Assert.IsType<RedirectToRouteResult>(program.Request("EstimationBoard", "Index"));
+                new ValidateConfigurationAttribute().OnActionExecuting(context);
+
+                var redirect = Assert.IsType<RedirectToRouteResult>(context.Result);
                 Assert.Equal("Configuration", redirect.RouteValues["controller"]);
             }
         }
