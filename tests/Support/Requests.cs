@@ -16,7 +16,7 @@ namespace Pelvorix.AldaVio.Tests.Support
     /// program's container, as its controller factory resolves it, its filters and action run, and the action's result is
     /// handed back instead of being written out.
     /// </summary>
-    public static class Requests
+    public static partial class Requests
     {
         static Requests()
         {
