@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 using Microsoft.TeamFoundation.Server.WebAccess;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Filters;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Installers;
 using TfsStandIn;
 
@@ -26,6 +27,17 @@ namespace Pelvorix.AldaVio.Tests.Support
         public static ActionResult Request(this DomainContainer program, string controller, string action,
             object values = null, string method = "GET", string project = "Phoenix", string team = "Phoenix Team")
         {
+            return program.Request(controller, action, values, out _, method: method, project: project, team: team);
+        }
+
+        /// <summary>
+        /// Hands back the status code that the action set on the response too. With behindTheGate, a
+        /// gated action runs as it does once a licence lets the request through (no licence is
+        /// written).
+        /// </summary>
+        public static ActionResult Request(this DomainContainer program, string controller, string action, object values,
+            out int statusCode, bool behindTheGate = false, string method = "GET", string project = "Phoenix", string team = "Phoenix Team")
+        {
             var route = new RouteData();
             route.Values["collection"] = TfsServer.Instance.CollectionName;
             if (project != null) route.Values["project"] = project;
@@ -35,20 +47,37 @@ namespace Pelvorix.AldaVio.Tests.Support
             foreach (var value in new RouteValueDictionary(values)) route.Values[value.Key] = value.Value;
             route.DataTokens["area"] = "AldaVio";
 
-            var httpContext = new Context(new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter())), method);
+            var response = new HttpResponse(new StringWriter());
+            var httpContext = new Context(new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), response), method);
             var requestContext = new RequestContext(httpContext, route);
             var type = typeof(Bootstrapper).Assembly.GetTypes().Single(t => t.Name == controller + "Controller");
             var instance = (Controller)program.Container.Resolve(type);
-            var invoker = new Invoker();
+            var invoker = new Invoker(behindTheGate);
             instance.ActionInvoker = invoker;
             instance.TempDataProvider = new TempData();
             ((IController)instance).Execute(requestContext);
+            statusCode = response.StatusCode;
             return invoker.Result;
         }
 
         private sealed class Invoker : ControllerActionInvoker
         {
+            private readonly bool behindTheGate;
+
+            public Invoker(bool behindTheGate)
+            {
+                this.behindTheGate = behindTheGate;
+            }
+
             public ActionResult Result { get; private set; }
+
+            protected override FilterInfo GetFilters(ControllerContext controllerContext, ActionDescriptor actionDescriptor)
+            {
+                var filters = base.GetFilters(controllerContext, actionDescriptor);
+                if (behindTheGate)
+                    foreach (var gate in filters.ActionFilters.OfType<ValidateLicenseAttribute>().ToList()) filters.ActionFilters.Remove(gate);
+                return filters;
+            }
 
             protected override ResultExecutedContext InvokeActionResultWithFilters(ControllerContext controllerContext, IList<IResultFilter> filters, ActionResult actionResult)
             {
