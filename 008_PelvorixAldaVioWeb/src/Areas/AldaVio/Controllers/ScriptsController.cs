@@ -19,7 +19,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
         {
             // The localization script is rendered from a Razor view and served as JavaScript under
             // the action name "localization.js".
-            return JavaScriptFromView("~/Areas/AldaVio/Views/Scripts/localization.js.cshtml");
+            return JavaScriptFromView("~/Areas/AldaVio/Views/Scripts/localization.js.jft");
         }
     }
 }
