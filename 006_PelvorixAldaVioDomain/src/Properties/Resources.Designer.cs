@@ -3910,7 +3910,7 @@ namespace Pelvorix.AldaVio.Domain.Properties {
             }
         }
         
-        /// <summary>License expire in {0} days. To renew your module you may contact AldaVio..
+        /// <summary>{0}: license expires in {1} days. To renew your module you may contact AldaVio ({2})..
         ///</summary>
         public static string LicenseForAddonExpiresInDays {
             get {
@@ -3926,7 +3926,7 @@ namespace Pelvorix.AldaVio.Domain.Properties {
             }
         }
         
-        /// <summary>License expire in {0} days. To renew your bundle you may contact AldaVio..
+        /// <summary>{0}: license expires in {1} days. To renew your bundle you may contact AldaVio ({2})..
         ///</summary>
         public static string LicenseForBundleExpiresInDays {
             get {
