@@ -77,13 +77,15 @@ namespace Pelvorix.AldaVio.Domain.Repositories
         }
 
         /// <summary>
-        /// The iteration with that id, or the team's root when the id is not one of the team's
-        /// iterations.
+        /// The iteration with that id when it is the team's root or one of the team's iterations;
+        /// null otherwise, as BacklogService.VerifyBacklog reads it.
         /// </summary>
         public Backlog GetBacklog(IProject project, string teamId, bool ignoreTeamClassification, int backlogId, bool includeDetails)
         {
             var backlog = GetFlatBacklogList(project, teamId, ignoreTeamClassification, includeDetails).FirstOrDefault(b => b.Id == backlogId);
-            return backlog ?? GetRootBacklog(project, teamId, includeDetails);
+            if (backlog != null) return backlog;
+            var root = GetRootBacklog(project, teamId, includeDetails);
+            return root.Id == backlogId ? root : null;
         }
 
         public Backlog GetBacklog(IProject project, int backlogId, bool includeDetails)
