@@ -9,7 +9,8 @@ namespace Pelvorix.AldaVio.Core.Widget.TeamMembers
 {
     /// <summary>
     /// A member's capacity is the hours per day of their activities times the iteration's working
-    /// days, less the team's and the member's days off.
+    /// days, less the team's and the member's days off. The project's root iteration, which the
+    /// editors pick by default, has no guid and no dates: no capacity is read for it.
     /// </summary>
     public class TeamMembersWidgetService : ITeamMembersWidgetService
     {
@@ -33,7 +34,7 @@ namespace Pelvorix.AldaVio.Core.Widget.TeamMembers
             var projectGuid = new Guid(widgetConfiguration.ProjectGuid);
             var iteration = projectDao.GetIteration(projectGuid, Convert.ToInt32(widgetConfiguration.IterationId));
             var provider = capacityInformationProviderFactory.Create(widgetConfiguration.Project, projectGuid,
-                new Guid(widgetConfiguration.Team), new Guid(iteration.Guid));
+                new Guid(widgetConfiguration.Team), iteration.Guid == null ? Guid.Empty : new Guid(iteration.Guid));
 
             var projectConfiguration = projectConfigurationService.GetProjectConfiguration(widgetConfiguration.Project);
             var assignments = assignmentQueryService.GetTeamMemberAssignment(widgetConfiguration, projectConfiguration);
