@@ -22,6 +22,9 @@ namespace Pelvorix.AldaVio.Tests.Support
         static Requests()
         {
             WebAccessApplication.MapRoutes(RouteTable.Routes);
+            // MVC's metadata cache reads the configuration when it is first made; with a test's
+            // HttpContext.Current set that is the web configuration, which Mono has none of here.
+            System.Runtime.Caching.MemoryCache.Default.GetCount();
         }
 
         public static ActionResult Request(this DomainContainer program, string controller, string action,

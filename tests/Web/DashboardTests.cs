@@ -410,7 +410,7 @@ namespace Pelvorix.AldaVio.Tests.Web
                 var features = Partial<FeatureStatusWidgetViewModel>(Data(program, id), "FeatureStatusWidget");
                 var editor = Partial<FeatureStatusEditorViewModel>(program.Request("Dashboard", "GetEditor", new { widgetId = id, dashboardName = "team" }), "FeatureStatusWidgetEditor");
 
-                Assert.Equal(new[] { "Product catalogue" }, features.Items.Select(i => i.Title));
+                Assert.Equal(new[] { "Online shop" }, features.Items.Select(i => i.Title));
                 Assert.Equal(new[] { "New", "In Progress" }, editor.States.Where(s => s.Selected).Select(s => s.Value));
             }
         }
