@@ -1,18 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Properties;
 using Pelvorix.AldaVio.Domain.Repositories;
-using Pelvorix.AldaVio.Domain.Services.FastTrack;
 using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Pelvorix.AldaVio.Tests.Support;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.FastTrack;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Dashboard;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.FastTrack;
@@ -83,13 +78,12 @@ namespace Pelvorix.AldaVio.Tests.Web
         {
             using (var program = FlowBoard())
             {
-                program.Open("Phoenix", "Phoenix Team", BoardType.FastTrack);
-                program.Context.Project.IterationId = Seed.Iteration(@"Release 1\Sprint 4");
+                var page = Assert.IsType<ViewResult>(program.Request("CustomBoards", "Index", null, out _, behindTheGate: true));
 
-                var model = program.Resolve<IFastTrackPresenter>().GetFastTrackViewModel();
-
+                var model = Assert.IsType<FastTrackViewModel>(page.Model);
                 Assert.Equal("Sprint 4", model.ToolbarViewModel.Iterations.Single(item => item.Selected).Text);
                 Assert.Equal("Phoenix", model.CustomSelectionViewModel.Areas.Text);
+                Assert.NotNull(model.CustomSelectionViewModel.Iterations);
                 Assert.NotNull(model.SprintGoalViewModel);
                 Assert.Equal(FeatureConstants.FastTrack, model.LicensingViewModel.FeatureId);
             }
@@ -302,15 +296,12 @@ namespace Pelvorix.AldaVio.Tests.Web
         {
             using (var program = new DomainContainer())
             {
-                program.Open("Phoenix", "Phoenix Team", BoardType.FastTrack);
-                var results = program.Resolve<IFastTrackConfigurationValidator>().GetAllTestResults();
+                var page = Assert.IsType<ViewResult>(program.Request("FastTrack", "Index", null, out _, behindTheGate: true));
 
-                Assert.True(results[FastTrackConfigurationTest.ConfigurationMappingFileFastTrackFieldDefined]);
-                Assert.False(results[FastTrackConfigurationTest.WorkItemTypeFastTrackFieldDefined]);
-                Assert.False(results[FastTrackConfigurationTest.FastTrackColumnsDefined]);
-                var url = new UrlHelper(new RequestContext(new HttpContextWrapper(new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()))), new RouteData()));
-                var model = program.Resolve<IIncompleteConfigurationPresenter>().GetIncompleteConfigurationModel(results, url);
-                Assert.Contains(Resources.NoFastTrackStateFieldDefined, model.ErrorMessages);
+                Assert.Equal("IncompleteConfiguration", page.ViewName);
+                var messages = Assert.IsType<IncompleteConfigurationViewModel>(page.Model).ErrorMessages;
+                Assert.Equal(Resources.NoFastTrackStateFieldDefined, messages[0]);
+                Assert.StartsWith(Resources.NoFastTrackColumnDefined.Split('<')[0], messages.Last());
             }
         }
 
@@ -335,6 +326,8 @@ namespace Pelvorix.AldaVio.Tests.Web
 
                     Assert.Equal(licensed ? new[] { "Ready", "Doing", "Finished" } : new string[0], headers);
                     if (!licensed) continue;
+                    var page = Assert.IsType<ViewResult>(program.Request("FastTrack", "Index", null, out _, behindTheGate: true));
+                    Assert.Equal("Sprint 4", Assert.IsType<FastTrackViewModel>(page.Model).ToolbarViewModel.Iterations.Single(item => item.Selected).Text);
                     var card = Assert.IsType<ViewResult>(program.Request("FastTrack", "UpdateState", new { backlogItemId = 18, columnType = "Doing" }, "POST"));
                     Assert.Equal("In Progress", Assert.IsType<CardItemViewModel>(card.Model).State);
                     Assert.Equal("In Progress", Item(program, 18).State);

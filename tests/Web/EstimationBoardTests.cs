@@ -1,9 +1,7 @@
 using System.Linq;
 using System.Web.Mvc;
-using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Tests.Support;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.EstimationBoard;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.EstimationBoard;
 using Xunit;
 
@@ -44,11 +42,9 @@ namespace Pelvorix.AldaVio.Tests.Web
         {
             using (var program = new DomainContainer())
             {
-                program.Open("Phoenix", "Phoenix Team", BoardType.EstimationBoard);
+                var page = Assert.IsType<ViewResult>(program.Request("EstimationBoard", "Index", null, out _, behindTheGate: true));
 
-                var items = program.Resolve<IBacklogItemRepository>().GetEstimationBoardBacklogItems();
-                var model = program.Resolve<IEstimationBoardPresenter>().GetEstimationBoardViewModel(items);
-
+                var model = Assert.IsType<EstimationBoardViewModel>(page.Model);
                 Assert.Equal(new[] { 24 }, Ids(model.BacklogItems));
                 Assert.Equal(new[] { 22 }, model.EstimationBoardItems[13].Select(card => card.Id));
                 Assert.Contains(16, model.EstimationBoardItems[8].Select(card => card.Id));
@@ -80,7 +76,7 @@ namespace Pelvorix.AldaVio.Tests.Web
             using (var program = new DomainContainer())
             {
                 AddUnestimated(program, 6);
-                program.Context.UserSettings.EstimationBoardCurrentPage = 1; // as opening the board does
+                program.Request("EstimationBoard", "Index", null, out _, behindTheGate: true);
 
                 var first = Page(program);
                 Assert.Equal(5, first.Items.Count);

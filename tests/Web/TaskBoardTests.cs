@@ -6,7 +6,6 @@ using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Domain.Services.Configuration.ColumnsItems;
 using Pelvorix.AldaVio.Tests.Support;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.TaskBoard;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Dashboard;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.TaskBoard;
@@ -54,15 +53,14 @@ namespace Pelvorix.AldaVio.Tests.Web
         {
             using (var program = Sprint4())
             {
-                program.Open("Phoenix", "Phoenix Team", BoardType.TaskBoard);
-                program.Context.Project.IterationId = Seed.Iteration(@"Release 1\Sprint 4");
+                var page = Assert.IsType<ViewResult>(program.Request("SprintBacklog", "Index", null, out _, behindTheGate: true));
 
-                var model = program.Resolve<ISprintBacklogPresenter>().GetTaskBoardViewModel();
-
+                var model = Assert.IsType<TaskBoardViewModel>(page.Model);
                 Assert.Equal("Sprint 4", model.ToolbarViewModel.Iterations.Single(item => item.Selected).Text);
                 Assert.Equal(new[] { "To Do", "In Progress", "Done" }, model.ToolbarViewModel.ColumnHeaders.Select(header => header.ColumnType));
                 Assert.Contains(model.ToolbarViewModel.TeamMembers, member => member.Value == "Carol Coder");
                 Assert.Contains(model.BacklogItemConfiguration.VisibleWorkItemTypes, type => type.Name == "Task");
+                Assert.NotNull(model.SprintGoalViewModel);
             }
         }
 
