@@ -404,13 +404,14 @@ namespace Pelvorix.AldaVio.Tests.Web
                 program.Resolve<IProductManagementAdminService>().SaveProjectConfiguration("Phoenix", new ProductManagementConfiguration { SecondLevelWorkItemType = "Feature", TopLevelWorkItemType = "Epic" });
                 Assert.True(CanAdd());
 
+                program.Resolve<Pelvorix.AldaVio.Core.Tfs.IWorkItemDao>().ApplyChanges(new Pelvorix.AldaVio.Core.Tfs.ChangeWorkItemCommand(3).Set("System.IterationPath", @"Phoenix\Release 1\Sprint 4"));
                 string id = CreateV2(program, "FeatureStatus");
                 SaveV2(program, id, Configuration("FeatureStatus", "Release 1", ", States: ['New', 'In Progress'], MaxItemCount: '1'"));
 
                 var features = Partial<FeatureStatusWidgetViewModel>(Data(program, id), "FeatureStatusWidget");
                 var editor = Partial<FeatureStatusEditorViewModel>(program.Request("Dashboard", "GetEditor", new { widgetId = id, dashboardName = "team" }), "FeatureStatusWidgetEditor");
 
-                Assert.Equal(new[] { "Online shop" }, features.Items.Select(i => i.Title));
+                Assert.Equal(new[] { "Product catalogue" }, features.Items.Select(i => i.Title));
                 Assert.Equal(new[] { "New", "In Progress" }, editor.States.Where(s => s.Selected).Select(s => s.Value));
             }
         }

@@ -215,7 +215,7 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
 
             // An unknown path leaves teamNodes empty, and the result is then empty rather than
             // null.
-            Node fullNode = DaoHelper.TryFindNodeInSubTree(areaPath, prj, Node.TreeType.Area);
+            Node fullNode = DaoHelper.TryFindNodeInSubTree(areaPath.TrimRootPath(), prj, Node.TreeType.Area);
             if (fullNode != null)
             {
                 teamNodes.Add(fullNode);

@@ -162,7 +162,7 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
             var result = new List<Iteration>();
 
             var nodes = new List<Node>();
-            Node root = DaoHelper.TryFindNodeInSubTree(iterationPath, project, Node.TreeType.Iteration);
+            Node root = DaoHelper.TryFindNodeInSubTree(iterationPath.TrimRootPath(), project, Node.TreeType.Iteration);
             if (root != null)
             {
                 nodes.Add(root);
