@@ -59,7 +59,7 @@ namespace Pelvorix.AldaVio.Domain.Mappers
             backlogItem.ChangedDate = workItem.Fields.Contains("System.ChangedDate") && workItem["System.ChangedDate"] != null ? (DateTime)workItem["System.ChangedDate"] : DateTime.Now;
 
             backlogItem.Fields.Clear();
-            foreach (var field in configuration.GetUsedFields(backlogItemType, backlogItem.Project).Where(f => workItem.Fields.Contains(f)))
+            foreach (var field in (visibleType == null ? configuration.GetUsedFields(backlogItem.Project) : configuration.GetUsedFields(backlogItemType, backlogItem.Project)).Where(f => workItem.Fields.Contains(f)))
                 backlogItem.Fields[field] = new BacklogItemField { ReferenceName = field, Name = workItem.Fields[field].Name, HelpText = workItem.Fields[field].FieldDefinition.HelpText, Value = workItem[field], IsEditable = workItem.Fields[field].IsEditable };
 
             backlogItem.AllowedStates.Clear();

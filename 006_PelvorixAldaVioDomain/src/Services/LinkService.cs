@@ -155,8 +155,9 @@ namespace Pelvorix.AldaVio.Domain.Services
             Configuration.Types.VisibleWorkItemType vwit =
                 aldaVioConfiguration.VisibleWorkItemTypes.GetWorkItemType(parentWorkItemType);
 
-            // A parent type marked as allowing no links rejects every child type.
-            if (vwit.NoLinksAllowed) return null; //fails
+            // A parent type that is not on the boards, or is marked as allowing no links, rejects
+            // every child type.
+            if (vwit == null || vwit.NoLinksAllowed) return null; //fails
             // A parent type with no configured links falls back to the standard hierarchy link
             // type.
             if (vwit.Links.Count == 0) return store.WorkItemLinkTypes[DefaultHierarchyLinkType]; // succeeds

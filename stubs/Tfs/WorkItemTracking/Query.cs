@@ -12,9 +12,16 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
     {
         private readonly WorkItemStore store;
         private readonly WiqlQuery query;
+        private readonly int[] ids;
 
-        public Query(WorkItemStore store, string wiql) : this(store, wiql, null)
+        public Query(WorkItemStore store, string wiql) : this(store, wiql, (IDictionary)null)
         {
+        }
+
+        /// <summary>Reads the work items of the given ids, in the order of the ids.</summary>
+        public Query(WorkItemStore store, string wiql, int[] ids) : this(store, wiql, (IDictionary)null)
+        {
+            this.ids = ids;
         }
 
         public Query(WorkItemStore store, string wiql, IDictionary context)
@@ -33,7 +40,8 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
             lock (store.Server.Lock)
             {
                 List<Item> items = Items().Where(i => query.Where == null || query.Where.Evaluate(new Row(i, null, null))).ToList();
-                return new WorkItemCollection(Order(items).Select(i => new WorkItem(store, i.Data, query.AsOf.HasValue ? i.Values : null)));
+                if (ids != null) items = ids.Select(id => items.FirstOrDefault(i => i.Data.Id == id)).Where(i => i != null).ToList();
+                return new WorkItemCollection((ids != null ? items : Order(items)).Select(i => new WorkItem(store, i.Data, query.AsOf.HasValue ? i.Values : null)));
             }
         }
 

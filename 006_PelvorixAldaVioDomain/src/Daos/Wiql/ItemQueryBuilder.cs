@@ -6,7 +6,8 @@ using Microsoft.TeamFoundation.WorkItemTracking.Client;
 namespace Pelvorix.AldaVio.Domain.Daos.Wiql
 {
     /// <summary>
-    /// Builds the WIQL query that reads the given work items with the fields the boards use.
+    /// Builds the query that reads the given work items, in the order of their ids, with the
+    /// fields the boards use.
     /// </summary>
     public class ItemQueryBuilder
     {
@@ -19,12 +20,12 @@ namespace Pelvorix.AldaVio.Domain.Daos.Wiql
 
         public Query CreateQuery(WorkItemStore store, int[] ids)
         {
-            return new Query(store, FormatQuery(ids));
+            return new Query(store, FormatQuery(), ids);
         }
 
-        public string FormatQuery(int[] ids)
+        public string FormatQuery()
         {
-            return string.Format("SELECT {0} FROM WorkItems WHERE [System.Id] IN ({1}) ", FieldList(fields), IdList(ids));
+            return string.Format("SELECT {0} FROM WorkItems", FieldList(fields));
         }
 
         internal static string FieldList(IEnumerable<string> fields)
