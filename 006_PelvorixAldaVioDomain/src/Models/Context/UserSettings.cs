@@ -200,14 +200,14 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
         }
 
         /// <summary>
-        /// Stored as a global user setting rather than a per-board one. Any assignment records the
-        /// current version, whatever value is passed. The dialog then stays hidden until the
-        /// version string changes.
+        /// Stored as a global user setting rather than a per-board one. Hiding records the current
+        /// version, and the dialog then stays hidden until the version string changes; showing
+        /// clears it.
         /// </summary>
         public bool ProductBacklogShowWelcomeDialog
         {
             get { return ReadUserSetting(ProductBacklogShowWelcomeDialogKey) != TurtleVersion.CurrentVersionString(); }
-            set { WriteUserSetting(ProductBacklogShowWelcomeDialogKey, TurtleVersion.CurrentVersionString()); }
+            set { WriteUserSetting(ProductBacklogShowWelcomeDialogKey, value ? null : TurtleVersion.CurrentVersionString()); }
         }
 
         public ProductBacklogView ProductBacklogView
