@@ -108,12 +108,12 @@ namespace Pelvorix.AldaVio.Core.ProductBacklog
 
         /// <summary>
         /// The domain ranking reads neighbours from the list order, so the backlog is put in rank
-        /// order first, items without a rank last.
+        /// order first; a missing rank counts as zero there, so items without one come first.
         /// </summary>
         private BacklogItems GetBacklogInRankOrder()
         {
             var items = _backlogItemRepository.GetBacklogItemsUnderBacklog();
-            return new BacklogItems(items.OrderBy(item => item.Rank.HasValue ? 0 : 1).ThenBy(item => item.Rank));
+            return new BacklogItems(items.OrderBy(item => item.Rank.GetValueOrDefault()));
         }
 
         private static IBacklogItem[] GetRankableItems(BacklogItems items, int[] ids)
