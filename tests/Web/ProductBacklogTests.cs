@@ -144,9 +144,9 @@ namespace Pelvorix.AldaVio.Tests.Web
         {
             using (var program = new DomainContainer())
             {
-                Assert.Equal("", (string)Json(Post(program, "BacklogItem", "MoveAfter", new { previousId = 20, selectedIds = "14", project = "Phoenix" }))["errorMessage"]);
+                Assert.Equal("", (string)Json(Post(program, "BacklogItem", "MoveAfter", new { previousId = 22, selectedIds = "14", project = "Phoenix" }))["errorMessage"]);
                 Assert.Equal("", (string)Json(Post(program, "BacklogItem", "MoveToTop", new { selectedIds = "23", nextId = 16, project = "Phoenix" }))["errorMessage"]);
-                Assert.Equal(new[] { 23, 16, 20, 14, 22 }, Ids(Items(program)["items"]).Where(id => id != 24));
+                Assert.Equal(new[] { 24, 23, 16, 20, 22, 14 }, Ids(Items(program)["items"]));
 
                 var drop = Json(Post(program, "BacklogItem", "ApplyRanking", new { CurrentParentId = 20, PreviousId = 0, NextId = 0, DroppedIds = new[] { 18 }, project = "Phoenix" }));
 
