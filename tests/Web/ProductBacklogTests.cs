@@ -15,7 +15,6 @@ using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Tests.Support;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.ProductBacklog;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductBacklog;
 using TfsStandIn;
 using Xunit;
@@ -57,15 +56,15 @@ namespace Pelvorix.AldaVio.Tests.Web
             using (var program = new DomainContainer())
             {
                 Post(program, "SidePanel", "SelectBacklog", new { backlogId = Seed.Iteration(@"Release 1\Sprint 4") });
-                program.Open("Phoenix", "Phoenix Team", BoardType.ProductBacklog);
 
-                var model = program.Resolve<IProductBacklogPresenter>().GetProductBacklogViewModel();
+                var page = Assert.IsType<ViewResult>(program.Request("ProductBacklog", "Index", null, out _, behindTheGate: true));
 
+                var model = Assert.IsType<ProductBacklogViewModel>(page.Model);
                 Assert.Equal("Release 1", model.SidePanelViewModel.RootBacklog.Name);
-                Assert.Equal(program.Context.Project.IterationId, model.SidePanelViewModel.SelectedBacklog.Id);
+                Assert.Equal("Sprint 4", model.SidePanelViewModel.SelectedBacklog.Name);
                 Assert.Contains(model.SidePanelViewModel.Areas, a => a.Name == "Web");
                 Assert.Empty(model.BacklogContentViewModel.BacklogItemViewModels);
-                Assert.NotNull(model.SprintGoalViewModel);
+                Assert.Equal("Sprint 4", model.SprintGoalViewModel.CurrentIterationName);
             }
         }
 
