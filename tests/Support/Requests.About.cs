@@ -1,11 +1,7 @@
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using Pelvorix.AldaVio.Web.Areas.AldaVio.Installers;
-using TfsStandIn;
 
 namespace Pelvorix.AldaVio.Tests.Support
 {
@@ -18,67 +14,9 @@ namespace Pelvorix.AldaVio.Tests.Support
         /// </summary>
         public static ActionResult Upload(this DomainContainer program, string controller, string action, string field, string text, out TempDataDictionary tempData)
         {
-            var route = new RouteData();
-            route.Values["collection"] = TfsServer.Instance.CollectionName;
-            route.Values["project"] = "Phoenix";
-            route.Values["team"] = "Phoenix Team";
-            route.Values["controller"] = controller;
-            route.Values["action"] = action;
-            route.DataTokens["area"] = "AldaVio";
-
-            var httpContext = new UploadContext(new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter())), field, text);
-            var type = typeof(Bootstrapper).Assembly.GetTypes().Single(t => t.Name == controller + "Controller");
-            var instance = (Controller)program.Container.Resolve(type);
-            var invoker = new UploadInvoker();
-            instance.ActionInvoker = invoker;
-            instance.TempDataProvider = new TempData();
-            ((IController)instance).Execute(new RequestContext(httpContext, route));
-            tempData = instance.TempData;
-            return invoker.Result;
-        }
-
-        private sealed class UploadInvoker : ControllerActionInvoker
-        {
-            public ActionResult Result { get; private set; }
-
-            protected override FilterInfo GetFilters(ControllerContext controllerContext, ActionDescriptor actionDescriptor)
-            {
-                var filters = base.GetFilters(controllerContext, actionDescriptor);
-                filters.AuthorizationFilters.Remove(filters.AuthorizationFilters.Single(f => f is ValidateAntiForgeryTokenAttribute));
-                return filters;
-            }
-
-            protected override ResultExecutedContext InvokeActionResultWithFilters(ControllerContext controllerContext, System.Collections.Generic.IList<IResultFilter> filters, ActionResult actionResult)
-            {
-                Result = actionResult;
-                return new ResultExecutedContext(controllerContext, actionResult, false, null);
-            }
-        }
-
-        private sealed class UploadContext : HttpContextWrapper
-        {
-            private readonly HttpRequestBase request;
-
-            public UploadContext(HttpContext context, string field, string text) : base(context)
-            {
-                request = new UploadRequest(context.Request, field, text);
-            }
-
-            public override HttpRequestBase Request => request;
-        }
-
-        private sealed class UploadRequest : HttpRequestWrapper
-        {
-            private readonly HttpFileCollectionBase files;
-
-            public UploadRequest(HttpRequest request, string field, string text) : base(request)
-            {
-                files = new Files(field, text == null ? null : new File(text));
-            }
-
-            public override string HttpMethod => "POST";
-
-            public override HttpFileCollectionBase Files => files;
+            var httpContext = new Context(new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter())), "POST",
+                new Files(field, text == null ? null : new File(text)));
+            return program.Send(controller, action, null, "Phoenix", "Phoenix Team", httpContext, filter => filter is ValidateAntiForgeryTokenAttribute, out tempData);
         }
 
         private sealed class Files : HttpFileCollectionBase

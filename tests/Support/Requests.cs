@@ -14,8 +14,8 @@ namespace Pelvorix.AldaVio.Tests.Support
 {
     /// <summary>
     /// Sends a request through MVC as the web access routes it: the controller comes from the
-    /// program's container, as its controller factory resolves it, its filters and action run, and the action's result is
-    /// handed back instead of being written out.
+    /// program's container, as its controller factory resolves it, its filters and action run, and
+    /// the action's result is handed back instead of being written out.
     /// </summary>
     public static partial class Requests
     {
@@ -41,6 +41,20 @@ namespace Pelvorix.AldaVio.Tests.Support
         public static ActionResult Request(this DomainContainer program, string controller, string action, object values,
             out int statusCode, bool behindTheGate = false, string method = "GET", string project = "Phoenix", string team = "Phoenix Team")
         {
+            var response = new HttpResponse(new StringWriter());
+            var httpContext = new Context(new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), response), method, null);
+            var result = program.Send(controller, action, values, project, team, httpContext, filter => behindTheGate && filter is ValidateLicenseAttribute, out _);
+            statusCode = response.StatusCode;
+            return result;
+        }
+
+        /// <summary>
+        /// Runs the controller with its filters, less those that leaveOut names, and gives the
+        /// action's result and the data kept for the next request.
+        /// </summary>
+        private static ActionResult Send(this DomainContainer program, string controller, string action, object values, string project, string team,
+            HttpContextBase httpContext, Func<object, bool> leaveOut, out TempDataDictionary tempData)
+        {
             var route = new RouteData();
             route.Values["collection"] = TfsServer.Instance.CollectionName;
             if (project != null) route.Values["project"] = project;
@@ -50,26 +64,23 @@ namespace Pelvorix.AldaVio.Tests.Support
             foreach (var value in new RouteValueDictionary(values)) route.Values[value.Key] = value.Value;
             route.DataTokens["area"] = "AldaVio";
 
-            var response = new HttpResponse(new StringWriter());
-            var httpContext = new Context(new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), response), method);
-            var requestContext = new RequestContext(httpContext, route);
             var type = typeof(Bootstrapper).Assembly.GetTypes().Single(t => t.Name == controller + "Controller");
             var instance = (Controller)program.Container.Resolve(type);
-            var invoker = new Invoker(behindTheGate);
+            var invoker = new Invoker(leaveOut);
             instance.ActionInvoker = invoker;
             instance.TempDataProvider = new TempData();
-            ((IController)instance).Execute(requestContext);
-            statusCode = response.StatusCode;
+            ((IController)instance).Execute(new RequestContext(httpContext, route));
+            tempData = instance.TempData;
             return invoker.Result;
         }
 
         private sealed class Invoker : ControllerActionInvoker
         {
-            private readonly bool behindTheGate;
+            private readonly Func<object, bool> leaveOut;
 
-            public Invoker(bool behindTheGate)
+            public Invoker(Func<object, bool> leaveOut)
             {
-                this.behindTheGate = behindTheGate;
+                this.leaveOut = leaveOut;
             }
 
             public ActionResult Result { get; private set; }
@@ -77,8 +88,8 @@ namespace Pelvorix.AldaVio.Tests.Support
             protected override FilterInfo GetFilters(ControllerContext controllerContext, ActionDescriptor actionDescriptor)
             {
                 var filters = base.GetFilters(controllerContext, actionDescriptor);
-                if (behindTheGate)
-                    foreach (var gate in filters.ActionFilters.OfType<ValidateLicenseAttribute>().ToList()) filters.ActionFilters.Remove(gate);
+                foreach (var filter in filters.ActionFilters.Where(f => leaveOut(f)).ToList()) filters.ActionFilters.Remove(filter);
+                foreach (var filter in filters.AuthorizationFilters.Where(f => leaveOut(f)).ToList()) filters.AuthorizationFilters.Remove(filter);
                 return filters;
             }
 
@@ -102,9 +113,9 @@ namespace Pelvorix.AldaVio.Tests.Support
         {
             private readonly HttpRequestBase request;
 
-            public Context(HttpContext context, string method) : base(context)
+            public Context(HttpContext context, string method, HttpFileCollectionBase files) : base(context)
             {
-                request = new MethodRequest(context.Request, method);
+                request = new MethodRequest(context.Request, method, files);
             }
 
             public override HttpRequestBase Request => request;
@@ -113,13 +124,17 @@ namespace Pelvorix.AldaVio.Tests.Support
         private sealed class MethodRequest : HttpRequestWrapper
         {
             private readonly string method;
+            private readonly HttpFileCollectionBase files;
 
-            public MethodRequest(HttpRequest request, string method) : base(request)
+            public MethodRequest(HttpRequest request, string method, HttpFileCollectionBase files) : base(request)
             {
                 this.method = method;
+                this.files = files;
             }
 
             public override string HttpMethod => method;
+
+            public override HttpFileCollectionBase Files => files ?? base.Files;
         }
     }
 }
