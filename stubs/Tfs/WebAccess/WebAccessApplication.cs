@@ -72,6 +72,11 @@ namespace Microsoft.TeamFoundation.Server.WebAccess
     /// <summary>The web access's hub bar: the tabs of the plug-in's navigation hubs for this page.</summary>
     public static class HubBar
     {
+        /// <summary>The plug-ins' hub factories, found once, as the web access loads its plug-ins once.</summary>
+        private static readonly Lazy<List<MethodInfo>> HubFactories = new Lazy<List<MethodInfo>>(() => WebAccessApplication.PlugInTypes()
+            .Select(t => t.GetMethod("Create", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null))
+            .Where(m => m != null && m.ReturnType == typeof(NavigationHub)).ToList());
+
         public static List<NavigationHubStatus> Tabs(TfsWebContext webContext, ControllerBase controller)
         {
             RouteValueDictionary values = webContext.RequestContext.RouteData.Values;
@@ -81,9 +86,7 @@ namespace Microsoft.TeamFoundation.Server.WebAccess
                 : admin ? NavigationContextLevels.Application : NavigationContextLevels.Collection;
 
             var tabs = new List<NavigationHubStatus>();
-            foreach (MethodInfo create in WebAccessApplication.PlugInTypes()
-                .Select(t => t.GetMethod("Create", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null))
-                .Where(m => m != null && m.ReturnType == typeof(NavigationHub)))
+            foreach (MethodInfo create in HubFactories.Value)
             {
                 var hub = (NavigationHub)create.Invoke(null, null);
                 if ((hub.NavigationLevels & level) == 0 || (hub.RouteArea == "Admin") != admin || hub.QueryStatusCallback == null) continue;
