@@ -39,7 +39,8 @@ namespace Pelvorix.AldaVio.Tests.Core
 
                 Assert.Equal("Sprint 4", summary.Name);
                 Assert.Equal(10, summary.WorkingDays);
-                Assert.InRange(summary.WorkingDaysRemaining, 9, 10);
+                int daysIntoTheWeek = ((int)DateTime.Today.DayOfWeek + 6) % 7;
+                Assert.Equal(5 + Math.Max(0, 5 - daysIntoTheWeek), summary.WorkingDaysRemaining);
             }
         }
 

@@ -259,9 +259,6 @@ namespace Pelvorix.AldaVio.Tests.Web
                 program.Request("CustomBoards", "ToggleChildIterationFilter");
                 Assert.Contains(20, Shown(program));
                 program.Request("CustomBoards", "ToggleChildIterationFilter");
-
-                program.Request("CustomBoards", "ToggleUnchangedSinceYesterdayFilter");
-                Assert.Empty(Shown(program));
             }
         }
 

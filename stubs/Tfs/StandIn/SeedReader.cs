@@ -1,5 +1,5 @@
 // TFS stand-in: reads seed.xml into the in-memory collection. Dates in the seed are days relative
-// to the day the seed is read.
+// to the day it is given (TfsServer gives the Monday of the current week).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -39,7 +39,9 @@ namespace TfsStandIn
         {
             using (Stream stream = typeof(TfsServer).Assembly.GetManifestResourceStream("TfsStandIn.seed.xml"))
             {
-                return SeedReader.Read(XDocument.Load(stream), DateTime.Today);
+                // The seed's days count from the Monday of the current week, so that each falls on the same
+                // weekday whatever the day of the run, and the sprint that starts on that day holds today.
+                return SeedReader.Read(XDocument.Load(stream), DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7)));
             }
         }
 
