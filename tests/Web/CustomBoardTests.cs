@@ -259,6 +259,9 @@ namespace Pelvorix.AldaVio.Tests.Web
                 program.Request("CustomBoards", "ToggleChildIterationFilter");
                 Assert.Contains(20, Shown(program));
                 program.Request("CustomBoards", "ToggleChildIterationFilter");
+
+                program.Request("CustomBoards", "ToggleUnchangedSinceYesterdayFilter");
+                Assert.Contains(17, Shown(program));
             }
         }
 

@@ -58,12 +58,12 @@ namespace Pelvorix.AldaVio.Tests.Web
             return (IEnumerable<SelectListItem>)data.GetType().GetProperty(name).GetValue(data);
         }
 
-        private static ActionResult Save(DomainContainer program, string action, int iterationId, int areaId = 0, int previousIterationId = 0, int previousAreaId = 0, string iterations = null) =>
+        private static ActionResult Save(DomainContainer program, string action, int iterationId, int areaId = 0, int previousIterationId = 0, int previousAreaId = 0, string iterations = null, string atTeam = "Phoenix Team") =>
             program.Request("Dashboard", action, new { widgetId = "w1", dashboardName = "my", project = "Phoenix", team = TeamId, ignoreTeamClassification = false,
-                iterationId, areaId, previousIterationId, previousAreaId, iterations }, "POST");
+                iterationId, areaId, previousIterationId, previousAreaId, iterations }, "POST", team: atTeam);
 
-        private static ActionResult Get(DomainContainer program, string action, string widgetId = "w1", bool previous = false) =>
-            program.Request("Dashboard", action, new { widgetId, dashboardName = "my", previous });
+        private static ActionResult Get(DomainContainer program, string action, string widgetId = "w1", bool previous = false, string atTeam = "Phoenix Team") =>
+            program.Request("Dashboard", action, new { widgetId, dashboardName = "my", previous }, team: atTeam);
 
         private static string CreateV2(DomainContainer program, string type)
         {
@@ -315,9 +315,9 @@ namespace Pelvorix.AldaVio.Tests.Web
             {
                 int sprint4 = Seed.Iteration(@"Release 1\Sprint 4");
                 program.Resolve<IIterationDetailsRepository>().SaveIterationDetails(new IterationDetails { IterationId = sprint4, SprintGoal = "Ship the cart" });
-                Save(program, "SaveSprintGoalSettings", sprint4);
+                Save(program, "SaveSprintGoalSettings", sprint4, atTeam: "Web Team");
 
-                var goal = Partial<SprintGoalViewModel>(Get(program, "GetSprintGoalData"), "SprintGoalWidget");
+                var goal = Partial<SprintGoalViewModel>(Get(program, "GetSprintGoalData", atTeam: "Web Team"), "SprintGoalWidget");
 
                 Assert.Equal(new[] { "Sprint 4", "Ship the cart" }, new[] { goal.Subtitle, goal.Goal });
                 Assert.Equal(sprint4, Partial<SingleIterationEditorViewModel>(Get(program, "GetSprintGoalEditor"), "SingleIterationEditor").SelectedIteration);

@@ -199,9 +199,12 @@ namespace Pelvorix.AldaVio.Tests.Web
                 Assert.Equal(new[] { 22, 23, 24 }, Shown().OrderBy(id => id));
                 program.Request("SprintBacklog", "ToggleChildIterationFilter");
 
+                program.Request("SprintBacklog", "UpdateState", new { backlogItemId = 15, columnType = "Done" }, "POST");
                 program.Request("SprintBacklog", "ToggleUnchangedSinceYesterdayFilter");
-                Assert.DoesNotContain(17, Shown());
-                Assert.Contains(10, Shown());
+                Assert.Contains(15, Shown());
+                Assert.Contains(14, Shown());
+                Assert.DoesNotContain(11, Shown());
+                Assert.DoesNotContain(10, Shown());
                 program.Request("SprintBacklog", "ToggleUnchangedSinceYesterdayFilter");
 
                 program.Request("SprintBacklog", "ToggleUnmappedWorkItemsFilter");
@@ -233,6 +236,10 @@ namespace Pelvorix.AldaVio.Tests.Web
 
                 Assert.Equal("Remaining Work 7 h", result.Data.GetType().GetProperty("value").GetValue(result.Data));
                 Assert.Equal(7d, program.Resolve<IBacklogItemRepository>().GetBacklogItem(18).Fields["Microsoft.VSTS.Scheduling.RemainingWork"].Value);
+
+                var activity = Assert.IsType<JsonResult>(program.Request("SprintBacklogInPlaceEditor", "SaveEditableValue",
+                    new { id = 18, referenceName = "Microsoft.VSTS.Common.Activity", value = "Testing" }, "POST"));
+                Assert.StartsWith("Activity Testing", (string)activity.Data.GetType().GetProperty("value").GetValue(activity.Data));
             }
         }
     }

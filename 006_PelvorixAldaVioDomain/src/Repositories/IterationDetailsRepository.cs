@@ -7,11 +7,12 @@ using Pelvorix.AldaVio.Domain.Services.Serialization;
 namespace Pelvorix.AldaVio.Domain.Repositories
 {
     /// <summary>
-    /// Keeps the details of the team's iterations together in one team setting.
+    /// Keeps the details of the collection's iterations together in one collection setting, each
+    /// under its iteration id, whichever team saves or reads them.
     /// </summary>
     public class IterationDetailsRepository : IIterationDetailsRepository
     {
-        private const string IterationDetailsSetting = "IterationDetails";
+        private const string IterationDetailsPropertyName = "/AldaVio/IterationDetails";
         private readonly ITfsStorage tfsStorage;
         private readonly XmlSerializationService serializationService = new XmlSerializationService();
 
@@ -24,7 +25,7 @@ namespace Pelvorix.AldaVio.Domain.Repositories
         {
             var all = LoadAll().Where(d => d.IterationId != iterationDetails.IterationId).ToList();
             all.Add(iterationDetails);
-            tfsStorage.WriteTeamSetting(IterationDetailsSetting, serializationService.Serialize(all));
+            tfsStorage.WriteSystemProperty(IterationDetailsPropertyName, serializationService.Serialize(all));
         }
 
         /// <summary>
@@ -37,7 +38,7 @@ namespace Pelvorix.AldaVio.Domain.Repositories
 
         public List<IterationDetails> LoadAll()
         {
-            var stored = tfsStorage.ReadTeamSetting<string>(IterationDetailsSetting, null);
+            var stored = tfsStorage.ReadSystemProperty(IterationDetailsPropertyName);
             return string.IsNullOrEmpty(stored) ? new List<IterationDetails>() : serializationService.Deserialize<List<IterationDetails>>(stored);
         }
     }

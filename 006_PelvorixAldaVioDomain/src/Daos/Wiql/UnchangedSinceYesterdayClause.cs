@@ -1,14 +1,14 @@
 namespace Pelvorix.AldaVio.Domain.Daos.Wiql
 {
     /// <summary>
-    /// Keeps link ends whose last change was before yesterday, so items touched yesterday or
-    /// today are left out.
+    /// Keeps the links to children changed since yesterday; the backlog item repository then keeps
+    /// the parents and the items changed within the last day.
     /// </summary>
     public class UnchangedSinceYesterdayClause
     {
         public override string ToString()
         {
-            return "AND [Source].[System.ChangedDate] < @today - 1 AND [Target].[System.ChangedDate] < @today - 1 ";
+            return "AND [Target].[System.ChangedDate] >= @today - 1 ";
         }
     }
 }
