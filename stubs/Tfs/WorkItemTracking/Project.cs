@@ -33,6 +33,9 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
         public WorkItemTypeCollection WorkItemTypes => new WorkItemTypeCollection(this);
 
+        /// <summary>Whether the connected identity may change the project's work items: any identity of the collection may.</summary>
+        public bool HasWorkItemWriteRights => Store.TeamProjectCollection.AuthorizedIdentity != null;
+
         /// <summary>Finds an area or iteration node of the project by its id.</summary>
         public Node FindNodeInSubTree(int id)
         {

@@ -1,4 +1,4 @@
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard;
 using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;
 using Pelvorix.AldaVio.Web.UI.Pages;

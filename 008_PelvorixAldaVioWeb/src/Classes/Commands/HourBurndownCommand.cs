@@ -1,12 +1,12 @@
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard;
 using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using Pelvorix.AldaVio.Web.AldaVio.Classes.Commands;
 using Pelvorix.AldaVio.Web.AldaVio.UI.Pages;
-using Pelvorix.AldaVio.Services.Serialization;
-using Resources = Pelvorix.AldaVio.Properties.Resources;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
+using Resources = Pelvorix.AldaVio.Domain.Properties.Resources;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands
 {

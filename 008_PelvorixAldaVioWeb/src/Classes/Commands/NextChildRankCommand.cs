@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Web;
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.UI.Pages;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands

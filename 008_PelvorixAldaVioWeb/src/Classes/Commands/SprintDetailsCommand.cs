@@ -1,14 +1,13 @@
 using System;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Pelvorix.AldaVio.Daos;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Daos;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard;
 using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;
 using Pelvorix.AldaVio.Web.Classes.Dto;
-using Pelvorix.AldaVio.Web.Classes.Models.Context.Session;
 using Pelvorix.AldaVio.Web.UI.Pages;
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Properties;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands
 {

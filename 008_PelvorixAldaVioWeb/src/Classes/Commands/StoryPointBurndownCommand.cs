@@ -1,7 +1,7 @@
-using Pelvorix.AldaVio.Daos;
-using Pelvorix.AldaVio.Properties;
-using Pelvorix.AldaVio.Services;
-using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Daos;
+using Pelvorix.AldaVio.Domain.Properties;
+using Pelvorix.AldaVio.Domain.Services;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard;
 using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;

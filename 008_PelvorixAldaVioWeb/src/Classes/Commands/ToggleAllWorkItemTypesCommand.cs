@@ -1,5 +1,4 @@
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services.Settings;
+using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Web.UI;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System.Collections.Generic;

@@ -1,8 +1,8 @@
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Pelvorix.AldaVio.Daos;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Services.Configuration;
-using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Daos;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard;
 using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;
 using Pelvorix.AldaVio.Web.Classes.Dto;
@@ -52,7 +52,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
 
         private string FormatDescription(WorkItem workItem)
         {
-            var descriptionFieldName = userContext.Project.CurrentProject.TemplateConfiguration.VisibleWorkItemTypes
+            var descriptionFieldName = userContext.Project.CurrentProject.AldaVioConfiguration.VisibleWorkItemTypes
                 .GetWorkItemType(workItem.Type.Name).DescriptionField;
 
             var description = workItem.Fields[descriptionFieldName];

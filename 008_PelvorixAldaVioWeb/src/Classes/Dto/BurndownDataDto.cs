@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 using System.Web;
-using Pelvorix.AldaVio.Daos;
+using Pelvorix.AldaVio.Domain.Daos;
 
 namespace Pelvorix.AldaVio.Web.Classes.Dto
 {
@@ -14,7 +14,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Dto
         /// Gets or sets the points of the burndown chart.
         /// </summary>
         [DataMember]
-        public Point[] Points { get; set; }
+        public CategorizedChartData Points { get; set; }
         
         /// <summary>
         /// Gets or sets the title of the burndown chart.

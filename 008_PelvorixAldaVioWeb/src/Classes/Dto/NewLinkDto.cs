@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using Pelvorix.AldaVio.Services.Configuration.Types;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
 
 namespace Pelvorix.AldaVio.Web.Classes.Dto
 {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.IO.IsolatedStorage;
-using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using System.Xml.Serialization;
 
 namespace Pelvorix.AldaVio.Web.Classes.License

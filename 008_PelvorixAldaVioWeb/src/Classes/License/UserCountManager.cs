@@ -1,4 +1,4 @@
-using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 using Microsoft.TeamFoundation.WebAccess.Controls;
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Properties;
 
 namespace Pelvorix.AldaVio.Web.Classes.Menus
 {

@@ -1,7 +1,7 @@
 using Microsoft.TeamFoundation.WebAccess.Controls;
 using Microsoft.TeamFoundation.WebAccess.UI;
-using Pelvorix.AldaVio.Properties;
-using Pelvorix.AldaVio.Settings;
+using Pelvorix.AldaVio.Domain.Properties;
+using Pelvorix.AldaVio.Domain.Settings;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System.Web.UI;
 

@@ -1,6 +1,7 @@
 using Microsoft.TeamFoundation.WebAccess.Controls;
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Properties;
 using System.Collections.Generic;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.Classes.Menus
 {

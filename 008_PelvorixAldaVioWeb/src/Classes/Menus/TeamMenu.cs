@@ -1,10 +1,10 @@
 using System.Web;
 using Microsoft.TeamFoundation.WebAccess.Controls;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Settings;
-using Pelvorix.AldaVio.Web.Classes.Models.Context.Session;
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Settings;
+using Pelvorix.AldaVio.Domain.Properties;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.Classes.Menus
 {

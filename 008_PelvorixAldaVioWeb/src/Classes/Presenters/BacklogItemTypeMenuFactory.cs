@@ -1,5 +1,6 @@
 using Microsoft.TeamFoundation.WebAccess.Controls;
 using Microsoft.TeamFoundation.WebAccess.UI;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.Classes.Presenters
 {

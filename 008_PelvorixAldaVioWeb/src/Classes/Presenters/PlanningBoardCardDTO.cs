@@ -1,5 +1,5 @@
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
 using System.Collections.Generic;
 
 namespace Pelvorix.AldaVio.Web.Classes.Presenters

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 
 namespace Pelvorix.AldaVio.Web.Classes.Session
 {

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Web;
 using log4net.Config;
-using Pelvorix.AldaVio.Services.Installation;
+using Pelvorix.AldaVio.Domain.Services.Installation;
 
 namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
 {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Properties;
 
 namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
 {

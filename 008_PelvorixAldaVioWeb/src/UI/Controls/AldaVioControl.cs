@@ -3,6 +3,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls
     using Microsoft.TeamFoundation.WebAccess.UI;
     using Pelvorix.AldaVio.Web.Classes;
     using Pelvorix.AldaVio.Web.UI.Pages;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
     /// <summary>
     /// Base for controls hosted on an AldaVioPage. It resolves the shared user context when the

@@ -10,12 +10,15 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
     using Microsoft.TeamFoundation.WorkItemTracking.Client;
 
     using Pelvorix.Licensing;
-    using Pelvorix.AldaVio.Repositories;
-    using Pelvorix.AldaVio.Services;
-    using Pelvorix.AldaVio.Settings;
+    using Pelvorix.AldaVio.Domain.Repositories;
+    using Pelvorix.AldaVio.Domain.Services;
+    using Pelvorix.AldaVio.Domain.Settings;
     using Pelvorix.AldaVio.Web.Classes;
     using Pelvorix.AldaVio.Web.Classes.Services;
     using Pelvorix.AldaVio.Web.Classes.Session;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Session;
+    using Pelvorix.AldaVio.Domain.Models.Context;
 
     /// <summary>
     /// Represents a common implementation of a page in AldaVio WebAccess extension

@@ -4,23 +4,17 @@ using System.Web;
 using System.Web.UI;
 using Microsoft.TeamFoundation.WebAccess.UI;
 using Microsoft.TeamFoundation.WebAccess.Controls;
-using Pelvorix.AldaVio.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
 using Pelvorix.AldaVio.Web.Classes;
-using Pelvorix.AldaVio.Projects;
+using Pelvorix.AldaVio.Domain.Projects;
 using System.Web.UI.WebControls;
-using Pelvorix.AldaVio.Properties;
-using Pelvorix.AldaVio.Services.Synchronization;
-using Pelvorix.AldaVio.Managers;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Exceptions;
-using Pelvorix.AldaVio.Services.Synchronization.Configuration;
-using Pelvorix.AldaVio.Web.Classes.Utilities;
-using Pelvorix.AldaVio.Web.Classes.Reporting;
+using Pelvorix.AldaVio.Domain.Properties;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Exceptions;
 using Pelvorix.AldaVio.Web.UI.Controls.Common;
-using Pelvorix.AldaVio.Resources;
 using System.Collections;
-using Pelvorix.AldaVio.Managers.Exceptions;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {    
@@ -127,7 +121,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             IProject currentProject = userContext.Project.CurrentProject;
             List<TemplateConfigurationDisplay> configurationFiles = new List<TemplateConfigurationDisplay>();
 
-            foreach (TemplateConfiguration configurationFile in configurationService.AvailableConfigurations)
+            foreach (AldaVioConfiguration configurationFile in configurationService.AvailableConfigurations)
             {
                 // Validate must run first, since IsValid is read from its result.
                 configurationFile.Validate(currentProject);
@@ -136,7 +130,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
                 {
                     TemplateName = configurationFile.Name,
                     TemplateIsValid = configurationFile.IsValid,
-                    IsApplied = configurationFile.Name == currentProject.TemplateConfiguration.Name
+                    IsApplied = configurationFile.Name == currentProject.AldaVioConfiguration.Name
                 };
 
                 configurationFiles.Add(configurationFileDisplay);

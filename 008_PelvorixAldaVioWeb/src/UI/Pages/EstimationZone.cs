@@ -5,18 +5,17 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
 
-    using Pelvorix.AldaVio.Models;
-    using Pelvorix.AldaVio.Models.Context;
-    using Pelvorix.AldaVio.Repositories;
-    using Pelvorix.AldaVio.Services.Configuration;
-    using Pelvorix.AldaVio.Services.Session;
-    using Pelvorix.AldaVio.Utilities;
+    using Pelvorix.AldaVio.Domain.Models;
+    using Pelvorix.AldaVio.Domain.Models.Context;
+    using Pelvorix.AldaVio.Domain.Repositories;
+    using Pelvorix.AldaVio.Domain.Services.Configuration;
     using Pelvorix.AldaVio.Web.Classes;
     using Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone;
-    using Pelvorix.AldaVio.Web.Classes.Models.Presenters.EstimationZone;
-    using Pelvorix.AldaVio.Web.Classes.Models.ViewModels.EstimationZone;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.EstimationBoard;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.EstimationBoard;
     using Pelvorix.AldaVio.Web.Classes.Session;
     using Pelvorix.AldaVio.Web.UI.Controls.EstimationZone;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
     /// <summary>
     /// Represents the default page of the estimation zone
@@ -41,7 +40,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         /// <summary>
         /// Gets the view model
         /// </summary>
-        public EstimationZoneViewModel ViewModel { get; private set; }
+        public EstimationBoardViewModel ViewModel { get; private set; }
 
         /// <summary>
         /// Set only on the first load; on a postback it keeps its default value.
@@ -114,9 +113,9 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             }
 
             var backlogItemRepository = ClientContainer.Instance.Resolve<IBacklogItemRepository>();
-            var presenter = ClientContainer.Instance.Resolve<ICardPresenter>();
+            var presenter = ClientContainer.Instance.Resolve<IEstimationBoardPresenter>();
             var cards = backlogItemRepository.GetEstimationZoneBacklogItems();
-            ViewModel = presenter.GetEstimationZoneViewModel(cards);
+            ViewModel = presenter.GetEstimationBoardViewModel(cards);
 
             if (!Page.IsPostBack)
             {

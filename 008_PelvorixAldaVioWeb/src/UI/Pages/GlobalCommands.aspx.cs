@@ -6,6 +6,7 @@ using System.Web.UI;
 using log4net;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Commands;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
@@ -21,7 +22,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             // A lost moniker means the session has expired, so the call fails before any command
             // runs.
             if (userContext.CurrentMoniker == null)
-                throw new ApplicationException(Pelvorix.AldaVio.Properties.Resources.SessionExpired);
+                throw new ApplicationException(Pelvorix.AldaVio.Domain.Properties.Resources.SessionExpired);
             
             try
             {

@@ -4,7 +4,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Microsoft.TeamFoundation.WebAccess.UI;
 using Pelvorix.AldaVio.Web.Classes;
-using Pelvorix.AldaVio.Settings;
+using Pelvorix.AldaVio.Domain.Settings;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
@@ -29,7 +30,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             bool activated = globalSettingRepository.IsProjectActivated(CurrentProject.Id, Connection.CollectionName);
 
             if (!activated)
-                ShowError(new ApplicationException(Pelvorix.AldaVio.Properties.Resources.NotAvailable), ErrorScope.Shell);
+                ShowError(new ApplicationException(Pelvorix.AldaVio.Domain.Properties.Resources.NotAvailable), ErrorScope.Shell);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using Microsoft.TeamFoundation.WebAccess.UI;
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard;
 using Pelvorix.AldaVio.Web.Classes.Menus;
@@ -12,9 +12,12 @@ using Pelvorix.AldaVio.Web.Classes.Session;
 using Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard;
 using PlanningBoardHeader = Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard.Header;
 using Pelvorix.AldaVio.Web.UI.Controls.Common;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Settings;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Settings;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Session;
+using Pelvorix.AldaVio.Domain.Models.Context;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
@@ -135,8 +138,8 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
 
         protected override System.Collections.Generic.IEnumerable<BreadCrumbSegment> CreatePageBreadCrumb()
         {
-            yield return (new BreadCrumbSegment(Pelvorix.AldaVio.Properties.Resources.BreadcrumHome, HomeUrl));
-            yield return (new BreadCrumbSegment(Pelvorix.AldaVio.Properties.Resources.PlanningBoard, "#"));
+            yield return (new BreadCrumbSegment(Pelvorix.AldaVio.Domain.Properties.Resources.BreadcrumHome, HomeUrl));
+            yield return (new BreadCrumbSegment(Pelvorix.AldaVio.Domain.Properties.Resources.PlanningBoard, "#"));
         }
 
         protected override Microsoft.TeamFoundation.WebAccess.Controls.StaticMenu CreatePageToolbar()
@@ -206,7 +209,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
                 UpdateWorkItemTypesFilter();
             }
 
-            ctrValidationError.Visible = userContext.Project.CurrentProject.TemplateConfiguration.IsNotValid;
+            ctrValidationError.Visible = userContext.Project.CurrentProject.AldaVioConfiguration.IsNotValid;
             ShowLicensingMessage();
 
              // In order to use Page.ClientSideCallback method, we must first call this method.  
@@ -235,7 +238,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             maxItemCountReachedMessage.Visible = (backlogItems.Count != backlogItems.ActualCount);
 
             if (maxItemCountReachedMessage.Visible)
-                maxItemCountReachedMessage.Message = String.Format(Pelvorix.AldaVio.Properties.Resources.MaximumWorkItemCountReached, backlogItems.Count, backlogItems.ActualCount);
+                maxItemCountReachedMessage.Message = String.Format(Pelvorix.AldaVio.Domain.Properties.Resources.MaximumWorkItemCountReached, backlogItems.Count, backlogItems.ActualCount);
         }
 
         private void InitializePlanningBoardScript()

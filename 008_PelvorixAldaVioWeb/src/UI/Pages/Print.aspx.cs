@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Pelvorix.AldaVio.Services;
-using Pelvorix.AldaVio.Services.Configuration;
-using Pelvorix.AldaVio.Services.Configuration.CardItems;
+using Pelvorix.AldaVio.Domain.Services;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
 using Pelvorix.AldaVio.Web.Classes;
-using Pelvorix.AldaVio.Web.Classes.Services.PrintHelpers;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services.PrintHelpers;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
@@ -56,7 +57,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
 
         private IEnumerable<CardFields> CreateCards()
         {
-            var templateConfiguration = userContext.Project.CurrentProject.TemplateConfiguration;
+            var templateConfiguration = userContext.Project.CurrentProject.AldaVioConfiguration;
             var backlog = backlogItemCacheService.GetCurrentBacklogItems();
 
             foreach (var backlogItem in backlog)

@@ -4,16 +4,15 @@ using System.Linq;
 using System.Web.UI;
 using Microsoft.TeamFoundation.WebAccess.Controls;
 using Microsoft.TeamFoundation.WebAccess.UI;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Pagination;
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Pagination;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;
-using Pelvorix.AldaVio.Web.Classes.Dependencies;
 using Pelvorix.AldaVio.Web.Classes.Menus;
-using Pelvorix.AldaVio.Web.UI.Controls.TaskBoard.Dependencies;
-using Pelvorix.AldaVio.Web.Classes.Services.TaskBoardCardsService;
 using Pelvorix.AldaVio.Web.UI.Controls.Common;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Domain.Models.Context;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
@@ -57,7 +56,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
                 headerToolbar.DataBind();
             }
 
-            ctrValidationError.Visible = userContext.Project.CurrentProject.TemplateConfiguration.IsNotValid;
+            ctrValidationError.Visible = userContext.Project.CurrentProject.AldaVioConfiguration.IsNotValid;
 
             ShowLicensingMessage();
         }
@@ -124,8 +123,8 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
 
         protected override IEnumerable<BreadCrumbSegment> CreatePageBreadCrumb()
         {
-            yield return new BreadCrumbSegment(Pelvorix.AldaVio.Properties.Resources.BreadcrumHome, HomeUrl);
-            yield return new BreadCrumbSegment(Pelvorix.AldaVio.Properties.Resources.TaskBoard, "#");
+            yield return new BreadCrumbSegment(Pelvorix.AldaVio.Domain.Properties.Resources.BreadcrumHome, HomeUrl);
+            yield return new BreadCrumbSegment(Pelvorix.AldaVio.Domain.Properties.Resources.TaskBoard, "#");
         }
 
         private void InitializeTaskBoardScript()

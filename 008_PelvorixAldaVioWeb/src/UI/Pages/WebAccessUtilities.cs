@@ -1,18 +1,19 @@
 using Microsoft.TeamFoundation.WebAccess.UI;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services;
-using Pelvorix.AldaVio.Services.Configuration;
-using Pelvorix.AldaVio.Services.Configuration.FeaturesItems;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Services;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using Microsoft.TeamFoundation.WebAccess.Common;
 using System;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using Microsoft.TeamFoundation.WebAccess;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using System.Web;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
@@ -24,7 +25,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         /// Builds a client script call that creates a sprint work item, linked to an ancestor's
         /// sprint item when the configuration asks for a link level.
         /// </summary>
-        public static string GetCreateSprintWorkItemLink(AldaVioPage pageBase, Pelvorix.AldaVio.Models.Backlog backlog)
+        public static string GetCreateSprintWorkItemLink(AldaVioPage pageBase, Pelvorix.AldaVio.Domain.Models.Backlog backlog)
         {
             IUserContext userContext = ClientContainer.Instance.Resolve<IUserContext>();
             IBacklogRepository backlogRepository = ClientContainer.Instance.Resolve<IBacklogRepository>();

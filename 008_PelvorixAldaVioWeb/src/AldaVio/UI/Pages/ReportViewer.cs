@@ -6,14 +6,15 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Microsoft.TeamFoundation.WebAccess.UI;
-using Pelvorix.AldaVio.Properties;
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Properties;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using Pelvorix.AldaVio.Web.AldaVio.Classes;
 using Pelvorix.AldaVio.Web.AldaVio.Classes.Commands;
-using Pelvorix.AldaVio.Web.Classes.Reporting;
-using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Domain.Models.Context;
 
 namespace Pelvorix.AldaVio.Web.AldaVio.UI.Pages
 {

@@ -1,9 +1,9 @@
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services.Serialization;
-using Pelvorix.AldaVio.Web.Classes.Models.Presenters.EstimationZone;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.EstimationBoard;
 using Pelvorix.AldaVio.Web.UI.Pages;
-using Pelvorix.AldaVio.Web.Classes.Models.ViewModels.EstimationZone;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.EstimationBoard;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone
 {
@@ -14,9 +14,9 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone
     {
         private readonly IUserContext userContext;
         private readonly IBacklogItemRepository backlogItemRepository;
-        private readonly ICardPresenter cardPresenter;
+        private readonly IEstimationBoardPresenter cardPresenter;
 
-        public ChangePageCommand(IBacklogItemRepository backlogItemRepository, ICardPresenter cardPresenter, IUserContext userContext)
+        public ChangePageCommand(IBacklogItemRepository backlogItemRepository, IEstimationBoardPresenter cardPresenter, IUserContext userContext)
         {
             this.backlogItemRepository = backlogItemRepository;
             this.cardPresenter = cardPresenter;

@@ -1,4 +1,4 @@
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes.Presenters;
 using Pelvorix.AldaVio.Web.UI.Pages;
 

@@ -1,4 +1,4 @@
-using Pelvorix.AldaVio.Repositories;
+using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Web.UI.Pages;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard

@@ -1,5 +1,6 @@
 using Pelvorix.AldaVio.Web.Classes.Session;
 using Pelvorix.AldaVio.Web.UI.Pages;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Session;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
 {

@@ -1,4 +1,4 @@
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.UI.Pages;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
@@ -32,9 +32,9 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
             return string.Empty;
         }
 
-        private void ApplyTransition(Projects.IProject project, Models.IBacklogItem backlogItem)
+        private void ApplyTransition(Domain.Projects.IProject project, Domain.Models.IBacklogItem backlogItem)
         {
-            var transition = project.TemplateConfiguration.Features.Commitment.GetTransitionFor(backlogItem.BacklogItemType.Name);
+            var transition = project.AldaVioConfiguration.Features.Commitment.GetTransitionFor(backlogItem.BacklogItemType.Name);
 
             if (transition != null && transition.IsAllowedFor(backlogItem))
             {

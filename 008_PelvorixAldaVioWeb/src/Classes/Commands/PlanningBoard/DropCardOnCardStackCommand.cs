@@ -1,5 +1,5 @@
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Pagination;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Pagination;
 using Pelvorix.AldaVio.Web.UI.Pages;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard

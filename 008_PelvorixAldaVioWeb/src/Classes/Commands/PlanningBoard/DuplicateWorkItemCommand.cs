@@ -1,7 +1,6 @@
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services.Caching;
-using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Web.UI.Pages;
 
@@ -48,7 +47,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
                                                 {
                                                     Id = newBacklogItem.Id,
                                                     CanBeApproved =
-                                                        projectContext.CurrentProject.TemplateConfiguration.Features
+                                                        projectContext.CurrentProject.AldaVioConfiguration.Features
                                                             .Approval.CanBeApproved(newBacklogItem)
                                                 });
         }

@@ -1,8 +1,8 @@
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Pelvorix.AldaVio.Daos;
-using Pelvorix.AldaVio.Models.Context;
-using Pelvorix.AldaVio.Services.Configuration;
-using Pelvorix.AldaVio.Services.Configuration.Types;
+using Pelvorix.AldaVio.Domain.Daos;
+using Pelvorix.AldaVio.Domain.Models.Context;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
 using System.Collections.Generic;
 using System.Linq;
 using WorkItemLink = Microsoft.TeamFoundation.WorkItemTracking.Client.WorkItemLink;
@@ -47,7 +47,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
             WorkItem newParent = this.workItemDao.GetWorkItem(nextParentId);
             WorkItemLinkType hierarchicalLink = FindHierarchicalLink(
                 this.userContext.WorkItemStore, 
-                this.userContext.Project.CurrentProject.TemplateConfiguration,
+                this.userContext.Project.CurrentProject.AldaVioConfiguration,
                 newParent.Type.Name, 
                 child.Type.Name);
 
@@ -88,7 +88,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
                     WorkItem otherCard = this.workItemDao.GetWorkItem(otherCardId);
                     WorkItemLinkType hierarchicalLink = FindHierarchicalLink(
                         this.userContext.WorkItemStore, 
-                        this.userContext.Project.CurrentProject.TemplateConfiguration,
+                        this.userContext.Project.CurrentProject.AldaVioConfiguration,
                         otherCard.Type.Name, 
                         child.Type.Name);
                     
@@ -119,7 +119,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
         /// Returns null when the parent type forbids links or lists no entry for the child type.
         /// With an empty list, the default hierarchy link type is used.
         /// </summary>
-        private static WorkItemLinkType FindHierarchicalLink(WorkItemStore store, TemplateConfiguration templateConfiguration, string parentWorkItemType, string childWorkItemType)
+        private static WorkItemLinkType FindHierarchicalLink(WorkItemStore store, AldaVioConfiguration templateConfiguration, string parentWorkItemType, string childWorkItemType)
         {
             VisibleWorkItemType visibleParent = templateConfiguration.VisibleWorkItemTypes.GetWorkItemType(parentWorkItemType);
             if (visibleParent.NoLinksAllowed)

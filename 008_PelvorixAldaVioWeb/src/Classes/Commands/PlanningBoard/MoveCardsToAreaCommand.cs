@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services;
-using Pelvorix.AldaVio.Services.Configuration;
-using Pelvorix.AldaVio.Settings;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Services;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Settings;
 using Pelvorix.AldaVio.Web.UI.Pages;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
 {

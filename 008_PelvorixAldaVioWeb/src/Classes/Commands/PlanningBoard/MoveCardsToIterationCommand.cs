@@ -1,8 +1,8 @@
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Properties;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services;
-using Pelvorix.AldaVio.Settings;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Properties;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Services;
+using Pelvorix.AldaVio.Domain.Settings;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System.Linq;

@@ -1,7 +1,7 @@
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Web.UI.Pages;
-using Pelvorix.AldaVio.Services.Serialization;
-using Pelvorix.AldaVio.Repositories;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Repositories;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
 {
@@ -40,7 +40,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
             linkCommand.RelinkItem(id, newWorkItemDto.ParentId);
             planningBoard.LoadCardsFromRepositories();
 
-            return jsonSerializer.Serialize(new QuickAddResultDto { Id = id, CanBeApproved = projectContext.CurrentProject.TemplateConfiguration.Features.Approval.CanBeApproved(backlogItem), NextChildRank = nextChildRankCommand.Execute(newWorkItemDto.ParentId) });
+            return jsonSerializer.Serialize(new QuickAddResultDto { Id = id, CanBeApproved = projectContext.CurrentProject.AldaVioConfiguration.Features.Approval.CanBeApproved(backlogItem), NextChildRank = nextChildRankCommand.Execute(newWorkItemDto.ParentId) });
         }
     }
 

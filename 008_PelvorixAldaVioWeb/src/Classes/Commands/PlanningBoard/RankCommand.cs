@@ -1,6 +1,6 @@
-using Pelvorix.AldaVio.Ranking;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Repositories;
+using Pelvorix.AldaVio.Domain.Ranking;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Web.UI.Pages;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard

@@ -1,4 +1,4 @@
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Web.Classes.Services;
 using Pelvorix.AldaVio.Web.UI.Controls;
 using Pelvorix.AldaVio.Web.UI.Pages;

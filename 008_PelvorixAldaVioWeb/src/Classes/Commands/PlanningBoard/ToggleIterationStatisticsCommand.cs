@@ -1,6 +1,6 @@
-using Pelvorix.AldaVio.Services.Configuration.FeaturesItems;
-using Pelvorix.AldaVio.Services.Serialization;
-using Pelvorix.AldaVio.Services.Statistics;
+using Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Services.Statistics;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System;
@@ -20,7 +20,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
         {
             get
             {
-                return this.userContext.Project.CurrentProject.TemplateConfiguration.Features;
+                return this.userContext.Project.CurrentProject.AldaVioConfiguration.Features;
             }
         }
 

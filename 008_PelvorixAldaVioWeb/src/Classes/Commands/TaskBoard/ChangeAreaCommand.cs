@@ -1,6 +1,5 @@
 using System.Web.UI.WebControls;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services.Caching;
+using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Web.Classes.Services;
 using Pelvorix.AldaVio.Web.UI.Pages;
 
@@ -33,7 +32,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
             return string.Empty;
         }
 
-        private Pelvorix.AldaVio.Models.Area GetSelectedArea(string parameters)
+        private Pelvorix.AldaVio.Domain.Models.Area GetSelectedArea(string parameters)
         {
             var selectedAreaId = int.Parse(parameters);
 

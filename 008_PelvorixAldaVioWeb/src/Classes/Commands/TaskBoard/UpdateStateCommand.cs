@@ -1,11 +1,13 @@
-using Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Web.Classes.Services;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System.Collections.Generic;
 using System.Linq;
-using Pelvorix.AldaVio.Services.Serialization;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services;
+using Pelvorix.AldaVio.Domain.Models.Context;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
 {
@@ -51,7 +53,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
         
         private string CreateCallBack(IBacklogItem backlogItem)
         {
-            var templateConfiguration = userContext.Project.CurrentProject.TemplateConfiguration;
+            var templateConfiguration = userContext.Project.CurrentProject.AldaVioConfiguration;
 
             // Fields and Editables come from the same card sections in the same order, so the
             // client can pair them by index.
@@ -74,7 +76,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
         private IEnumerable<string> GetConfiguredFields(IBacklogItem backlogItem)
         {
             CardViewType listName = userContext.UserSettings.CardView;
-            var taskBoardConfiguration = userContext.Project.CurrentProject.TemplateConfiguration.TaskBoard;
+            var taskBoardConfiguration = userContext.Project.CurrentProject.AldaVioConfiguration.TaskBoard;
             var cardList = listName == CardViewType.Thumbnail ? taskBoardConfiguration.ColumnCards : taskBoardConfiguration.ColumnListCards;
             var card = cardList.GetCard(backlogItem.BacklogItemType);
 
@@ -86,7 +88,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
         private IEnumerable<bool> GetEditableFields(IBacklogItem backlogItem)
         {
             CardViewType listName = userContext.UserSettings.CardView;
-            var templateConfiguration = userContext.Project.CurrentProject.TemplateConfiguration;
+            var templateConfiguration = userContext.Project.CurrentProject.AldaVioConfiguration;
             var taskBoardConfiguration = templateConfiguration.TaskBoard;
             var cardList = listName == CardViewType.Thumbnail ? taskBoardConfiguration.ColumnCards : taskBoardConfiguration.ColumnListCards;
             var card = cardList.GetCard(backlogItem.BacklogItemType);

@@ -1,5 +1,6 @@
 using Pelvorix.AldaVio.Web.UI.Pages;
 using Pelvorix.AldaVio.Web.Classes.Services;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
 {

@@ -1,13 +1,14 @@
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Pelvorix.AldaVio.Services.Configuration;
-using Pelvorix.AldaVio.Services.Configuration.Types;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System;
 using System.Web;
 using System.Web.UI;
-using Services = Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Services = Pelvorix.AldaVio.Domain.Services;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.Common
 {
@@ -42,10 +43,10 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
             allowedLinksFactory = ClientContainer.Instance.Resolve<IAllowedLinksFactory>();
             InitializeScript();
             // Runs after InitializeScript so the menu's initialize call is registered first.
-            InitializeConfigurationScript(userContext.Project.CurrentProject.TemplateConfiguration);
+            InitializeConfigurationScript(userContext.Project.CurrentProject.AldaVioConfiguration);
         }
 
-        private void InitializeConfigurationScript(TemplateConfiguration templateConfiguration)
+        private void InitializeConfigurationScript(AldaVioConfiguration templateConfiguration)
         {
             var backlogItemTypeRankingFieldReferenceName = templateConfiguration.Features.RankField.ReferenceName;
 

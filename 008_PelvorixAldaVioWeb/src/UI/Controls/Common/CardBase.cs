@@ -2,12 +2,13 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
 {
     using System;
     using System.Web.UI;
-    using Pelvorix.AldaVio.Models;
-    using Pelvorix.AldaVio.Services;
-    using Pelvorix.AldaVio.Services.Configuration;
-    using Pelvorix.AldaVio.Services.Configuration.CardItems;
+    using Pelvorix.AldaVio.Domain.Models;
+    using Pelvorix.AldaVio.Domain.Services;
+    using Pelvorix.AldaVio.Domain.Services.Configuration;
+    using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
     using Pelvorix.AldaVio.Web.Classes;
     using Pelvorix.AldaVio.Web.UI.Pages;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
     /// <summary>
     /// Represents the base for a backlog card
@@ -29,7 +30,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
         /// </summary>
         private IBacklogItem backlogItem;
         
-        protected readonly TemplateConfiguration templateConfiguration;        
+        protected readonly AldaVioConfiguration templateConfiguration;        
 
         /// <summary>
         /// Gets the backlog item.
@@ -139,7 +140,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
             backlogItemCacheService = clientContainer.Resolve<IBacklogItemCacheService>();
             // Read in the constructor, so the project context must already be set when the control
             // is created.
-            this.templateConfiguration = this.userContext.Project.CurrentProject.TemplateConfiguration;
+            this.templateConfiguration = this.userContext.Project.CurrentProject.AldaVioConfiguration;
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Web.UI.Pages;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.Common

@@ -4,7 +4,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
 
     using Pelvorix.Licensing;
     using Pelvorix.Licensing.AldaVio;
-    using Pelvorix.AldaVio.Properties;
+    using Pelvorix.AldaVio.Domain.Properties;
     using Pelvorix.AldaVio.Web.Classes;
     using Pelvorix.AldaVio.Web.Classes.License;
 

@@ -1,10 +1,10 @@
 namespace Pelvorix.AldaVio.Web.UI.Controls.Common
 {
     using System;
-    using Pelvorix.AldaVio.Models;
-    using Pelvorix.AldaVio.Properties;
-    using Pelvorix.AldaVio.Services.Configuration;
-    using Pelvorix.AldaVio.Services.Configuration.CardItems;
+    using Pelvorix.AldaVio.Domain.Models;
+    using Pelvorix.AldaVio.Domain.Properties;
+    using Pelvorix.AldaVio.Domain.Services.Configuration;
+    using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
 
     /// <summary>
     /// Shows one field of a backlog item, with label, value, units and help, as described by a card
@@ -43,7 +43,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
         /// <param name="backlogItem">The backlog item.</param>
         /// <param name="section">The section to display.</param>
         /// <param name="templateConfiguration">The template configuration.</param>
-        public void Display(IBacklogItem backlogItem, Section section, TemplateConfiguration templateConfiguration)
+        public void Display(IBacklogItem backlogItem, Section section, AldaVioConfiguration templateConfiguration)
         {           
             // A null section clears all values so the section renders empty.
             if (section == null)

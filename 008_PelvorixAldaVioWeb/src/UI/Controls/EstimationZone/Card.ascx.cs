@@ -1,4 +1,4 @@
-using Pelvorix.AldaVio.Web.Classes.Models.ViewModels.EstimationZone;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.EstimationBoard;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.EstimationZone
 {

@@ -1,5 +1,5 @@
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Web.Classes.Models.ViewModels.EstimationZone;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.EstimationBoard;
 using System.Collections.Generic;
 using System.Web.UI.WebControls;
 

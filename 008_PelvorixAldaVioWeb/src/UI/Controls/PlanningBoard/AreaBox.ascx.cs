@@ -1,5 +1,5 @@
 using System;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
 {

@@ -1,16 +1,16 @@
 using System;
 using System.Web.UI;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Repositories;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.UI.Pages;
-using Pelvorix.AldaVio.Services.Configuration.FeaturesItems;
-using Pelvorix.AldaVio.Services.Statistics;
-using Pelvorix.AldaVio.Services.Serialization;
+using Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems;
+using Pelvorix.AldaVio.Domain.Services.Statistics;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Web.Classes.Dto;
-using Pelvorix.AldaVio.Web.Classes.Models.Context.Session;
 using Pelvorix.AldaVio.Web.Classes.Session;
-using Pelvorix.AldaVio.Web.Classes.Models.Context.Session.View;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Session;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
 {
@@ -33,7 +33,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
             get { return backlog ?? (backlog = backlogRepository.GetBacklog(userContext.Project.CurrentProject, BacklogId)); }
             set { backlog = value; BacklogId = value.Id; }
         }
-        public Features FeaturesConfiguration { get { return userContext.Project.CurrentProject.TemplateConfiguration.Features; } }
+        public Features FeaturesConfiguration { get { return userContext.Project.CurrentProject.AldaVioConfiguration.Features; } }
         public bool IsCurrentIteration { get { return BacklogId == userContext.Project.IterationId; } }
         public bool IsIterationDetailsView { get { return userContext.View.PlanningBoardIterationView.IsIterationExpanded(BacklogId); } }
         protected override void RenderUserControl()

@@ -1,13 +1,12 @@
 using System.Web.UI;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Projects;
-using Pelvorix.AldaVio.Repositories;
-using Pelvorix.AldaVio.Services.Configuration.FeaturesItems;
-using Pelvorix.AldaVio.Services.Configuration.ProcessItems;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Projects;
+using Pelvorix.AldaVio.Domain.Repositories;
+using Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems;
 using Pelvorix.AldaVio.Web.Classes;
-using Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard.Dependencies;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System.Web.UI.WebControls;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
 {
@@ -74,7 +73,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
 
             // The iteration recycle bin placeholder is shown only when the project's template
             // configures the cloaked state.
-            FeatureState cloakedState = UTProject.TemplateConfiguration.Features.CloakedState;
+            FeatureState cloakedState = UTProject.AldaVioConfiguration.Features.CloakedState;
 
             plhIterationRecycleBin.Visible = cloakedState.IsConfigured;
 

@@ -1,7 +1,8 @@
-using Pelvorix.AldaVio.Pagination;
+using Pelvorix.AldaVio.Domain.Pagination;
 using System;
 using System.Web.UI.WebControls;
 using Pelvorix.AldaVio.Web.UI.Pages;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
 {

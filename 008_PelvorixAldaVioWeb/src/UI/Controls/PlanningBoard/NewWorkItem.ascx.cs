@@ -1,8 +1,7 @@
 using System;
-using Pelvorix.AldaVio.Web.Extensions;
 using System.Linq;
 using System.Web.UI.WebControls;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Web.Classes.Presenters;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Pelvorix.AldaVio.Services.Configuration.CardItems;
+using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System.Web.UI.HtmlControls;
 using Pelvorix.AldaVio.Web.UI.Controls.Common;
@@ -45,7 +45,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
         /// </summary>
         protected bool CanBeApproved()
         {
-            return this.userContext.Project.CurrentProject.TemplateConfiguration.Features.Approval.CanBeApproved(this.BacklogItem);
+            return this.userContext.Project.CurrentProject.AldaVioConfiguration.Features.Approval.CanBeApproved(this.BacklogItem);
         }
 
         protected bool CanSelect()

@@ -1,9 +1,11 @@
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Session;
 using Pelvorix.AldaVio.Web.UI.Pages;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Session;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
 {

@@ -1,4 +1,4 @@
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Properties;
 using System.Web.UI.WebControls;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard

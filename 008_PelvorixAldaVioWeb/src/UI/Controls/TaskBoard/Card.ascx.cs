@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
 using System.Web.UI;
-using Pelvorix.AldaVio.Services.Serialization;
-using Pelvorix.AldaVio.Web.Extensions;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Dto;
-using Pelvorix.AldaVio.Services.Configuration.CardItems;
-using Pelvorix.AldaVio.Services.Configuration.Types;
+using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {
@@ -24,9 +24,9 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// <summary>
         /// Looked up on each access from the current project's template configuration.
         /// </summary>
-        private Pelvorix.AldaVio.Services.Configuration.VisibleWorkItemTypes VisibleWorkItemTypes
+        private Pelvorix.AldaVio.Domain.Services.Configuration.VisibleWorkItemTypes VisibleWorkItemTypes
         {
-            get { return userContext.Project.CurrentProject.TemplateConfiguration.VisibleWorkItemTypes; }
+            get { return userContext.Project.CurrentProject.AldaVioConfiguration.VisibleWorkItemTypes; }
         }
 
         protected override void PreRenderUserControl(EventArgs e)

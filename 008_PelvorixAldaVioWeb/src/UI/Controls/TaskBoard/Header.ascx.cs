@@ -4,16 +4,16 @@ using System.Globalization;
 using System.Collections.Generic;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Pelvorix.AldaVio.Models;
-using Pelvorix.AldaVio.Repositories;
+using Pelvorix.AldaVio.Domain.Models;
+using Pelvorix.AldaVio.Domain.Repositories;
 using Pelvorix.AldaVio.Web.Classes;
-using Pelvorix.AldaVio.Web.Classes.Models;
 using Pelvorix.AldaVio.Web.UI.Pages;
-using Pelvorix.AldaVio.Services.Configuration;
-using Pelvorix.AldaVio.Services.Configuration.Types;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
 using Pelvorix.AldaVio.Web.Classes.Session;
-using Pelvorix.AldaVio.Settings;
+using Pelvorix.AldaVio.Domain.Settings;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {
@@ -127,7 +127,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
         public void BindWorkItemTypes()
         {
-            var visibleWorkItems = userContext.Project.CurrentProject.TemplateConfiguration.VisibleWorkItemTypes;
+            var visibleWorkItems = userContext.Project.CurrentProject.AldaVioConfiguration.VisibleWorkItemTypes;
             rptWorkItemTypes.DataSource = new List<VisibleWorkItemType>(visibleWorkItems);
             rptWorkItemTypes.DataBind();
         }

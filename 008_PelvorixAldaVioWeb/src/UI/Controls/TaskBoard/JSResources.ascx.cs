@@ -1,15 +1,22 @@
-using Pelvorix.AldaVio.Daos;
-using Pelvorix.AldaVio.Properties;
+using Pelvorix.AldaVio.Domain.Daos;
+using Pelvorix.AldaVio.Domain.Properties;
+using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
 using Pelvorix.AldaVio.Utils;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.WebRuntime;
-using Pelvorix.AldaVio.Web.UI.Controls.ContextMenu;
+using Pelvorix.AldaVio.Web.Classes.Presenters;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {
 	public partial class JSResources : AldaVioControl
 	{
 		private readonly IStorageService storageService;
+
+		protected ContextMenu.ContextMenu ctrContextMenu;
 
 		public JSResources()
 		{

@@ -1,12 +1,13 @@
-using Pelvorix.AldaVio.Services;
-using Pelvorix.AldaVio.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Commands;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Web.UI.Pages;
 using System;
 using System.Web.UI.WebControls;
-using Services = Pelvorix.AldaVio.Services;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Services = Pelvorix.AldaVio.Domain.Services;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {

@@ -3,21 +3,18 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
     using System;
     using System.Linq;
 
-    using Pelvorix.AldaVio.Extensions;
-    using Pelvorix.AldaVio.Models;
-    using Pelvorix.AldaVio.Services;
-    using Pelvorix.AldaVio.Services.Configuration;
-    using Pelvorix.AldaVio.Services.Configuration.Behaviours;
-    using Pelvorix.AldaVio.Services.Configuration.CardItems;
-    using Pelvorix.AldaVio.Services.Serialization;
-    using Pelvorix.AldaVio.Services.Session;
-    using Pelvorix.AldaVio.Services.WorkItems;
-    using Pelvorix.AldaVio.Settings;
+    using Pelvorix.AldaVio.Domain.Extensions;
+    using Pelvorix.AldaVio.Domain.Models;
+    using Pelvorix.AldaVio.Domain.Services;
+    using Pelvorix.AldaVio.Domain.Services.Configuration;
+    using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
+    using Pelvorix.AldaVio.Domain.Services.Serialization;
+    using Pelvorix.AldaVio.Domain.Settings;
     using Pelvorix.AldaVio.Web.Classes;
-    using Pelvorix.AldaVio.Web.Classes.Context;
     using Pelvorix.AldaVio.Web.Classes.Services;
     using Pelvorix.AldaVio.Web.Classes.Session;
     using Pelvorix.AldaVio.Web.UI.Controls.Common;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
     /// <summary>
     /// Represents a task board Parent Card

@@ -1,5 +1,3 @@
-using Pelvorix.AldaVio.Daos.Linq;
-using Pelvorix.AldaVio.Services.Configuration.ProcessItems;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {

@@ -1,6 +1,7 @@
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 using System;
 using System.Web.UI.WebControls;
+using Pelvorix.AldaVio.Domain.Models.Context;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {
@@ -12,7 +13,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
         public BacklogItems BacklogItems { get; set; }
 
-        protected Classes.CardViewType ViewType { get { return userContext.UserSettings.CardView; } }
+        protected CardViewType ViewType { get { return userContext.UserSettings.CardView; } }
 
         /// <summary>
         /// Bound at pre-render so BacklogItems and ParentId set by the parent during its render are

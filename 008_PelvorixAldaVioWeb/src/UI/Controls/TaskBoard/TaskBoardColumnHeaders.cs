@@ -4,7 +4,6 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
     using System.Web.UI.WebControls;
 
     using Pelvorix.AldaVio.Web.Classes;
-    using Pelvorix.AldaVio.Web.Classes.Context;
 
     /// <summary>
     /// Represents all the Task Board Column Headers
@@ -24,7 +23,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         {
             base.PreRenderUserControl(e);
             // Rebound on every pre-render from the current project's template configuration.
-            rptColumns.DataSource = this.userContext.Project.CurrentProject.TemplateConfiguration.TaskBoard.Columns;
+            rptColumns.DataSource = this.userContext.Project.CurrentProject.AldaVioConfiguration.TaskBoard.Columns;
             rptColumns.DataBind();
         }
 
@@ -34,7 +33,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// <returns>The CSS class</returns>
         protected string GetColumnCountClass()
         {
-            int columnCount = this.userContext.Project.CurrentProject.TemplateConfiguration.TaskBoard.Columns.Count;
+            int columnCount = this.userContext.Project.CurrentProject.AldaVioConfiguration.TaskBoard.Columns.Count;
             // Gives a class such as "columnCount4" for four columns, so the styles must define a
             // class for each possible count.
             return string.Format("columnCount{0}", columnCount);

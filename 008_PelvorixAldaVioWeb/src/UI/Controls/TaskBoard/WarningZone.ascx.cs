@@ -1,7 +1,8 @@
-using Pelvorix.AldaVio.Models;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Web.Classes;
 using System.Collections.Generic;
 using System.Web.UI.WebControls;
+using Pelvorix.AldaVio.Domain.Models.Context;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {

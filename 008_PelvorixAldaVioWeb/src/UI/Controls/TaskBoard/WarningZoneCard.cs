@@ -1,6 +1,7 @@
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using System;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {
@@ -10,13 +11,13 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
     /// </summary>
     public class WarningZoneCard : Common.CardBase
     {
-        private readonly Services.Serialization.JsonSerializationService jsonSerializer;
+        private readonly Domain.Services.Serialization.JsonSerializationService jsonSerializer;
 
         public int ParentId { get; set; }
 
         public WarningZoneCard()
         {
-            jsonSerializer = ClientContainer.Instance.Resolve<Services.Serialization.JsonSerializationService>();
+            jsonSerializer = ClientContainer.Instance.Resolve<Domain.Services.Serialization.JsonSerializationService>();
         }
 
         protected override void PreRenderUserControl(EventArgs e)
@@ -68,7 +69,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// </summary>
         protected bool CanRemoveCard()
         {
-            Services.Configuration.IConfigurationEngine configurationEngine = userContext.Project.CurrentProject.ConfigurationEngine;
+            Domain.Services.Configuration.IConfigurationEngine configurationEngine = userContext.Project.CurrentProject.ConfigurationEngine;
 
             return configurationEngine.CanBeDeleted(BacklogItem);
         }

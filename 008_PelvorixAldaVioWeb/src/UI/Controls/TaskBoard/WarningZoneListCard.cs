@@ -1,11 +1,10 @@
-using Pelvorix.AldaVio.Model;
-using Pelvorix.AldaVio.Services.Licensing;
+using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using System;
-using Pelvorix.AldaVio.Services.Configuration;
-using Pelvorix.AldaVio.Services.Serialization;
-using Pelvorix.AldaVio.Web.Adapters;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Web.Classes;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {
