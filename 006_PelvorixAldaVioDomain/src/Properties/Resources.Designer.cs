@@ -2245,6 +2245,12 @@ namespace Pelvorix.AldaVio.Domain.Properties {
             }
         }
         
+        public static string EntrepriseFooter {
+            get {
+                return ResourceManager.GetString("EntrepriseFooter", resourceCulture);
+            }
+        }
+        
         /// <summary>Error occurred. Visit AldaVio to request your AldaVio Product Edition 30 day trial..
         ///</summary>
         public static string ErrorOccurredVisitAldaVioToRequestTrial {

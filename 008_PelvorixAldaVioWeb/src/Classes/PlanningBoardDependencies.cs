@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Web.UI;
 using Pelvorix.AldaVio.Web.UI.Pages;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.Classes
 {

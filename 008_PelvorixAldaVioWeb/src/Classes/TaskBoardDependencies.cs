@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Web.UI;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.Classes
 {
@@ -85,7 +86,7 @@ namespace Pelvorix.AldaVio.Web.Classes
             cssReferences.Add("~/AldaVio/Resources/Styles/kendo.dataviz.min.css");
 
             // Style sheets later in the list override earlier ones when rules conflict.
-            cssReferences.ForEach(cssReference => Classes.PageReferenceUtilities.AddCssReference(cssReference, taskBoardPage));
+            cssReferences.ForEach(cssReference => PageReferenceUtilities.AddCssReference(cssReference, taskBoardPage));
         }
 
     }

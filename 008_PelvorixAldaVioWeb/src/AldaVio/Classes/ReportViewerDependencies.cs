@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Web.UI;
 using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.AldaVio.UI.Pages;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.AldaVio.Classes
 {

@@ -18,11 +18,13 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
     {
         private readonly IHourBurndownService hourBurndown;
         private readonly JsonSerializationService jsonSerializer;
+        private readonly IUserContext userContext;
 
-        public HourBurndownCommand(IHourBurndownService hourBurndown, JsonSerializationService jsonSerializer)
+        public HourBurndownCommand(IHourBurndownService hourBurndown, JsonSerializationService jsonSerializer, IUserContext userContext)
         {
             this.jsonSerializer = jsonSerializer;
             this.hourBurndown = hourBurndown;
+            this.userContext = userContext;
         }
 
         public string Execute(IPlanningBoard planningBoard, string parameters)
@@ -45,11 +47,11 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
             // Labels come from resources, and the unit "h" marks the values as hours.
             BurndownDataDto burndownDataOutput = new BurndownDataDto
             {
-                Points = this.hourBurndown.GetHourBurndownPoints().ToArray(),
+                Points = this.hourBurndown.GetHourBurndownPoints(userContext.Project.CurrentProject, string.Empty, false, userContext.Project.IterationId, userContext.Project.AreaId),
                 ChartTitle = Resources.BurndownTitle,
                 BurndownRemainingLegendLabel = Resources.BurndownRemaining,
                 BurndownIdealTrendLegendLabel = Resources.BurndownIdealTrend,
-                NoDataMessage = Resources.NoHourBurndownDatas,
+                NoDataMessage = Resources.NoBurndownData,
                 DateTooltipLabel = Resources.Date,
                 RemainingTooltipLabel = Resources.BurndownRemaining,
                 ChartUnit = "h"

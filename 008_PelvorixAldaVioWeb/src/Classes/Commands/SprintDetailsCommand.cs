@@ -47,18 +47,16 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
         {
             var backlogId = GetBacklogId(parameters);
             var project = userContext.Project.CurrentProject;
-            var backlog = backlogRepository.GetBacklog(project, backlogId);
+            var backlog = backlogRepository.GetBacklog(project, backlogId, true);
 
-            // No sprint work item yet: returns a placeholder with the default title and an empty
-            // description.
-            if (backlog.SprintWorkItemId == 0)
+            // An iteration without dates is no sprint: returns a placeholder with the default title
+            // and an empty description.
+            if (!backlog.StartDate.HasValue)
                 return jsonSerializer.Serialize(new WorkItemDetailsDto { Title = Resources.SprintDetails, Description = string.Empty });
-            
-            var sprint = project.ConfigurationEngine.FindSprintFor(backlog);
-            var workItem = workItemDao.GetWorkItem(backlog.SprintWorkItemId);
-            var startDate = GetDateFromField(workItem, sprint.StartDateField);
-            var finishDate = GetDateFromField(workItem, sprint.FinishDateField);
-            var goal = GetStringFromField(workItem, sprint.GoalField);
+
+            var startDate = GetDate(backlog.StartDate);
+            var finishDate = GetDate(backlog.EndDate);
+            var goal = backlog.Details == null ? null : backlog.Details.SprintGoal;
 
             var workItemDetails = new WorkItemDetailsDto
             {
@@ -74,20 +72,9 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
             return int.Parse(parameters);
         }
 
-        static string GetDateFromField(WorkItem workItem, string fieldName)
+        static string GetDate(DateTime? date)
         {
-            // A value that is not a DateTime gives an empty string instead of throwing.
-            var date = workItem.Fields[fieldName].Value as DateTime?;
             return date.HasValue ? date.Value.ToShortDateString() : string.Empty;
-        }
-
-        static string GetStringFromField(WorkItem workItem, string fieldName)
-        {
-            // The goal field is optional. If no field is configured, an empty goal is returned
-            // without reading the work item.
-            if (string.IsNullOrEmpty(fieldName)) return string.Empty;
-            var value = workItem.Fields[fieldName].Value;
-            return value == null ? string.Empty : value.ToString();
         }
     }
 }

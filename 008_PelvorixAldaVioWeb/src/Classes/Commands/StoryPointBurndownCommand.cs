@@ -15,11 +15,13 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
     {
         private readonly IStoryPointBurndownService storyPointBurndown;
         private readonly JsonSerializationService jsonSerializer;
+        private readonly IUserContext userContext;
 
-        public StoryPointBurndownCommand(IStoryPointBurndownService storyPointBurndown, JsonSerializationService jsonSerializer)
+        public StoryPointBurndownCommand(IStoryPointBurndownService storyPointBurndown, JsonSerializationService jsonSerializer, IUserContext userContext)
         {
             this.jsonSerializer = jsonSerializer;
             this.storyPointBurndown = storyPointBurndown;
+            this.userContext = userContext;
         }
 
         public string Execute(IPlanningBoard planningBoard, string parameters)
@@ -41,11 +43,11 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
         {
             var result = new BurndownDataDto
             {
-                Points = storyPointBurndown.GetStoryPointBurndownPoints().ToArray(),
+                Points = storyPointBurndown.GetStoryPointBurndownPoints(userContext.Project.CurrentProject.Name, string.Empty, false, userContext.Project.IterationId, userContext.Project.AreaId),
                 ChartTitle = Resources.StoryPointBurndown,
                 BurndownRemainingLegendLabel = Resources.StoryPointsRemaining,
                 BurndownIdealTrendLegendLabel = Resources.BurndownIdealTrend,
-                NoDataMessage = Resources.NoHourBurndownDatas,
+                NoDataMessage = Resources.NoBurndownData,
                 DateTooltipLabel = Resources.Date,
                 RemainingTooltipLabel = Resources.StoryPointsRemaining,
                 ChartUnit = "pts"

@@ -21,9 +21,9 @@ namespace Pelvorix.AldaVio.Web.Classes.Menus
         {
             // The localized label also serves as the menu id, so it must differ from other items'
             // ids.
-            Id = Resources.EstimationZone;
+            Id = Resources.EstimationBoard;
 
-            Text = Resources.EstimationZone;
+            Text = Resources.EstimationBoard;
 
             // Navigates to the estimation zone page for the same project, identified by its GUID.
             Action = string.Format("location.href = 'estimationzone.aspx?pguid={0}';", WebAccessUtilities.GetProjectGuidFrom(aldaVioPageBase.Locator));

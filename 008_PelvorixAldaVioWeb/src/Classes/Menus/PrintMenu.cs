@@ -15,8 +15,8 @@ namespace Pelvorix.AldaVio.Web.Classes.Menus
 
         private void CreateMenu(string queryString)
         {
-            Id = Properties.Resources.Print;
-            Text = Properties.Resources.Print;
+            Id = Domain.Properties.Resources.Print;
+            Text = Domain.Properties.Resources.Print;
             ImageUrl = "~/Resources/Images/printer.gif";
             // queryString is inserted into script unescaped, so it must not contain a single
             // quote.
@@ -40,7 +40,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Menus
         private void CreateMenu()
         {
             Id = "CardsPerPage";
-            Text = Properties.Resources.CardsPerPage;
+            Text = Domain.Properties.Resources.CardsPerPage;
             ChildItems.Add(CreateCountMenuItem(25));
             ChildItems.Add(CreateCountMenuItem(50));
             ChildItems.Add(CreateCountMenuItem(100));
@@ -69,7 +69,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Menus
             return new MenuItem()
             {
                 Id = "ViewAllCards",
-                Text = Properties.Resources.ViewAllCards,
+                Text = Domain.Properties.Resources.ViewAllCards,
                 ImageUrl = userContext.UserSettings.CardsPerPage == int.MaxValue ? "~/Resources/Images/tick.gif" : string.Empty,
                 Action = String.Format("TaskBoard.changeCardsPerPageCount({0});", int.MaxValue)
             };

@@ -1,4 +1,5 @@
 using System.Web;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Installers;
 
 namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
 {
@@ -8,7 +9,7 @@ namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
         {
             // Runs when the web application initializes, so the container is in place before
             // controls resolve from it.
-            ClientContainer.Initialize(new WindsorContainerFactory());
+            new Bootstrapper().Register();
         }
     }
 }

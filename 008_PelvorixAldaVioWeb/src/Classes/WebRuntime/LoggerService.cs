@@ -13,7 +13,7 @@ namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
         {
             // The log4net setup is read from the log folder of the installation and must exist
             // when the application starts.
-            string configFilePath = AldaVioInstallation.FindApplicationFile("log\\log.config");
+            string configFilePath = AldaVioInstallation.FindApplicationDirectory("log\\log.config");
             XmlConfigurator.Configure(new FileInfo(configFilePath));
         }
 

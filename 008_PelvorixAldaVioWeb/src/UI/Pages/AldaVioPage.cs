@@ -1,6 +1,7 @@
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
     using System;
+    using System.Linq;
     using System.Security.Principal;
     using System.Web.UI;
 
@@ -171,7 +172,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             projectContext.RootArea = rootArea;
             // The stored area id is replaced by the one the repository accepts for this project,
             // and the current area is then looked up by that id.
-            projectContext.AreaId = areaRepository.ValidateArea(this.CurrentProject, projectContext.AreaId);
+            projectContext.AreaId = areaRepository.ValidateArea(projectContext.CurrentProject, projectContext.AreaId);
             projectContext.CurrentArea = areaRepository.FindById(this.CurrentProject.Id, projectContext.AreaId);
             // The root area is always added to the favourites, on every render.
             planningBoardContextHelper.AddFavoriteArea(rootArea.Id);
@@ -190,7 +191,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             planningBoardContextHelper.AddFavoriteIteration(rootBacklog.Id);
             // The iteration id is taken from the backlog service, and the current backlog is then
             // read from the cache by that id.
-            projectContext.IterationId = backlogService.VerifyCurrentBacklog(this.CurrentProject);
+            projectContext.IterationId = backlogService.VerifyBacklog(projectContext.CurrentProject, projectContext.IterationId);
             projectContext.CurrentBacklog = backlogCacheService.GetBacklog(projectContext.IterationId);
         }
 
@@ -204,7 +205,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             if (!isProjectActive)
             {
                 // The error is reported at project scope rather than by throwing.
-                ShowError(new ApplicationException(Properties.Resources.NotAvailable), ErrorScope.Project);
+                ShowError(new ApplicationException(Domain.Properties.Resources.NotAvailable), ErrorScope.Project);
             }
         }
 
@@ -263,7 +264,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         {
             this.projectRepository = ClientContainer.Instance.Resolve<IProjectRepository>();
             // The repository is resolved on each render, not in OnInit like the other services.
-            userContext.Project.CurrentProject = projectRepository.GetProjectById(CurrentProject.Id);
+            userContext.Project.CurrentProject = projectRepository.GetProject(CurrentProject.Id);
         }
 
         /// <summary>
@@ -282,7 +283,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         /// </summary>
         private void SetCurrentTeam()
         {
-            var team = this.teamSettingsRepository.FindActiveTeam(this.CurrentProject);
+            var team = this.teamSettingsRepository.FindByProject(this.CurrentProject).FirstOrDefault(setting => setting.Name == userContext.UserSettings.ActiveTeam);
             userContext.Project.CurrentTeam = team;
         }
 

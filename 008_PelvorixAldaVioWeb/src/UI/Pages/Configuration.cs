@@ -111,7 +111,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         protected void ApplyConfiguration(object sender, EventArgs e)
         {
             string configurationFileName = GetSelectedTemplateConfigurationName();
-            configurationService.ApplyConfigurationToProject(userContext.CurrentMoniker.CollectionName, CurrentProject.Id, configurationFileName);
+            configurationService.ApplyConfigurationToProject(configurationFileName);
             // Redirect ends the response, so nothing after this line runs.
             Response.Redirect(PlanningBoardUrl);
         }

@@ -114,12 +114,12 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
 
             var backlogItemRepository = ClientContainer.Instance.Resolve<IBacklogItemRepository>();
             var presenter = ClientContainer.Instance.Resolve<IEstimationBoardPresenter>();
-            var cards = backlogItemRepository.GetEstimationZoneBacklogItems();
+            var cards = backlogItemRepository.GetEstimationBoardBacklogItems();
             ViewModel = presenter.GetEstimationBoardViewModel(cards);
 
             if (!Page.IsPostBack)
             {
-                this.ConfigurationEngine = this.userContext.Project.CurrentProject.ConfigurationEngine;
+                this.ConfigurationEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
 
                 // The effort values are bound only on the first load, so postbacks rely on the
                 // repeaters' view state. Values run 0.5 to 5 on top and 8 to 100 below.

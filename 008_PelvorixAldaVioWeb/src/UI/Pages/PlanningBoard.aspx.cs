@@ -18,6 +18,8 @@ using Pelvorix.AldaVio.Domain.Settings;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Session;
 using Pelvorix.AldaVio.Domain.Models.Context;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Web.Classes.Presenters;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
@@ -157,7 +159,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             if (teamMenu.ChildItems.Count > 0)
                 toolbar.Items.Add(new TeamMenu(CurrentProject));
 
-            if (userContext.Project.CurrentProject.ConfigurationEngine.IsSprintBurndownEnabled())
+            if (!string.IsNullOrEmpty(ClientContainer.Instance.Resolve<IConfigurationEngine>().GetWorkRemainingField()))
                 toolbar.Items.Add(new ReportsMenu(Locator.ToQueryString(), boardType));
 
             toolbar.Items.Add(new FiltersMenu());
@@ -173,7 +175,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             // Only users with write access get the new work item menu; others get an empty menu to
             // add to.
             if (userContext.View.CanWrite)
-                return NewWorkItemMenu.CreateMenu(this);
+                return BacklogItemTypeMenuFactory.CreateMenu(this);
 
             return new Microsoft.TeamFoundation.WebAccess.Controls.StaticMenu();
         }

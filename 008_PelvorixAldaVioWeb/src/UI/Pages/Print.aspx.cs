@@ -87,7 +87,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
 
             var field = backlogItem.Fields[section.ReferenceName];
             var label = section.FormatLabel(field.Name);
-            var value = field.FormatValue(section);
+            var value = field.FormatValue();
             var unit = section.Unit;
 
             // Parts are joined with single spaces, so an empty unit leaves a trailing space, e.g.

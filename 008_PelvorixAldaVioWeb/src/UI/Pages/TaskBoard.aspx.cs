@@ -13,6 +13,8 @@ using Pelvorix.AldaVio.Web.Classes.Menus;
 using Pelvorix.AldaVio.Web.UI.Controls.Common;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 using Pelvorix.AldaVio.Domain.Models.Context;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Web.Classes.Presenters;
 
 namespace Pelvorix.AldaVio.Web.UI.Pages
 {
@@ -98,7 +100,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             if (teamMenu.ChildItems.Count > 0)
                 menu.Items.Add(new TeamMenu(CurrentProject));
 
-            if (userContext.Project.CurrentProject.ConfigurationEngine.IsSprintBurndownEnabled())
+            if (!string.IsNullOrEmpty(ClientContainer.Instance.Resolve<IConfigurationEngine>().GetWorkRemainingField()))
                 menu.Items.Add(new ReportsMenu(Locator.ToQueryString(), boardType));
 
             menu.Items.Add(new FiltersMenu());
@@ -110,7 +112,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         private StaticMenu CreateStaticMenu()
         {
             if (userContext.View.CanWrite)
-                return NewWorkItemMenu.CreateMenu(this);
+                return BacklogItemTypeMenuFactory.CreateMenu(this);
 
             return new StaticMenu();
         }

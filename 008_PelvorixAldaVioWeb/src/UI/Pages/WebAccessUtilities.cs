@@ -22,29 +22,6 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         private const string WorkItemEditorUrl = "~/UI/Pages/WorkItems/WorkItemEdit.aspx?";
 
         /// <summary>
-        /// Builds a client script call that creates a sprint work item, linked to an ancestor's
-        /// sprint item when the configuration asks for a link level.
-        /// </summary>
-        public static string GetCreateSprintWorkItemLink(AldaVioPage pageBase, Pelvorix.AldaVio.Domain.Models.Backlog backlog)
-        {
-            IUserContext userContext = ClientContainer.Instance.Resolve<IUserContext>();
-            IBacklogRepository backlogRepository = ClientContainer.Instance.Resolve<IBacklogRepository>();
-            Sprint configSprint = userContext.Project.CurrentProject.ConfigurationEngine.FindSprintFor(backlog);
-
-            string workItemType = configSprint.WorkItemType;
-
-            // A LinkWithLevel of 0 or less means no link, so the shorter call is used.
-            if (configSprint.LinkWithLevel > 0)
-            {
-                Backlog ancestor = backlogRepository.GetAncestorAt(userContext.Project.CurrentProject, backlog, configSprint.LinkWithLevel);
-                // The ancestor's sprint id is left unquoted and passed as a number.
-                return string.Format("createSprintWorkItem('{0}', '{1}', {2}, '{3}');", workItemType, backlog.Id, ancestor.SprintWorkItemId, configSprint.LinkType);
-            }
-
-            return string.Format("createSprintWorkItem('{0}', '{1}');", workItemType, backlog.Id);
-        }
-
-        /// <summary>
         /// Returns a URL template. Parenthesized placeholders such as "(parentId)" are swapped in
         /// on the client, and they are URL-encoded here.
         /// </summary>

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
 
 namespace Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems
@@ -8,5 +10,12 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.FeaturesItems
     /// </summary>
     public class ApprovalTransitions : List<Transition>
     {
+        /// <summary>
+        /// Whether a transition of the item's type leaves the item's state.
+        /// </summary>
+        public bool CanBeApproved(IBacklogItem backlogItem)
+        {
+            return this.Any(transition => transition.IsAllowedFor(backlogItem));
+        }
     }
 }

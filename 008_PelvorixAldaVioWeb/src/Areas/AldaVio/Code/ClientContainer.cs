@@ -32,5 +32,13 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code
         {
             return windsorContainer.Resolve<T>();
         }
+
+        /// <summary>
+        /// The component registered under this name, as the older pages find their commands.
+        /// </summary>
+        public T Resolve<T>(string key)
+        {
+            return windsorContainer.Resolve<T>(key);
+        }
     }
 }

@@ -34,7 +34,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone
             this.userContext.UserSettings.EstimationZoneCurrentPage = this.userContext.UserSettings.EstimationZoneCurrentPage + direction;
             
             // Only the entry under key 0.0 is paged.
-            BacklogItems backlogItems = this.backlogItemRepository.GetEstimationZoneBacklogItems()[0.0];
+            BacklogItems backlogItems = this.backlogItemRepository.GetEstimationBoardBacklogItems()[0.0];
             PageViewModel pageViewModel = this.cardPresenter.GetCurrentPageViewModel(backlogItems);
             
             return jsonSerializer.Serialize(pageViewModel);

@@ -14,12 +14,11 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone
         private readonly IBacklogItemRepository backlogItemRepository;
         private readonly IConfigurationEngine configurationEngine;
 
-        public SaveEffortCommand(IBacklogItemRepository backlogItemRepository, IApplicationContext applicationContext)
+        public SaveEffortCommand(IBacklogItemRepository backlogItemRepository, IConfigurationEngine configurationEngine)
         {
             this.backlogItemRepository = backlogItemRepository;
-            // The configuration engine is taken from the project that is current when this command
-            // is constructed.
-            this.configurationEngine = applicationContext.Project.CurrentProject.ConfigurationEngine;
+            // The configuration engine reads the project that is current for the request.
+            this.configurationEngine = configurationEngine;
         }
 
         public string Execute(IEstimationZone estimationZone, string parameters)

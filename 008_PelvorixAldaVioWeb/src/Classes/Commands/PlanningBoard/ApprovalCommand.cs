@@ -1,3 +1,4 @@
+using System.Linq;
 using Pelvorix.AldaVio.Domain.Services;
 using Pelvorix.AldaVio.Web.Classes.Presenters;
 using Pelvorix.AldaVio.Web.UI.Pages;
@@ -27,7 +28,10 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
 
             var backlogItems = backlogItemCacheService.GetCurrentBacklogItems();
 
-            backlogItemService.ApproveBacklogItem(backlogItems, workItemId, userContext.Project.CurrentProject.ConfigurationEngine);
+            var backlogItem = backlogItems.GetById(workItemId);
+            var transition = userContext.Project.CurrentProject.AldaVioConfiguration.Features.Approval.FirstOrDefault(t => t.IsAllowedFor(backlogItem));
+            if (transition != null)
+                backlogItemService.UpdateState(backlogItem, transition.To);
 
             // Both panels are refreshed after approval so the board and side panel reflect the
             // changed item.

@@ -41,21 +41,10 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
             List<int> backlogItemIdList = GetBacklogItemIdList(parameters);
             Area destinationArea = GetDestinationArea(parameters, userContext.Project.CurrentProject.Id);
 
-            // When the setting allows it, descendants are read from the repository, so items
-            // hidden by the board's filter move too.
-            if(globalSettingRepository.CanMoveFilteredItems())
-            {
-                var descendantBacklogItem = backlogItemRepository.GetDescendantBacklogItems(backlogItemIdList);
-                backlogItemService.TransferBacklogItems(descendantBacklogItem, destinationArea);
-            }
-            else
-            {
-                // Otherwise only items in the cached board view are moved.
-                var backlogItems = backlogItemCacheService.GetCurrentBacklogItems();
-                var backlogItemsToMove = backlogItems.GetBacklogItemsToMove(backlogItemIdList);
-
-                backlogItemService.TransferBacklogItems(backlogItemsToMove, destinationArea);
-            }
+            // Descendants are read from the repository, so items hidden by the board's filter move
+            // too.
+            var descendantBacklogItem = backlogItemRepository.GetBacklogItemHierarchyToMove(backlogItemIdList);
+            backlogItemService.TransferBacklogItems(descendantBacklogItem, backlogItemIdList, destinationArea);
 
             // The view is refreshed after the transfer so the board stops showing stale area data.
             planningBoard.PlanningViewChanged();

@@ -40,24 +40,15 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
 
             try
             {
-                // This setting decides whether the move starts from the items and their
-                // descendants or from the current cached backlog.
-                if (globalSettingRepository.CanMoveFilteredItems())
-                {
-                    BacklogItems backlogItemsAndDescendants = backlogItemRepository.GetDescendantBacklogItems(backlogItemIdList);
-                    backlogItemService.TransferBacklogItems(backlogItemsAndDescendants, destinationBacklog);
-                }
-                else
-                {
-                    BacklogItems currentBacklogItems = backlogItemCacheService.GetCurrentBacklogItems();
-                    backlogItemService.TransferBacklogItems(currentBacklogItems, backlogItemIdList, destinationBacklog);
-                }
+                // The move starts from the items and their descendants.
+                BacklogItems backlogItemsAndDescendants = backlogItemRepository.GetBacklogItemHierarchyToMove(backlogItemIdList);
+                backlogItemService.TransferBacklogItems(backlogItemsAndDescendants, backlogItemIdList, destinationBacklog);
                 planningBoard.PlanningViewChanged();
                 planningBoard.UpdateSidePanel();
             }
             catch (ArgumentOutOfRangeException)
             {
-                planningBoard.DisplayErrorMessage(Resources.NoWorkItemToMove);
+                planningBoard.DisplayErrorMessage(Resources.NoWorkItemsFound);
             }
             catch (ArgumentException)
             {

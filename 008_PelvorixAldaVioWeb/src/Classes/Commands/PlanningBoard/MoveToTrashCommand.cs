@@ -31,7 +31,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
             var ids = GetIdsFromParameters(parameters);
             // The deletion works on the items cached in the session, not on a fresh query.
             var backlogItems = backlogItemCacheService.GetCurrentBacklogItems();
-            backlogItemService.DeleteBacklogItems(backlogItems, ids, userContext.Project.CurrentProject.ConfigurationEngine);
+            backlogItemService.DeleteBacklogItems(backlogItems, ids);
             // Refreshes the planning view and the side panel after the delete, because both show
             // the deleted items.
             planningBoard.PlanningViewChanged();
@@ -43,7 +43,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
         {
             var ids = GetIdsFromParameters(parameters);
             var backlogItems = backlogItemCacheService.GetCurrentBacklogItems();
-            backlogItemService.DeleteBacklogItems(backlogItems, ids, userContext.Project.CurrentProject.ConfigurationEngine);
+            backlogItemService.DeleteBacklogItems(backlogItems, ids);
             // The task board reloads all of its cards after the delete.
             taskBoard.LoadCardsFromRepositories();
             return string.Empty;

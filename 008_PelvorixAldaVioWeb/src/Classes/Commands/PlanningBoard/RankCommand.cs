@@ -56,8 +56,8 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
 
             var targetItem = isBeingDroppedOnTheBottom ? previousItem : nextItem;
 
-            var rankingAction = new RankingAction(currentBacklogItems, targetItem, isBeingDroppedOnTheBottom, draggedItem, backlogItemRepository);
-            rankingAction.Apply();
+            var rankingAction = new RankingAction(currentBacklogItems, targetItem, isBeingDroppedOnTheBottom, draggedItem);
+            backlogItemRepository.UpdateAll(rankingAction.Rank().Rankable);
         }
 
         private void UpdateLink(int draggedId, int originalParentId, int currentParentId)

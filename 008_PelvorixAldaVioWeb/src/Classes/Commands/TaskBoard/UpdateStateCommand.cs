@@ -8,6 +8,8 @@ using Pelvorix.AldaVio.Domain.Services.Serialization;
 using Pelvorix.AldaVio.Domain.Models;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services;
 using Pelvorix.AldaVio.Domain.Models.Context;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
 namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
 {
@@ -63,39 +65,36 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
                 BacklogItemId = backlogItem.Id,
                 Fields = GetConfiguredFields(backlogItem),
                 Editables = GetEditableFields(backlogItem),
-                StateColorName = templateConfiguration.StateConfiguration.FindByType(backlogItem.BacklogItemType.Name).States.FindByName(backlogItem.State).Color
+                StateColorName = ClientContainer.Instance.Resolve<IConfigurationEngine>().GetStateColor(backlogItem)
             };
 
             return jsonSerializer.Serialize(callback);
         }
 
         /// <summary>
-        /// The card layout depends on the user's view. Thumbnail uses ColumnCards and every other
-        /// view uses ColumnListCards.
+        /// Both of the user's views show the task board's column cards.
         /// </summary>
         private IEnumerable<string> GetConfiguredFields(IBacklogItem backlogItem)
         {
-            CardViewType listName = userContext.UserSettings.CardView;
             var taskBoardConfiguration = userContext.Project.CurrentProject.AldaVioConfiguration.TaskBoard;
-            var cardList = listName == CardViewType.Thumbnail ? taskBoardConfiguration.ColumnCards : taskBoardConfiguration.ColumnListCards;
+            var cardList = taskBoardConfiguration.ColumnCards;
             var card = cardList.GetCard(backlogItem.BacklogItemType);
 
             // Returns a lazy sequence, so the values are read when the callback is serialized.
             return card.Sections
-                .Select(section => backlogItem.Fields[section.ReferenceName].FormatValue(section));
+                .Select(section => backlogItem.Fields[section.ReferenceName].FormatValue());
         }
 
         private IEnumerable<bool> GetEditableFields(IBacklogItem backlogItem)
         {
-            CardViewType listName = userContext.UserSettings.CardView;
             var templateConfiguration = userContext.Project.CurrentProject.AldaVioConfiguration;
             var taskBoardConfiguration = templateConfiguration.TaskBoard;
-            var cardList = listName == CardViewType.Thumbnail ? taskBoardConfiguration.ColumnCards : taskBoardConfiguration.ColumnListCards;
+            var cardList = taskBoardConfiguration.ColumnCards;
             var card = cardList.GetCard(backlogItem.BacklogItemType);
 
-            // A field counts as editable only if the work item allows it and the template section
-            // allows it too.
-            return card.Sections.Select(section => backlogItem.Fields[section.ReferenceName].IsEditable && section.IsEditable(templateConfiguration));
+            // A field counts as editable only if the work item allows it and the configuration allows
+            // it too.
+            return card.Sections.Select(section => ClientContainer.Instance.Resolve<IConfigurationEngine>().IsFieldEditable(backlogItem.Fields[section.ReferenceName]));
         }
 
         private IBacklogItem GetBacklogItem(int backlogItemId)

@@ -65,7 +65,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
 
         private void InitializeWorkItemTypeScript(VisibleWorkItemType visibleWorkItemType)
         {
-            var allowedLinks = allowedLinksFactory.CreateAllowedLinkList(visibleWorkItemType, base.ImagesPath, base.CurrentProject);
+            var allowedLinks = allowedLinksFactory.CreateAllowedLinkList(visibleWorkItemType);
 
             var allowedLinksJson = jsonSerializer.Serialize(allowedLinks);
 

@@ -118,8 +118,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
             get
             {
                 // Throws if the item's type or its state is missing from the state configuration.
-                return this.templateConfiguration.StateConfiguration.FindByType(BacklogItem.BacklogItemType.Name).States
-                    .FindByName(this.BacklogItem.State).Color;
+                return ClientContainer.Instance.Resolve<IConfigurationEngine>().GetStateColor(BacklogItem);
             }
         }
 
@@ -151,7 +150,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
         {
             base.PreRenderUserControl(e);
             // The card style color is stored in view state for this render.
-            CardStyle style = this.templateConfiguration.CardStyles.GetCardStyle(BacklogItem.BacklogItemType);
+            CardStyle style = this.templateConfiguration.CardStyles.GetCardStyle(BacklogItem.BacklogItemType.Name);
             ColorName = style.Color;            
         }
 

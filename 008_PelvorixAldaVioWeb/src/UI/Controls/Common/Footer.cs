@@ -2,7 +2,6 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
 {
     using System;
 
-    using Pelvorix.Licensing;
     using Pelvorix.Licensing.AldaVio;
     using Pelvorix.AldaVio.Domain.Properties;
     using Pelvorix.AldaVio.Web.Classes;
@@ -86,7 +85,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
 
                 return string.Format(
                     Resources.LicensedTo,
-                    this.licensing.License.Edition == Edition.OpenSource ? this.licenseType : this.edition,
+                    this.licensing.License.LicenseType == LicenseType.OpenSource ? this.licenseType : this.edition,
                     this.Organisation);
             }
         }
@@ -146,7 +145,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
             {
                 this.licenseType = string.Empty;
                 this.expiryType = Resources.ExpiryDate;
-                this.uploadType = Resources.FooterActivate;
+                this.uploadType = Resources.ActivateLicense;
                 return;
             }
 
@@ -156,27 +155,27 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
             {
                 case LicenseType.Academic:
                     this.licenseType = Resources.AcademicFooter;
-                    this.expiryType = Resources.RevewalDate;
+                    this.expiryType = Resources.RenewalDate;
                     this.uploadType = Resources.RenewLicense;
                     break;
                 case LicenseType.Commercial:
                     this.licenseType = Resources.CommercialFooter;
-                    this.expiryType = Resources.RevewalDate;
+                    this.expiryType = Resources.RenewalDate;
                     this.uploadType = Resources.RenewLicense;
                     break;
-                case LicenseType.LiveTrial:
+                case LicenseType.EvaluationExtension:
                     this.licenseType = Resources.TrialFooter;
                     this.expiryType = Resources.ExpiryDate;
-                    this.uploadType = Resources.FooterActivate;
+                    this.uploadType = Resources.ActivateLicense;
                     break;
-                case LicenseType.Trial:
+                case LicenseType.Evaluation:
                     this.licenseType = Resources.TrialFooter;
                     this.expiryType = Resources.ExpiryDate;
-                    this.uploadType = Resources.FooterActivate;
+                    this.uploadType = Resources.ActivateLicense;
                     break;
                 case LicenseType.OpenSource:
                     this.licenseType = Resources.OpenSource;
-                    this.expiryType = Resources.RevewalDate;
+                    this.expiryType = Resources.RenewalDate;
                     this.uploadType = Resources.RenewLicense;
                     break;
                 default:
@@ -189,7 +188,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
             // Paid editions add the licensed user count to their text.
             switch (this.licensing.License.Edition)
             {
-                case Edition.OpenSource:
+                case Edition.Undefined:
                     this.edition = this.licenseType;
                     break;
                 case Edition.Standard:

@@ -5,6 +5,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
     using Pelvorix.AldaVio.Domain.Properties;
     using Pelvorix.AldaVio.Domain.Services.Configuration;
     using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
+    using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
 
     /// <summary>
     /// Shows one field of a backlog item, with label, value, units and help, as described by a card
@@ -60,11 +61,11 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
             // "A_B_C".
             this.Id = section.ReferenceName.Replace('.', '_');
             this.Label = section.FormatLabel(field.Name);
-            this.Value = field.FormatValue(section);
+            this.Value = field.FormatValue();
             this.Units = section.Unit;
             this.HelpText = field.HelpText;
 
-            this.UseSections = field.IsEditable && section.IsEditable(templateConfiguration);
+            this.UseSections = ClientContainer.Instance.Resolve<IConfigurationEngine>().IsFieldEditable(field);
             // Editable is only set here and never reset to empty when the field is read-only; only
             // ClearValues empties it.
             if (this.UseSections)

@@ -1,5 +1,6 @@
 using System;
 using Pelvorix.AldaVio.Domain.Models;
+using System.Web.UI;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
 {

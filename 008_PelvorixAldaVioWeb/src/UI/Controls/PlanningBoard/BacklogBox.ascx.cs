@@ -52,9 +52,8 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
             // The root from the session is used when present. Otherwise the cache service loads it
             // and stores it in the session.
             rootBacklog = userContext.Project.RootBacklog ?? backlogCacheService.RootBacklog;
-            var sprint = userContext.Project.CurrentProject.ConfigurationEngine.FindSprintFor(Backlog);
             pnlPushPins.Visible = userContext.Favorites.ViewAllIterations;
-            plhSprintDetails.Visible = !string.IsNullOrEmpty(sprint.WorkItemType);
+            plhSprintDetails.Visible = Backlog.StartDate.HasValue;
             // The shadow is dropped when neither the push pins nor the sprint details are shown.
             HideShadow = !pnlPushPins.Visible && !plhSprintDetails.Visible;
         }
@@ -97,16 +96,6 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
             // For example, a selected box with nothing else shown gets the class "selected
             // noShadow".
             return (Selected ? "selected" : "notSelected") + (HideShadow ? " noShadow" : string.Empty);
-        }
-
-        protected string GetSprintDetailsLink()
-        {
-            return (Backlog.SprintWorkItemId == 0) ? WebAccessUtilities.GetCreateSprintWorkItemLink(Page, Backlog) : string.Format("showWorkItem({0});", Backlog.SprintWorkItemId);
-        }
-
-        protected string GetSprintDetailsIcon()
-        {
-            return (Backlog.SprintWorkItemId == 0) ? "../../Resources/images/infoadd_16x16.png" : "../../Resources/images/info_16x16.png";
         }
 
         protected string GetCommitClickHandler()

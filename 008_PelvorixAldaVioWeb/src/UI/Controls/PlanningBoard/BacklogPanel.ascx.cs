@@ -113,7 +113,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
 
         private void LoadAreas()
         {
-            rptAreas.DataSource = AreaRepository.FindByContext(UTProject.Id);
+            rptAreas.DataSource = AreaRepository.FindAll(UTProject.Id);
             rptAreas.DataBind();
         }
     }

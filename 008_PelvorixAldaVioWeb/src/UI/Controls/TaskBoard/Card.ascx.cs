@@ -7,6 +7,7 @@ using Pelvorix.AldaVio.Web.Classes.Dto;
 using Pelvorix.AldaVio.Domain.Services.Configuration.CardItems;
 using Pelvorix.AldaVio.Domain.Services.Configuration.Types;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {
@@ -90,14 +91,8 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
             
             if (ContainsBlockField(visibleWorkItemType))
             {
-                string blockedFieldValue = Convert.ToString(BacklogItem.Fields[visibleWorkItemType.BlockedField].Value);
-
-                // With no blocked value set, any non-empty field value counts as blocked.
-                if (string.IsNullOrEmpty(visibleWorkItemType.BlockedValue))
-                    return !string.IsNullOrEmpty(blockedFieldValue);
-
-                // Compared without regard to case, so "Yes" matches "yes".
-                return blockedFieldValue.ToLower() == visibleWorkItemType.BlockedValue.ToLower();
+                // The item compares its blocked field with its blocked value, without regard to case.
+                return BacklogItem.IsBlocked();
             }
 
             return false;
@@ -105,7 +100,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
 		protected bool CanRemoveCard()
 		{
-			var configurationEngine = userContext.Project.CurrentProject.ConfigurationEngine;
+			var configurationEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
 			return configurationEngine.CanBeDeleted(BacklogItem);
 		}
 

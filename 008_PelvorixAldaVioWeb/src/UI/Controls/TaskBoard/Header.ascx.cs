@@ -93,7 +93,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         {
             var project = userContext.Project;
             var rootBacklog = backlogRepository.GetRootBacklog(project.CurrentProject);
-            var configEngine = project.CurrentProject.ConfigurationEngine;
+            var configEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
             lstIterations.Items.Clear();
             lstIterations.Items.Add(CreateBacklogListItem(rootBacklog, configEngine, true));
             var backlogs = backlogRepository.GetBacklogs(project.CurrentProject);
@@ -103,7 +103,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
         void BindAreaList()
         {
-            DropDownListAreas.DataSource = areaRepository.FindByContext(userContext.Project.CurrentProject.Id);
+            DropDownListAreas.DataSource = areaRepository.FindAll(userContext.Project.CurrentProject.Id);
             DropDownListAreas.DataBind();
             // Setting SelectedValue throws if the current AreaId is not among the bound areas.
             DropDownListAreas.SelectedValue = userContext.Project.AreaId.ToString(CultureInfo.InvariantCulture);
@@ -111,15 +111,10 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
         void BindUserList()
         {
-            // Seeding the set with the signed-in user keeps that user in the list even past the
-            // member limit, and the HashSet drops them if they appear again among the team
-            // members.
+            // Seeding the set with the signed-in user keeps that user in the list, and the HashSet
+            // drops them if they appear again among the team members.
             var users = new HashSet<string> { Connection.AuthorizedUserDisplayName };
-            var team = userContext.Project.CurrentTeam;
-            var maxTeamMembers = globalSettingsRepository.GetMaximumTeamMembers(CurrentProject.Id, userContext.CurrentMoniker.CollectionName);
-            // Take limits only the team members, so the list can hold up to maxTeamMembers + 1
-            // names.
-            users.UnionWith(userRepository.FindAllByProject(CurrentProject, team).Take(maxTeamMembers));
+            users.UnionWith(userRepository.FindTeamMembers());
             userList.DataSource = users.Select(u => new { Value = u });
             userList.DataBind();
             userList.SelectedValue = userContext.UserSettings.ActiveUser;
@@ -143,16 +138,9 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
         ListItem CreateBacklogListItem(Backlog backlog, IConfigurationEngine configurationEngine, bool isRoot)
         {
-            // The root and backlogs without a configured sprint get the value "id|" only. Others
-            // get "id|sprintWorkItemId|script", for example "12|0|<create link>" or
-            // "12|345|showWorkItem(345);".
-            if (isRoot || !configurationEngine.FindSprintFor(backlog).IsConfigured)
-                return new ListItem(backlog.ToString(), backlog.Id + "|");
-
-            // A SprintWorkItemId of 0 means no sprint work item exists yet, so the script offers
-            // to create one instead of showing one.
-            var sprintWorkItemLink = backlog.SprintWorkItemId == 0 ? WebAccessUtilities.GetCreateSprintWorkItemLink(Page, backlog) : string.Format("showWorkItem({0});", backlog.SprintWorkItemId);
-            return new ListItem(backlog.ToString(), string.Format("{0}|{1}|{2}", backlog.Id, backlog.SprintWorkItemId, sprintWorkItemLink));
+            // Every backlog gets the value "id|" only: the domain configures no sprint work item
+            // for an iteration.
+            return new ListItem(backlog.ToString(), backlog.Id + "|");
         }
     }
 }

@@ -107,7 +107,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         {
             // The card may define fewer than three sections; missing ones come back null and clear
             // that area.
-            var sections = templateConfiguration.TaskBoard.ParentCards.GetCard(BacklogItem.BacklogItemType).Sections;
+            var sections = templateConfiguration.TaskBoard.ColumnCards.GetCard(BacklogItem.BacklogItemType).Sections;
             var backlogItem = BacklogItem;
 
             this.mainLine.Display(backlogItem, sections.ElementAtOrDefault(0), templateConfiguration);
@@ -143,7 +143,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// <returns>Whether the card can be removed from the task board</returns>
         protected bool CanRemoveCard()
         {
-            var configuration = userContext.Project.CurrentProject.ConfigurationEngine;
+            var configuration = ClientContainer.Instance.Resolve<IConfigurationEngine>();
             return configuration.CanBeDeleted(BacklogItem);
         }
     }

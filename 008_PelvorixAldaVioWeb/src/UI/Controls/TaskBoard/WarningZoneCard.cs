@@ -2,6 +2,7 @@ using Pelvorix.AldaVio.Web.Classes;
 using Pelvorix.AldaVio.Web.Classes.Dto;
 using System;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Domain.Services.Configuration;
 
 namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 {
@@ -69,7 +70,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// </summary>
         protected bool CanRemoveCard()
         {
-            Domain.Services.Configuration.IConfigurationEngine configurationEngine = userContext.Project.CurrentProject.ConfigurationEngine;
+            Domain.Services.Configuration.IConfigurationEngine configurationEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
 
             return configurationEngine.CanBeDeleted(BacklogItem);
         }

@@ -68,7 +68,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
         protected bool CanRemoveCard()
         {
-            var configurationEngine = this.userContext.Project.CurrentProject.ConfigurationEngine;
+            var configurationEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
 
             return configurationEngine.CanBeDeleted(BacklogItem);
         }
