@@ -41,7 +41,8 @@ namespace TfsStandIn
             {
                 // The seed's days count from the Monday of the current week, so that each falls on the same
                 // weekday whatever the day of the run, and the sprint that starts on that day holds today.
-                return SeedReader.Read(XDocument.Load(stream), DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7)));
+                DateTime today = DateTime.Today;
+                return SeedReader.Read(XDocument.Load(stream), today.AddDays(-(((int)today.DayOfWeek + 6) % 7)));
             }
         }
 

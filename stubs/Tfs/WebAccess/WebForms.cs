@@ -147,6 +147,7 @@ namespace Microsoft.TeamFoundation.WebAccess.UI
     public class WebAccessPage : Page, ITfsConnectionProvider
     {
         private WebAccessConnection connection;
+        private Project currentProject;
 
         public string ActiveTab { get; set; }
 
@@ -165,9 +166,10 @@ namespace Microsoft.TeamFoundation.WebAccess.UI
         {
             get
             {
+                if (currentProject != null) return currentProject;
                 ProjectData project = TfsServer.Instance.FindProject(Locator.ToNameValueCollection()["pguid"] ?? string.Empty);
                 if (project == null) throw new HttpException(404, "TF200016: The project does not exist.");
-                return Connection.Store.Projects[project.Name];
+                return currentProject = Connection.Store.Projects[project.Name];
             }
         }
 

@@ -14,18 +14,15 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
     public class SprintDetailsCommand : IPlanningBoardCommand, ITaskBoardCommand
     {
         readonly IBacklogRepository backlogRepository;
-        readonly IWorkItemDao workItemDao;
         readonly IUserContext userContext;
         readonly JsonSerializationService jsonSerializer;
 
         public SprintDetailsCommand(
             IBacklogRepository backlogRepository,
-            IWorkItemDao workItemDao, 
             IUserContext userContext,
             JsonSerializationService jsonSerializer)
         {
             this.backlogRepository = backlogRepository;
-            this.workItemDao = workItemDao;
             this.jsonSerializer = jsonSerializer;
             this.userContext = userContext;
         }

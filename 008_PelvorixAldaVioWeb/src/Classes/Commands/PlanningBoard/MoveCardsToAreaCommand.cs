@@ -15,18 +15,14 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
     {
         private readonly IBacklogItemService backlogItemService;
         private readonly IAreaRepository areaRepository;
-        private readonly IBacklogItemCacheService backlogItemCacheService;
         private readonly IUserContext userContext;
         private readonly IBacklogItemRepository backlogItemRepository;
-        private readonly IGlobalSettingRepository globalSettingRepository;
 
-        public MoveCardsToAreaCommand(IBacklogItemService backlogItemService, IAreaRepository areaRepository, IBacklogItemCacheService backlogItemCacheService, IUserContext userContext, IGlobalSettingRepository globalSettingRepository, IBacklogItemRepository backlogItemRepository)
+        public MoveCardsToAreaCommand(IBacklogItemService backlogItemService, IAreaRepository areaRepository, IUserContext userContext, IBacklogItemRepository backlogItemRepository)
         {
             this.backlogItemService = backlogItemService;
             this.areaRepository = areaRepository;
-            this.backlogItemCacheService = backlogItemCacheService;
             this.userContext = userContext;
-            this.globalSettingRepository = globalSettingRepository;
             this.backlogItemRepository = backlogItemRepository;
         }
 

@@ -17,16 +17,12 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
     public class MoveCardsToIterationCommand : IPlanningBoardCommand
     {
         private readonly IBacklogItemService backlogItemService;
-        private readonly IBacklogItemCacheService backlogItemCacheService;
         private readonly IBacklogItemRepository backlogItemRepository;
-        private readonly IGlobalSettingRepository globalSettingRepository;
 
-        public MoveCardsToIterationCommand(IBacklogItemService backlogItemService, IBacklogItemCacheService backlogItemCacheService, IBacklogItemRepository backlogItemRepository, IGlobalSettingRepository globalSettingRepository)
+        public MoveCardsToIterationCommand(IBacklogItemService backlogItemService, IBacklogItemRepository backlogItemRepository)
         {
             this.backlogItemService = backlogItemService;
-            this.backlogItemCacheService = backlogItemCacheService;
             this.backlogItemRepository = backlogItemRepository;
-            this.globalSettingRepository = globalSettingRepository;
         }
 
         /// <summary>

@@ -91,10 +91,11 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
             var taskBoardConfiguration = templateConfiguration.TaskBoard;
             var cardList = taskBoardConfiguration.ColumnCards;
             var card = cardList.GetCard(backlogItem.BacklogItemType);
+            var configurationEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
 
             // A field counts as editable only if the work item allows it and the configuration allows
             // it too.
-            return card.Sections.Select(section => ClientContainer.Instance.Resolve<IConfigurationEngine>().IsFieldEditable(backlogItem.Fields[section.ReferenceName]));
+            return card.Sections.Select(section => configurationEngine.IsFieldEditable(backlogItem.Fields[section.ReferenceName]));
         }
 
         private IBacklogItem GetBacklogItem(int backlogItemId)

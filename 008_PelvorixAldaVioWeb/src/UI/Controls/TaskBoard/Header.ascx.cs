@@ -22,7 +22,6 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         IAreaRepository areaRepository;
         IBacklogRepository backlogRepository;
         IUserRepository userRepository;
-        IGlobalSettingRepository globalSettingsRepository;
 
         /// <summary>
         /// Rebinds the iteration list and then reselects the active iteration, because rebinding
@@ -62,7 +61,6 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
             areaRepository = container.Resolve<IAreaRepository>();
             backlogRepository = container.Resolve<IBacklogRepository>();
             userRepository = container.Resolve<IUserRepository>();
-            globalSettingsRepository = container.Resolve<IGlobalSettingRepository>();
         }
 
         protected override void RenderUserControl()
@@ -93,11 +91,10 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         {
             var project = userContext.Project;
             var rootBacklog = backlogRepository.GetRootBacklog(project.CurrentProject);
-            var configEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
             lstIterations.Items.Clear();
-            lstIterations.Items.Add(CreateBacklogListItem(rootBacklog, configEngine, true));
+            lstIterations.Items.Add(CreateBacklogListItem(rootBacklog));
             var backlogs = backlogRepository.GetBacklogs(project.CurrentProject);
-            foreach (var backlog in backlogs) lstIterations.Items.Add(CreateBacklogListItem(backlog, configEngine, false));
+            foreach (var backlog in backlogs) lstIterations.Items.Add(CreateBacklogListItem(backlog));
             BindAreaList();
         }
 
@@ -136,7 +133,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
             if (selectedItem != null) lstIterations.SelectedValue = selectedItem.Value;
         }
 
-        ListItem CreateBacklogListItem(Backlog backlog, IConfigurationEngine configurationEngine, bool isRoot)
+        ListItem CreateBacklogListItem(Backlog backlog)
         {
             // Every backlog gets the value "id|" only: the domain configures no sprint work item
             // for an iteration.
