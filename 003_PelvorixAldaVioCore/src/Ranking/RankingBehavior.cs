@@ -43,6 +43,7 @@ namespace Pelvorix.AldaVio.Core.Ranking
                 if (index == 0)
                 {
                     item.Rank = predecessor.Rank - Spacing;
+                    orderedList.Insert(0, item);
                 }
                 else
                 {
@@ -70,7 +71,7 @@ namespace Pelvorix.AldaVio.Core.Ranking
                         item.Rank = previous.Rank + (predecessor.Rank - previous.Rank)/2;
                     }
                     
-                    orderedList.Insert(index - 1, item);
+                    orderedList.Insert(index, item);
                 }
             }
         }
@@ -97,7 +98,7 @@ namespace Pelvorix.AldaVio.Core.Ranking
                 // The target is last, so the item is appended one Spacing above it.
                 if (index == orderedItems.Count - 1)
                 {
-                    orderedItems.Insert(index, item);
+                    orderedItems.Insert(index + 1, item);
                     item.Rank = successor.Rank + Spacing;
                 }
                 else
