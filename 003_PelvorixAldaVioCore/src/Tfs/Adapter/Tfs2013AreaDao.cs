@@ -53,7 +53,7 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
             }
 
             var trimedArea = areaPath.TrimRootPath();
-            var area = project.FindNodeInSubTree(trimedArea, Node.TreeType.Area);
+            var area = DaoHelper.TryFindNodeInSubTree(trimedArea, project, Node.TreeType.Area);
             return area == null ? null : ToArea(area);
         }
 
