@@ -26,7 +26,12 @@ namespace Pelvorix.AldaVio.Pagination
     //Returns the first backlog item id of the desired stack
     public int GetFirstItemFromStack(int stackNumber)
     {
-      return this.FirstOrDefault(cs => cs.Number == stackNumber).BacklogItems[0].Id;
+      var stack = this.FirstOrDefault(cs => cs.Number == stackNumber);
+      if (stack == null || !stack.BacklogItems.Any())
+      {
+        return default(int);
+      }
+      return stack.BacklogItems[0].Id;
     }
 
     private void CreateStacks()
