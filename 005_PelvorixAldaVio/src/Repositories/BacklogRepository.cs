@@ -55,9 +55,9 @@ namespace Pelvorix.AldaVio.Repositories
     {
       var tfsProject = this.projectDao.GetProject(project.Id);
       var node = tfsProject.FindNodeInSubTree(backlog.Id);
-      var current = node.ParentNode;
-      // Climbing starts at the parent and takes Level - level further steps. For Level 3 and level
-      // 1 that is two steps beyond the parent.
+      var current = node;
+      // Climbing starts at the node itself and takes Level - level steps. For Level 3 and level
+      // 1 that is two steps up.
       for (int i = backlog.Level; i > level; i--)
       {
         current = current.ParentNode;
