@@ -22,10 +22,11 @@ namespace Pelvorix.AldaVio.Services
             if (TeamProjectCollection == null)
             {
                 var aldaVioCredentialProvider = new AldaVioCredentialProvider(username, password);
-                TeamProjectCollection = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(new Uri(serverUrl), aldaVioCredentialProvider);
+                var collection = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(new Uri(serverUrl), aldaVioCredentialProvider);
                 // Authenticates at once so that bad credentials fail here rather than on first
                 // use.
-                TeamProjectCollection.Authenticate();
+                collection.Authenticate();
+                TeamProjectCollection = collection;
             }
         }
     }
