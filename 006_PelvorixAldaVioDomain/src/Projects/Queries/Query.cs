@@ -82,7 +82,8 @@ namespace Pelvorix.AldaVio.Domain.Projects.Queries
 
 				requestMessage.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 				var responseMessage = client.SendAsync(requestMessage).Result;
-				// The status code is never checked; an error body is deserialized as if it were T.
+				// A non-success status code throws instead of being deserialized as T.
+				responseMessage.EnsureSuccessStatusCode();
 				return ReadBody<T>(responseMessage);
 			}
 		}
