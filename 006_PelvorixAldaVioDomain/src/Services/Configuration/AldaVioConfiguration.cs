@@ -117,9 +117,8 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration
 
         public List<string> GetUsedFields(IProject project)
         {
-            // Here optional fields enter unconditionally, including ones that no type in the
-            // project has.
-            var usedFields = new HashSet<string>(SystemFields.Union(OptionalFields));
+            // Optional fields enter through each visible type below, only where that type has them.
+            var usedFields = new HashSet<string>(SystemFields);
 
             foreach (var visibleWorkItemType in VisibleWorkItemTypes)
             {
