@@ -15,10 +15,11 @@ namespace Pelvorix.AldaVio.Domain.Services
             if (TeamProjectCollection == null)
             {
                 AldaVioCredentialProvider cp = new AldaVioCredentialProvider(username, password);
-                TeamProjectCollection = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(new Uri(serverUrl), cp);
+                TfsTeamProjectCollection collection = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(new Uri(serverUrl), cp);
                 // Authenticate is called straight away so bad credentials fail here rather than on
                 // first use.
-                TeamProjectCollection.Authenticate();
+                collection.Authenticate();
+                TeamProjectCollection = collection;
             }
         }
     }
