@@ -8,8 +8,8 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code
     public static class DataModel
     {
         /// <summary>
-        /// Produces JSON as raw HTML so a view can assign it to a script variable; the output is
-        /// not HTML-encoded.
+        /// Produces JSON as raw HTML so a view can assign it to a script variable; HTML characters
+        /// in strings are written as \u escapes, so a string cannot end the script block.
         /// </summary>
         public static MvcHtmlString ToJavascriptVariable(this HtmlHelper htmlHelper, object data,
             bool useCamelCase = false)
@@ -24,6 +24,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code
                 {
                     ContractResolver = new CamelCasePropertyNamesContractResolver(),
                     Converters = { new JavaScriptDateTimeConverter() },
+                    StringEscapeHandling = StringEscapeHandling.EscapeHtml,
                 };
                 
                 serializedData = JsonConvert.SerializeObject(data, Formatting.Indented, serializerSettings);
@@ -31,7 +32,11 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code
             else
             {
                 serializedData = JsonConvert.SerializeObject(data, Formatting.Indented,
-                    new JsonConverter[]{new JavaScriptDateTimeConverter()});
+                    new JsonSerializerSettings
+                    {
+                        Converters = { new JavaScriptDateTimeConverter() },
+                        StringEscapeHandling = StringEscapeHandling.EscapeHtml,
+                    });
             }
 
             return MvcHtmlString.Create(serializedData);
