@@ -54,11 +54,11 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
         }
 
         /// <summary>
-        /// Returns the display model from GetData, not the editor model.
+        /// Returns the editor model from GetEditorViewModel.
         /// </summary>
         public object RefreshWidgetEditorData(string configuration)
         {
-            return GetData(configuration);
+            return GetEditorViewModel(configuration);
         }
 
         /// <summary>
