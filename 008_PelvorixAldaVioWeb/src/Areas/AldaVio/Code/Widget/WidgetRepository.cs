@@ -27,9 +27,9 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
 
         public void CreateWidget(string id, string type, string defaultProjectGuid, string defaultProjectName, string defaultTeamId, WidgetConfigurationScope scope)
         {
-            // Builds a JSON-like object literal with single-quoted values. The values are not
-            // escaped, so a quote inside a name changes the stored text.
-            var widgetConfiguration = $"WidgetType: '{type}', ProjectGuid: '{defaultProjectGuid}', Project: '{defaultProjectName}', Team: '{defaultTeamId}'";
+            // Builds a JSON-like object literal with single-quoted values. Backslashes and quotes
+            // in the values are escaped so the stored text stays well-formed.
+            var widgetConfiguration = $"WidgetType: '{EscapeValue(type)}', ProjectGuid: '{EscapeValue(defaultProjectGuid)}', Project: '{EscapeValue(defaultProjectName)}', Team: '{EscapeValue(defaultTeamId)}'";
 
             this.StoreConfiguration(id, "{" + widgetConfiguration + "}", scope);
         }
@@ -53,6 +53,11 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
         public void StoreConfiguration(string widgetId, string widgetConfiguration, WidgetConfigurationScope scope)
         {
             _widgetConfigurationStore.Save(scope, widgetId, widgetConfiguration);
+        }
+
+        private static string EscapeValue(string value)
+        {
+            return value?.Replace("\\", "\\\\").Replace("'", "\\'");
         }
     }
 }
