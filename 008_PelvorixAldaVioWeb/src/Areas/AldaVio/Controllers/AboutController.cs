@@ -6,6 +6,7 @@ using Pelvorix.AldaVio.Domain;
 using Pelvorix.AldaVio.Domain.Models.Context;
 using Pelvorix.AldaVio.Domain.Services.Licensing;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Code;
+using Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services;
 using Microsoft.TeamFoundation.Server.WebAccess;
 using System.Text;
 using System.Web.Mvc;
@@ -23,17 +24,19 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
 	{
 		private readonly IAboutPresenter aboutPresenter;
 		private readonly ILicensingService licensingService;
+		private readonly IPermissionService permissionService;
 
 		protected override BoardType BoardType
 		{
 			get { return BoardType.About; }
 		}
 
-		public AboutController(IApplicationContextInitializer applicationContextInitializer, IAboutPresenter aboutPresenter, ILicensingService licensingService)
+		public AboutController(IApplicationContextInitializer applicationContextInitializer, IAboutPresenter aboutPresenter, ILicensingService licensingService, IPermissionService permissionService)
 			: base(applicationContextInitializer)
 		{
 			this.aboutPresenter = aboutPresenter;
 			this.licensingService = licensingService;
+			this.permissionService = permissionService;
 		}
 
 		[HttpGet, ValidateLicense("")]
@@ -78,6 +81,9 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
 		[HttpGet]
 		public ActionResult ResetAllSettings()
 		{
+			if (!permissionService.HasPermission(this))
+				return new HttpStatusCodeResult(403);
+
 			var registryService = TfsRequestContext.GetService<Microsoft.TeamFoundation.Framework.Server.IVssRegistryService>();
 			var entries = registryService.ReadEntries(TfsRequestContext, "/**", false).Where(e => e.Path.Contains("AldaVio"));
 			registryService.DeleteEntries(TfsRequestContext, entries.Select(entry => entry.Path).ToArray());
