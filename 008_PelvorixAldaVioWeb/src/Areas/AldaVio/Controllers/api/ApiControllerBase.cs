@@ -44,18 +44,16 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.api
         {
             if (filterContext.ExceptionHandled) return;
 
-            var exceptionMessage = filterContext.Exception;
-            
             var actionResponse = filterContext.HttpContext.Response;
 
             actionResponse.Clear();
             
             actionResponse.StatusCode = 500;
 
-            actionResponse.StatusDescription = exceptionMessage.Message;
+            actionResponse.StatusDescription = "Internal Server Error";
 
             actionResponse.TrySkipIisCustomErrors = true;
-            actionResponse.Write(exceptionMessage.StackTrace);
+            actionResponse.Write("An internal server error occurred.");
 
             filterContext.ExceptionHandled = true;
         }
