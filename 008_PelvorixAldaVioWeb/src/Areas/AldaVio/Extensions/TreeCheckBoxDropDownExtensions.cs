@@ -9,6 +9,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Extensions
 {
     public static class TreeCheckBoxDropDownExtensions
     {
+        [ThreadStatic]
         private static string _idPrefix;
 
         public static MvcHtmlString CheckBoxTreeType(this HtmlHelper htmlHelper, string id, string listItemDataAttribute, SelectTreeItem treeItem)
