@@ -23,11 +23,14 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Installers
         }
 
         /// <summary>
-        /// Every controller is handed to the kernel, including those the base factory built.
+        /// Controllers the kernel built are handed to the kernel; the rest go to the base factory.
         /// </summary>
         public override void ReleaseController(IController controller)
         {
-            kernel.ReleaseComponent(controller);
+            if (controller != null && IsAldaVioController(controller.GetType()))
+                kernel.ReleaseComponent(controller);
+            else
+                base.ReleaseController(controller);
         }
 
         protected override IController GetControllerInstance(System.Web.Routing.RequestContext requestContext, Type controllerType)
