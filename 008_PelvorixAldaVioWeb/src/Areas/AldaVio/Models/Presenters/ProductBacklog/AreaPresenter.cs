@@ -50,7 +50,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.ProductBacklog
         }
 
         /// <summary>
-        /// This is not a pure query. Any area not stored as expanded is toggled in the stored view,
+        /// This is not a pure query. An area with the selected area beneath it is toggled in the stored view,
         /// so call it once per area per render.
         /// </summary>
         private bool AreChildrenExpanded(Area area)
@@ -61,7 +61,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.ProductBacklog
             // Opens an area when the selected area lies beneath it, so the path to the selection
             // shows. The selected area itself stays closed unless stored as expanded.
             var realIsChildrenExpanded = area.Id != projectContext.AreaId && projectContext.CurrentProject.ExistsUnder(area.Id, projectContext.AreaId);
-            applicationContext.View.PlanningBoardAreaView.ToggleChildren(area.Id);
+            if (realIsChildrenExpanded) applicationContext.View.PlanningBoardAreaView.ToggleChildren(area.Id);
 
             return realIsChildrenExpanded;
         }
