@@ -36,7 +36,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.ProductManagement
             {
                 Model = new
                 {
-                    FeatureWorkItemType = "{86EBDF28-D8DF-4EDE-928C-F23BFC0A8065}",
+                    FeatureWorkItemType,
                     BacklogItemConfiguration,
                     LicensingViewModel = LicensingViewModel.ToClientContext(),
                     ProductManagementView,
