@@ -64,10 +64,10 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
                 //causes them to double encode.
                 //If you just pass them through, FireFox encodes the text that should
                 //be part of the HTML tags
-                return description.Value.ToString();  
+                return (description.Value ?? string.Empty).ToString();  
             }
 
-            return "<pre style='font-family:tahoma,geneva,arial,helvetica,sans-serif;'>" + HttpUtility.HtmlEncode(description.Value.ToString()) + "</pre>";
+            return "<pre style='font-family:tahoma,geneva,arial,helvetica,sans-serif;'>" + HttpUtility.HtmlEncode((description.Value ?? string.Empty).ToString()) + "</pre>";
         }
 
         private static int GetBacklogItemId(string parameters)
