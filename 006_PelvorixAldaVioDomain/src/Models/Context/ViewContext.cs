@@ -25,7 +25,7 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
 
         public int TaskBoardCurrentPage
         {
-            get { return userContext.GetPropertyOrDefault(TaskBoardCurrentPageSessionKey, 1); }
+            get { return userContext.GetIntProperty(TaskBoardCurrentPageSessionKey, 1, 0); }
             set { userContext.SetProperty(TaskBoardCurrentPageSessionKey, value); }
         }
 
@@ -73,8 +73,8 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
 
         public SidePanelTab SelectedTab
         {
-            get { return userContext.GetPropertyOrDefault(SelectedTabSessionKey, SidePanelTab.Backlog); }
-            set { userContext.SetProperty(SelectedTabSessionKey, value); }
+            get { return (SidePanelTab)userContext.GetIntProperty(SelectedTabSessionKey, (int)SidePanelTab.Backlog, (int)SidePanelTab.None); }
+            set { userContext.SetProperty(SelectedTabSessionKey, (int)value); }
         }
 
         public Node.TreeType SelectedNodeType
