@@ -1,6 +1,5 @@
 using Microsoft.TeamFoundation.WebAccess.Common;
 using System;
-using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Web;
 
@@ -13,7 +12,6 @@ namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
     /// </summary>
     public class WebAccessExtensions : IHttpModule
     {
-        private static CultureInfo culture;
         private readonly Regex aspxRegex = new Regex(".aspx", RegexOptions.IgnoreCase);
 
         #region IHttpModule Members
@@ -28,7 +26,13 @@ namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
         {
             if (HttpContext.Current.CurrentHandler.ToString().ToLowerInvariant().StartsWith("asp"))
             {
-                culture = TSWAContext.Current.Preferences.CurrentUICulture;
+                var requestCulture = TSWAContext.Current.Preferences.CurrentUICulture;
+                var response = HttpContext.Current.Response;
+
+                if (HttpContext.Current.Items[typeof(WebAccessExtensions)] != null)
+                {
+                    response.Filter = new PageFilter(response.Filter, requestCulture, (HttpApplication)sender);
+                }
             }
         }
 
@@ -42,7 +46,7 @@ namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
 
                 if (response.ContentType == "text/html")
                 {
-                    response.Filter = new PageFilter(response.Filter, culture, (HttpApplication)sender);
+                    HttpContext.Current.Items[typeof(WebAccessExtensions)] = true;
                 }
             }
         }
