@@ -39,9 +39,9 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
         protected override void RenderUserControl()
         {
             base.RenderUserControl();
-            // The client-side registration and statistics run only on the first request;
+            // The client-side registration and statistics run on every full request;
             // UpdatePanel repeats them for async postbacks.
-            if (Page.IsPostBack) return;
+            if (ScriptManager.GetCurrent(Page).IsInAsyncPostBack) return;
             RegisterDroppableScript();
             UpdateStatistics();
         }
