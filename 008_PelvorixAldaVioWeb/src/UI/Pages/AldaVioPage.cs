@@ -82,13 +82,12 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         /// <param name="message">The message.</param>
         public void DisplayErrorMessage(string message)
         {
-            // The message is placed inside a double-quoted script literal as is, so a quote or
-            // backslash in it ends or alters the string.
+            // The message is encoded for use inside a double-quoted script literal.
             ScriptManager.RegisterStartupScript(
                 this,
                 this.GetType(),
                 "ErrorMessage",
-                "AldaVio.unlockWindow();" + string.Concat("DisplayError(\"", message, "\");"),
+                "AldaVio.unlockWindow();" + string.Concat("DisplayError(\"", System.Web.HttpUtility.JavaScriptStringEncode(message), "\");"),
                 true);
         }
 
