@@ -50,7 +50,7 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
             }
 
             var trimedIteration = iterationPath.TrimRootPath();
-            Node node = project.FindNodeInSubTree(trimedIteration, Node.TreeType.Iteration);
+            Node node = DaoHelper.TryFindNodeInSubTree(trimedIteration, project, Node.TreeType.Iteration);
             return node == null ? null : ToIteration(project, node);
         }
 
