@@ -24,8 +24,9 @@ namespace Pelvorix.AldaVio.Domain.Pagination
 
         public int GetFirstItemFromStack(int stackNumber)
         {
-            // Expects an existing, non-empty stack; an unknown number gives null here and throws.
-            return this.FirstOrDefault(cs => cs.Number == stackNumber).BacklogItems[0].Id;
+            // An unknown or empty stack gives 0, which callers read as no neighbour.
+            var stack = this.FirstOrDefault(cs => cs.Number == stackNumber);
+            return stack == null || stack.BacklogItems.Count == 0 ? 0 : stack.BacklogItems[0].Id;
         }
 
         private void CreateStacks()
