@@ -340,6 +340,10 @@ namespace Pelvorix.AldaVio.Tests.Web
                 var refreshed = Json<ProjectNameEditorViewModel>(program.Request("Dashboard", "RefreshWidgetEditor",
                     new { widgetId = id, dashboardName = "team", widgetConfiguration = Configuration("ProjectName", @"Release 1\Sprint 3", "") }));
                 Assert.Equal(Seed.Iteration(@"Release 1\Sprint 3").ToString(), refreshed.IterationId);
+                var removedPaths = Json<ProjectNameEditorViewModel>(program.Request("Dashboard", "RefreshWidgetEditor",
+                    new { widgetId = id, dashboardName = "team", widgetConfiguration = $@"{{WidgetType: 'ProjectName', ProjectGuid: '{ProjectGuid}', Iteration: 'Phoenix\\Gone', Area: 'Phoenix\\Gone'}}" }));
+                string project = Seed.Area("Phoenix").ToString();
+                Assert.Equal(new[] { project, project }, new[] { removedPaths.IterationId, removedPaths.AreaId });
             }
         }
 
@@ -356,6 +360,9 @@ namespace Pelvorix.AldaVio.Tests.Web
 
                 Assert.Equal(new[] { "Shop launch", "Sales", "On track", "green" }, new[] { status.Name, status.Stakeholders, status.Notes, status.Status });
                 Assert.Equal("green", editor.Status);
+                var refreshed = Json<ProjectStatusEditorViewModel>(program.Request("Dashboard", "RefreshWidgetEditor",
+                    new { widgetId = id, dashboardName = "team", widgetConfiguration = "{WidgetType: 'ProjectStatus', Status: 'red'}" }));
+                Assert.Equal("red", refreshed.Status);
             }
         }
 

@@ -12,6 +12,7 @@ using Pelvorix.AldaVio.Domain.Tfs;
 using Pelvorix.AldaVio.Tests.Support;
 using Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.About;
 using Pelvorix.Licensing.AldaVio4;
+using TfsStandIn;
 using Xunit;
 using FeatureConstants = Pelvorix.AldaVio.Domain.Services.Licensing.FeatureConstants;
 
@@ -103,7 +104,7 @@ namespace Pelvorix.AldaVio.Tests.Web
         }
 
         [Fact]
-        public void ResettingDeletesEveryCollectionSettingOfTheProductAndNoOther()
+        public void ResettingDeletesEveryCollectionSettingOfTheProductAndNoOtherForAnAdministratorOnly()
         {
             using (var program = new DomainContainer())
             {
@@ -113,6 +114,11 @@ namespace Pelvorix.AldaVio.Tests.Web
                 var registry = context.GetService<TeamFoundationRegistryService>();
                 registry.SetValue(context, "/Other/Setting", "kept");
 
+                TfsServer.Instance.SignedInUser = TfsServer.Instance.FindIdentity("bob");
+                Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(program.Request("About", "ResetAllSettings")).StatusCode);
+                Assert.True(program.Resolve<IActivatedProjectsRepository>().GetAllActivatedProjects().EnableProjectActivation);
+
+                TfsServer.Instance.SignedInUser = TfsServer.Instance.FindIdentity("alice");
                 Assert.IsType<EmptyResult>(program.Request("About", "ResetAllSettings"));
 
                 Assert.DoesNotContain(registry.ReadEntries(context, "/**", false), entry => entry.Path.Contains("AldaVio"));

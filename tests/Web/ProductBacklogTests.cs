@@ -63,6 +63,8 @@ namespace Pelvorix.AldaVio.Tests.Web
                 Assert.Equal("Release 1", model.SidePanelViewModel.RootBacklog.Name);
                 Assert.Equal("Sprint 4", model.SidePanelViewModel.SelectedBacklog.Name);
                 Assert.Contains(model.SidePanelViewModel.Areas, a => a.Name == "Web");
+                var again = (ProductBacklogViewModel)Assert.IsType<ViewResult>(program.Request("ProductBacklog", "Index", null, out _, behindTheGate: true)).Model;
+                Assert.Equal("hidden", again.SidePanelViewModel.Areas.Single(a => a.Name == "Web").ChildrenCssClass);
                 Assert.Empty(model.BacklogContentViewModel.BacklogItemViewModels);
                 Assert.Equal("Sprint 4", model.SprintGoalViewModel.CurrentIterationName);
             }
