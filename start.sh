@@ -12,7 +12,7 @@ if ! command -v fastcgi-mono-server4 >/dev/null 2>&1 || ! command -v nginx >/dev
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete mono-fastcgi-server4 nginx-light fonts-dejavu-core >/dev/null
 fi
 ./stop.sh >/dev/null 2>&1 || true
-dotnet build 008_PelvorixAldaVioWeb/Pelvorix.AldaVio.Web.csproj -nologo -v q
+dotnet build Pelvorix.AldaVio.Web/Pelvorix.AldaVio.Web.csproj -nologo -v q
 
 run=$here/.run
 web=$run/web
@@ -20,8 +20,8 @@ rm -rf "$run"
 mkdir -p "$web/Views" "$run/nginx"
 cp stubs/WebAccess/Global.asax stubs/WebAccess/Web.config "$web/"
 cp -r stubs/WebAccess/Views/. "$web/Views/"
-ln -s "$here/008_PelvorixAldaVioWeb/src/Areas" "$web/Areas"
-ln -s "$here/008_PelvorixAldaVioWeb/bin" "$web/bin"
+ln -s "$here/Pelvorix.AldaVio.Web/src/Areas" "$web/Areas"
+ln -s "$here/Pelvorix.AldaVio.Web/bin" "$web/bin"
 
 cat > "$run/nginx.conf" <<CONF
 daemon off;

@@ -35,8 +35,8 @@ namespace Pelvorix.AldaVio.Tests.Web
 
                 Assert.Contains(Path.GetExtension(view).TrimStart('.'), new MyRazorViewEngine().FileExtensions);
                 var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (!Directory.Exists(Path.Combine(root.FullName, "008_PelvorixAldaVioWeb"))) root = root.Parent;
-                Assert.True(File.Exists(Path.Combine(root.FullName, "008_PelvorixAldaVioWeb", "src", view.TrimStart('~', '/'))), view);
+                while (!Directory.Exists(Path.Combine(root.FullName, "Pelvorix.AldaVio.Web"))) root = root.Parent;
+                Assert.True(File.Exists(Path.Combine(root.FullName, "Pelvorix.AldaVio.Web", "src", view.TrimStart('~', '/'))), view);
             }
         }
 
