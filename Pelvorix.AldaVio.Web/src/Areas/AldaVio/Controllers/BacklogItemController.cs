@@ -194,7 +194,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
         {
             try
             {
-                var ids = selectedIds.SplitNonEmptyIntValues(',').ToArray();
+                var ids = selectedIds.SplitNonEmptyIntValues(IdSeperator).ToArray();
                 _rankingService.MoveToUnordered(ids, project);
             }
             catch (Exception e)
@@ -223,7 +223,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
         {
             try
             {
-                var ids = selectedIds.SplitNonEmptyIntValues(',').ToArray();
+                var ids = selectedIds.SplitNonEmptyIntValues(IdSeperator).ToArray();
                 _rankingService.MoveToTop(ids, nextId, project);
             }
             catch (Exception e)
@@ -239,7 +239,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers
         {
             try
             {
-                var ids = selectedIds.SplitNonEmptyIntValues(',').ToArray();
+                var ids = selectedIds.SplitNonEmptyIntValues(IdSeperator).ToArray();
                 _rankingService.MoveAfter(previousId: previousId, idsToMove: ids, project: project);
             }
             catch (Exception e)

@@ -16,7 +16,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services.PrintHelpers
         /// 7 + 1.6 = 8.6 cm high and 3 × 4.2 = 12.6 cm wide; keep these in step with the row and
         /// column sizes.
         /// </summary>
-        public const double CardHeight = 8.6, CardWidth = FirstColumnWidth + SecondColumnWidth + ThirdColumnWidth; // 12.6
+        public const double CardHeight = FirstRowHeight + SecondRowHeight, CardWidth = FirstColumnWidth + SecondColumnWidth + ThirdColumnWidth; // 12.6
 
         public static Table CreateCardLayout(Section section, CardFields cardFields)
         {
