@@ -46,7 +46,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
         {
             T configuration;
 
-            //step 1, get the config from the settings store
+            // Read the stored configuration.
             var serializedConfiguration = WidgetConfigurationStore.Read(ScopeHelper.GetScope(dashboardName),
                 widgetId);
 

@@ -40,8 +40,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.api
 
         private string GetCurrentCollectionName()
         {
-            var urlString = context.GetWorkItemStore().TeamProjectCollection.Name;
-            return urlString;
+            return context.GetWorkItemStore().TeamProjectCollection.Name;
         }
     }
 }

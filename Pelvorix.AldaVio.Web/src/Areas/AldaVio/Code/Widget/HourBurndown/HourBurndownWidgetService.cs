@@ -149,9 +149,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget.HourBurndown
                 widgetConfiguration.IgnoreTeamClassification,
                 iterationId, areaId);
 
-            var hourBurndownHtml = burndownPresenter.GetHourBurndownViewModel(hourBurndown, backlog, area);
-
-            return hourBurndownHtml;
+            return burndownPresenter.GetHourBurndownViewModel(hourBurndown, backlog, area);
         }
     }
 }

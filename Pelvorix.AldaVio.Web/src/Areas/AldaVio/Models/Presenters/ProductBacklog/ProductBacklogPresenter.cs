@@ -264,7 +264,6 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.ProductBacklog
                                              ? backlogItemsUnderBacklog.Count
                                              : applicationContext.QueryContext.TotalNumberOfWorkItems;
 
-            List<BacklogItemViewModel> backlogItemViewModels = itemViewModels;
             BacklogContentViewModel.PageCountSummary pageCountSummary = PageCountSummary(page, pageSize, numberOfWorkItemsFound, totalNumberOfWorkItems);
 
             // The project configuration is looked up by project Guid here, while the feature
@@ -278,7 +277,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.ProductBacklog
                 SplitterSize = applicationContext.View.ProductBacklogSplitterSize,
                 VisibleWorkItemTypes = visibleWorkItemTypePresenter.GetVisibleWorkItemTypeViewModels().ToList(),
                 SelectedChildWorkItemType = applicationContext.View.QuickAddChildWorkItemType,
-                BacklogItemViewModels = backlogItemViewModels,
+                BacklogItemViewModels = itemViewModels,
                 PageCount = pageCountSummary,
                 ChildItemTemplates = backlogItemTemplateRepository.Get(applicationContext.Project.CurrentProject.Name)
                                                                   .Select(x => x.Name)
