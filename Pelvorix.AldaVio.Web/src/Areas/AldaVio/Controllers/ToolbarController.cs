@@ -137,21 +137,21 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers {
         }
 
         public ActionResult GetFeaturesNotDonePartialView() {
-            var f = _productBacklogPresenter.GetFeaturesNotDone();
+            var features = _productBacklogPresenter.GetFeaturesNotDone();
             // Ids are formatted with the invariant culture so the data-featureid value parses the
             // same on every server locale.
-            var i = f.Select(f1 => new SelectListItem() { Text = f1.Title, Value = f1.Id.ToString(CultureInfo.InvariantCulture) }).ToList();
+            var featureItems = features.Select(feature => new SelectListItem() { Text = feature.Title, Value = feature.Id.ToString(CultureInfo.InvariantCulture) }).ToList();
             const string selectListName = "features";
             // Returns the submenu as raw HTML content, not as a partial view.
-            return Content(DropdownHelperExtensions.SubMenu(null, selectListName, Resources.LinkToFeature, "data-featureid", i).ToHtmlString());
+            return Content(DropdownHelperExtensions.SubMenu(null, selectListName, Resources.LinkToFeature, "data-featureid", featureItems).ToHtmlString());
         }
 
         public ActionResult GetFeaturesByAreaNotDonePartialView(int areaId)
         {
-            var f = _productBacklogPresenter.GetFeaturesByAreaNotDone(areaId);
-            var i = f.Select(f1 => new SelectListItem { Text = f1.Title, Value = f1.Id.ToString(CultureInfo.InvariantCulture) }).ToList();
+            var features = _productBacklogPresenter.GetFeaturesByAreaNotDone(areaId);
+            var featureItems = features.Select(feature => new SelectListItem { Text = feature.Title, Value = feature.Id.ToString(CultureInfo.InvariantCulture) }).ToList();
             const string selectListName = "featuresByArea";
-            return Content(DropdownHelperExtensions.SubMenu(null, selectListName, Resources.LinkToFeatureByArea, "data-featureid", i).ToHtmlString());
+            return Content(DropdownHelperExtensions.SubMenu(null, selectListName, Resources.LinkToFeatureByArea, "data-featureid", featureItems).ToHtmlString());
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
             var targetUrl = tfsWebContext.Url.Action("index",
                                                      "Dashboard");
 
-            var webAccessService = new NavigationHubService();
+            var navigationHubService = new NavigationHubService();
 
             // The default hub group places the tab in the main navigation. The id given to
             // GetTabOrder must match the one used in IsTabSelected.
@@ -66,7 +66,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
                 HubGroupDisplayText = Resources.AldaVioTab,
                 HubGroup = default(WellKnownHubGroup), // Allow us to be added to the main navigation
                 DisplayText = Resources.Dashboard,
-                Order = webAccessService.GetTabOrder(tfsWebContext, "{1C558E5B-88D1-4042-B299-D01529A2A392}"),
+                Order = navigationHubService.GetTabOrder(tfsWebContext, "{1C558E5B-88D1-4042-B299-D01529A2A392}"),
                 CommandId = "DashboardHub",
                 Selected = IsTabSelected(controller, tfsWebContext),
                 ActionLink = targetUrl

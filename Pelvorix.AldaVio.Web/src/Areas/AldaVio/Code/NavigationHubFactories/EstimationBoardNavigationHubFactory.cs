@@ -47,7 +47,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
             var targetUrl = tfsWebContext.Url.Action("index",
                                                      "EstimationBoard");
 
-            var webAccessService = new NavigationHubService();
+            var navigationHubService = new NavigationHubService();
             
             // The default hub group puts the tab in the main navigation. The same feature id is
             // used for ordering and for licence matching.
@@ -56,7 +56,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
                 HubGroupDisplayText = Resources.AldaVioTab,
                 HubGroup = default(WellKnownHubGroup), // Allow us to be added to the main navigation
                 DisplayText = Resources.EstimationBoard,
-                Order = webAccessService.GetTabOrder(tfsWebContext, "{38A43B67-B475-4F6E-BAD7-361AC67104EB}"),
+                Order = navigationHubService.GetTabOrder(tfsWebContext, "{38A43B67-B475-4F6E-BAD7-361AC67104EB}"),
                 CommandId = "EstimationBoardHub",
                 Selected = IsTabSelected(controller, tfsWebContext),
                 ActionLink = targetUrl

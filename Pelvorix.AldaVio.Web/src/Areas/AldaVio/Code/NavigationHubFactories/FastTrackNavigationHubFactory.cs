@@ -49,7 +49,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
             var targetUrl = tfsWebContext.Url.Action("index",
                                                      "CustomBoards");
 
-            var webAccessService = new NavigationHubService();
+            var navigationHubService = new NavigationHubService();
             
             // The default hub group puts the tab in the main navigation. The same feature id is
             // used for ordering and for licence matching.
@@ -58,7 +58,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
                 HubGroupDisplayText = Resources.AldaVioTab,
                 HubGroup = default(WellKnownHubGroup), // Allow us to be added to the main navigation
                 DisplayText = Resources.FastTrack,
-                Order = webAccessService.GetTabOrder(tfsWebContext, "{91409993-41D6-438F-AC01-54726BC4261A}"),
+                Order = navigationHubService.GetTabOrder(tfsWebContext, "{91409993-41D6-438F-AC01-54726BC4261A}"),
                 CommandId = "FastTrackHub",
                 Selected = IsTabSelected(controller, tfsWebContext),
                 ActionLink = targetUrl

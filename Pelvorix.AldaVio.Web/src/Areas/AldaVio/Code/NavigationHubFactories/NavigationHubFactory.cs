@@ -59,15 +59,15 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
         private bool IsTabSelected(System.Web.Mvc.ControllerBase controller, TfsWebContext tfsWebContext)
         {
             string routeValue = tfsWebContext.RequestContext.RouteData.GetRouteValue("action", "");
-            string featureGuid = FeatureConstants.GetFeatureConstant(_definition.FeatureId);
+            string pageAction = FeatureConstants.GetFeatureConstant(_definition.FeatureId);
             if (controller is InvalidLicenseController)
             {
-                if (routeValue == featureGuid)
+                if (routeValue == pageAction)
                 {
                     return true;
                 }
                 if (routeValue == "NumberOfUsersExceeded"
-                    && tfsWebContext.RequestContext.HttpContext.Request.Params["feature"] == featureGuid)
+                    && tfsWebContext.RequestContext.HttpContext.Request.Params["feature"] == pageAction)
                 {
                     return true;
                 }

@@ -57,7 +57,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
             var targetUrl = tfsWebContext.Url.Action("index",
                                                      "ProductBacklog");
             
-            var webAccessService = new NavigationHubService();
+            var navigationHubService = new NavigationHubService();
 
             // The tab is labelled PlanningBoard while it targets the ProductBacklog controller.
             // The default hub group places it in the main navigation, and the id given to
@@ -67,7 +67,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
                                  HubGroupDisplayText = Resources.AldaVioTab,
                                  HubGroup = default(WellKnownHubGroup), // Allow us to be added to the main navigation
                                  DisplayText = Resources.PlanningBoard,
-                                 Order = webAccessService.GetTabOrder(tfsWebContext, "{EE89CD2B-DC53-4EBD-B006-189045590244}"),
+                                 Order = navigationHubService.GetTabOrder(tfsWebContext, "{EE89CD2B-DC53-4EBD-B006-189045590244}"),
                                  CommandId = "PlanningBoardHub",
                                  Selected = IsTabSelected(controller, tfsWebContext),
                                  ActionLink = targetUrl

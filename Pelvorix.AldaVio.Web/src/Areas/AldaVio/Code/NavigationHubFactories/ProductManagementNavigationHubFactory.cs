@@ -59,7 +59,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
             var targetUrl = tfsWebContext.Url.Action("index",
                                                      "ProductManagement");
             
-            var webAccessService = new NavigationHubService();
+            var navigationHubService = new NavigationHubService();
 
             // The default hub group places the tab in the main navigation. The feature id passed
             // to GetTabOrder must match the one in IsTabSelected.
@@ -68,7 +68,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
                 HubGroupDisplayText = Resources.AldaVioTab,
                 HubGroup = default(WellKnownHubGroup), // Allow us to be added to the main navigation
                 DisplayText = Resources.ProductManagement,
-                Order = webAccessService.GetTabOrder(tfsWebContext, "{86EBDF28-D8DF-4EDE-928C-F23BFC0A8065}"),
+                Order = navigationHubService.GetTabOrder(tfsWebContext, "{86EBDF28-D8DF-4EDE-928C-F23BFC0A8065}"),
                 CommandId = "ProductManagementHub",
                 Selected = IsTabSelected(controller, tfsWebContext),
                 ActionLink = targetUrl

@@ -57,7 +57,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
             var targetUrl = tfsWebContext.Url.Action("index",
                                                      "SprintBacklog");
             
-            var webAccessService = new NavigationHubService();
+            var navigationHubService = new NavigationHubService();
 
             // The tab is labelled TaskBoard while it targets the SprintBacklog controller. The
             // default hub group places it in the main navigation, and the id given to GetTabOrder
@@ -67,7 +67,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.NavigationHubFactories
                 HubGroupDisplayText = Resources.AldaVioTab,
                 HubGroup = default(WellKnownHubGroup), // Allow us to be added to the main navigation
                 DisplayText = Resources.TaskBoard,
-                Order = webAccessService.GetTabOrder(tfsWebContext, "{3A7B4F08-E8B6-4484-AE52-596BD51EFA83}"),
+                Order = navigationHubService.GetTabOrder(tfsWebContext, "{3A7B4F08-E8B6-4484-AE52-596BD51EFA83}"),
                 CommandId = "TaskBoardHub",
                 Selected = IsTabSelected(controller, tfsWebContext),
                 ActionLink = targetUrl

@@ -42,7 +42,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services
                 BindGuid("@iterationId", iterationId);
                 BindGuid("@teamMemberId", teamMemberId);
 
-                var capacities = new List<DateRange>();
+                var daysOff = new List<DateRange>();
                 using (var reader = ExecuteReader())
                 {
                     {
@@ -52,13 +52,13 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services
                             var end = reader.GetSqlDateTime(1);
                             if (!start.IsNull && !end.IsNull)
                             {
-                                capacities.Add(new DateRange { Start = start.Value, End = end.Value });
+                                daysOff.Add(new DateRange { Start = start.Value, End = end.Value });
                             }
                         }
                     }
                 }
 
-                return capacities;
+                return daysOff;
             }
         }
 
@@ -74,7 +74,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services
         /// Starts from all seven days and removes each configured weekend day, so the result lists
         /// the working days. For example, stored ids 0 and 6 leave Monday through Friday.
         /// </summary>
-        public IList<string> GetTeamNonWorkDays(Guid teamId)
+        public IList<string> GetTeamWorkingDays(Guid teamId)
         {
             var workingDayList = new HashSet<DayOfWeek>
             {

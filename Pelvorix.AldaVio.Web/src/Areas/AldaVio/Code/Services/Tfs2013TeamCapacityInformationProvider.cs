@@ -49,7 +49,7 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Services
         public TeamConfigurationResult GetTeamInformation()
         {
             var teamCapacityStore = _storeProvider.GetComponent<AldaVioCapacityComponent>();
-            var workingDays = teamCapacityStore.GetTeamNonWorkDays(_teamId);
+            var workingDays = teamCapacityStore.GetTeamWorkingDays(_teamId);
 
             return new TeamConfigurationResult { WorkingDays = workingDays };
         }

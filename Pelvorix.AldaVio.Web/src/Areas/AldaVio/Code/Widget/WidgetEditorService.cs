@@ -182,9 +182,9 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
 			return areas.Select(a => ToSelectListItem(a, selectedAreaId));
 		}
 
-		private static SelectListItem ToSelectListItem(NamedPath path, int selectedIterationId)
+		private static SelectListItem ToSelectListItem(NamedPath path, int selectedId)
 		{
-			return new SelectListItem { Text = path.Name, Value = path.Id.ToString(), Selected = path.Id == selectedIterationId };
+			return new SelectListItem { Text = path.Name, Value = path.Id.ToString(), Selected = path.Id == selectedId };
 		}
 	}
 }

@@ -43,9 +43,9 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget
             // Returns null for an unknown widget id instead of throwing.
             if (storedConfiguration == null) return null;
 
-            var id = JsonHelper.Deserialize<WidgetConfiguration>(storedConfiguration);
+            var configuration = JsonHelper.Deserialize<WidgetConfiguration>(storedConfiguration);
             // Throws KeyNotFoundException when the stored type has no registered widget.
-            var widget = _widgets[id.WidgetType];
+            var widget = _widgets[configuration.WidgetType];
 
             return new WidgetInstance(widget, storedConfiguration);
         }

@@ -23,8 +23,8 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.api
             DecodeURIActionParams(ctx.ActionParameters);
             ClientContainer.Instance.Resolve<IContextInitializer>().WebContext = this.TfsWebContext;
             base.OnActionExecuting(ctx);
-            var appCtx = ClientContainer.Instance.Resolve<IApplicationContextInitializer>();
-            appCtx.Initialize(this, this.BoardType);
+            var applicationContextInitializer = ClientContainer.Instance.Resolve<IApplicationContextInitializer>();
+            applicationContextInitializer.Initialize(this, this.BoardType);
         }
 
         private void DecodeURIActionParams(IDictionary<string, object> actionParameters)

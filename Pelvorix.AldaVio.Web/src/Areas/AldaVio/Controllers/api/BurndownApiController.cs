@@ -71,8 +71,8 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.api
         [System.Web.Mvc.HttpGet]
         public ActionResult GetBurndownStatistics(int iterationId)
         {
-            var applicationContext = _applicationContext.Project;
-            var iterationStatistics = _statisticsService.CalculateFor(applicationContext.CurrentProject, iterationId, true);
+            var projectContext = _applicationContext.Project;
+            var iterationStatistics = _statisticsService.CalculateFor(projectContext.CurrentProject, iterationId, true);
             var model = GetIterationStatisticsViewModel(iterationStatistics);
 
             return Json(model);

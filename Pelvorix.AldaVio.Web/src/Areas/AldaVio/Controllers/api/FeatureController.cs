@@ -91,9 +91,9 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Controllers.api
             {
                 var configuration = _projectConfigurations.GetProjectConfiguration(project);
                 var statistics = _featureStatisticsSource.Get(configuration,new int[] {featureId}, true, forceRefresh);
-                var feature = statistics[0];
+                var featureStatistics = statistics[0];
 
-                return this.Json(new { stats = feature}, JsonRequestBehavior.AllowGet);
+                return this.Json(new { stats = featureStatistics}, JsonRequestBehavior.AllowGet);
             }
             catch (Exception)
             {

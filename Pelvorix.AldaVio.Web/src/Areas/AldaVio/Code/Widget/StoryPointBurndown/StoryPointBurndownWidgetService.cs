@@ -104,29 +104,29 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Code.Widget.StoryPointBurndown
 		/// </summary>
 		public Pelvorix.AldaVio.Web.Areas.AldaVio.Models.ViewModels.Dashboard.CategorizedChartViewModel GetViewModel(bool previous, StoryPointBurndownConfiguration widgetConfiguration)
 		{
-			int referenceIterationId;
-			int referenceAreaId ;
+			int iterationId;
+			int areaId;
 
 			// Both branches must assign both locals before use. Adding a path that skips one will
 			// not compile.
 			if ( previous )
 			{
-				referenceIterationId = widgetConfiguration.ReferenceIterationId;
-				referenceAreaId = widgetConfiguration.ReferenceAreaId; 
+				iterationId = widgetConfiguration.ReferenceIterationId;
+				areaId = widgetConfiguration.ReferenceAreaId; 
 			}
 			else
 			{
-				referenceIterationId = Convert.ToInt32(widgetConfiguration.IterationId);
-				referenceAreaId = Convert.ToInt32(widgetConfiguration.AreaId);
+				iterationId = Convert.ToInt32(widgetConfiguration.IterationId);
+				areaId = Convert.ToInt32(widgetConfiguration.AreaId);
 			}
 
-			Backlog referenceBacklog = backlogRepository.GetBacklog(widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, referenceIterationId);
-			Area referenceArea = areaRepository.FindById(widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, referenceAreaId);
+			Backlog backlog = backlogRepository.GetBacklog(widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, iterationId);
+			Area area = areaRepository.FindById(widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, areaId);
 
 			// The points use the same project, team, flag and ids as the backlog and area above,
 			// so the presenter labels the data it was built from.
-			CategorizedChartData points = storyPointBurndownService.GetStoryPointBurndownPoints(widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, referenceIterationId, referenceAreaId);
-			CategorizedChartViewModel model = burndownPresenter.GetPointsBurndownViewModel( points, referenceBacklog, referenceArea );
+			CategorizedChartData points = storyPointBurndownService.GetStoryPointBurndownPoints(widgetConfiguration.Project, widgetConfiguration.Team, widgetConfiguration.IgnoreTeamClassification, iterationId, areaId);
+			CategorizedChartViewModel model = burndownPresenter.GetPointsBurndownViewModel( points, backlog, area );
 
 			return model;
 		}

@@ -49,8 +49,8 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.FastTrack
         {
             // This is called once per allowed link type and for each enumeration of the result, so
             // the item creation cost repeats.
-            var link = applicationContext.Project.CurrentProject.CreateBacklogItem(workItemType);
-            return fastTrackBoard.Columns.Any(ftc => ftc.States.Any(s => s.WorkItemType == link.BacklogItemType.Name && s.SelectedState == link.State));
+            var item = applicationContext.Project.CurrentProject.CreateBacklogItem(workItemType);
+            return fastTrackBoard.Columns.Any(ftc => ftc.States.Any(s => s.WorkItemType == item.BacklogItemType.Name && s.SelectedState == item.State));
         }
     }
 }

@@ -21,11 +21,11 @@ namespace Pelvorix.AldaVio.Web.Areas.AldaVio.Models.Presenters.FastTrack {
         public IList<ColumnViewModel> GetColumnsViewModels(FastTrackBoard fastTrackBoard, BacklogItems backlogItems, List<string> typesAllowingChildren) {
             // The column count feeds the width class, for example 4 columns give "columnCount4",
             // which matches the header width class built in the parent items presenter.
-            var columns = fastTrackBoard.Columns.Count;
+            var columnCount = fastTrackBoard.Columns.Count;
 
             var columnViewModels = new List<ColumnViewModel>();
 
-            columnViewModels.AddRange(GetFastTrackColumnViewModels(fastTrackBoard, backlogItems, columns, typesAllowingChildren));
+            columnViewModels.AddRange(GetFastTrackColumnViewModels(fastTrackBoard, backlogItems, columnCount, typesAllowingChildren));
 
             // Clearing rather than returning empty columns lets callers test for an empty list to
             // skip rows with no fast-track cards.
