@@ -202,11 +202,11 @@ namespace Pelvorix.AldaVio.Core.Common
         {
             // Materialized once because the same sequence is passed as both source and target
             // types and would otherwise be enumerated twice.
-            var query = workItemTypes as string[] ?? workItemTypes.ToArray();
+            var workItemTypeArray = workItemTypes as string[] ?? workItemTypes.ToArray();
 
             // The same types, iteration and area are used on both sides, so parent and child must
             // match the same filters.
-            return BuildParentWorkItemQuery(projectConfig, teamRestrictions, query, query, iterationPath, iterationPath, areaPath, areaPath);
+            return BuildParentWorkItemQuery(projectConfig, teamRestrictions, workItemTypeArray, workItemTypeArray, iterationPath, iterationPath, areaPath, areaPath);
         }
 
         /// <summary>

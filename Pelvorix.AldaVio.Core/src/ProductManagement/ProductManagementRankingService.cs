@@ -45,8 +45,8 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
             // otherwise only orphaned features are ranked together.
             if (string.IsNullOrEmpty(projectConfig.InitiativeWorkItemType))
             {
-                var q = GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfig,null,new [] { projectConfig.FeatureWorkItemType });
-                workItems = _queryService.GetWorkItems(q);
+                var query = GeneralQueryBuilder.BuildAllWorkItemQuery(projectConfig,null,new [] { projectConfig.FeatureWorkItemType });
+                workItems = _queryService.GetWorkItems(query);
             }
             else
             {

@@ -16,15 +16,13 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
         /// </summary>
         public static ChildWorkItemQuery BuildFeatureChildrenQuery(int parentFeatureId, ProjectConfiguration projectConfig)
         {
-            var childWorkItemQuery = new ChildWorkItemQuery()
+            return new ChildWorkItemQuery()
                 .ForSource(parentFeatureId)
                 .IncludeTargetType(projectConfig.FeatureChildWorkItems)
                 .ExcludeTargetState(projectConfig.HiddenState)
                 .IncludeField(projectConfig.RankingField)
                 .IncludeRelated()
                 .InProject(projectConfig.ProjectName);
-
-            return childWorkItemQuery;
         }
         
         /// <summary>
@@ -111,7 +109,7 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
         /// </summary>
         public static ParentWorkItemQuery BuildOrphanedFeatureQuery(ProjectConfiguration projectConfig, TeamRestriction teamRestrictions)
         {
-            var buildOrphanedFeatureQuery = new ParentWorkItemQuery()
+            var query = new ParentWorkItemQuery()
                 .DoesNotContain()
                 .IncludeSourceType(projectConfig.FeatureWorkItemType)
                 .ExcludeSourceState(projectConfig.HiddenState)
@@ -122,11 +120,11 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
 
             if (teamRestrictions != null)
             {
-                teamRestrictions.Areas.ForEach(a => buildOrphanedFeatureQuery.IncludeSourceAreaPath(a.Path));
-                teamRestrictions.Iterations.ForEach(i => buildOrphanedFeatureQuery.IncludeSourceIterationPath(i.Path));
+                teamRestrictions.Areas.ForEach(a => query.IncludeSourceAreaPath(a.Path));
+                teamRestrictions.Iterations.ForEach(i => query.IncludeSourceIterationPath(i.Path));
             }
 
-            return buildOrphanedFeatureQuery;
+            return query;
         }
     }
 }

@@ -93,14 +93,14 @@ namespace Pelvorix.AldaVio.Core.ProductManagement
 
             if (projectConfig.BusinessValueField.HasValue() && workItem.HasField(projectConfig.BusinessValueField))
             {
-                var dbl = workItem.GetDouble(projectConfig.BusinessValueField);
+                var businessValue = workItem.GetDouble(projectConfig.BusinessValueField);
                 // The business value field may exist but be empty; the conversion is then skipped
                 // and BusinessValue keeps its default.
-                if (dbl != null)
+                if (businessValue != null)
                 {
                     // Convert.ToInt32 rounds to the nearest even integer, so 2.5 becomes 2 and 3.5
                     // becomes 4.
-                    featureWork.BusinessValue = Convert.ToInt32(dbl);
+                    featureWork.BusinessValue = Convert.ToInt32(businessValue);
                 }
             }
 

@@ -22,7 +22,7 @@ namespace Pelvorix.AldaVio.Core.Ranking
         public void MoveBeforeTarget(int itemId, int beforeItemId, List<IRankable> orderedList)
         {
             var item = orderedList.FirstOrDefault(x => x.Id == itemId);
-            var predecessor = orderedList.FirstOrDefault(x => x.Id == beforeItemId);
+            var target = orderedList.FirstOrDefault(x => x.Id == beforeItemId);
 
             // An unknown moved id leaves both list and ranks untouched.
             if (item == null)
@@ -32,9 +32,9 @@ namespace Pelvorix.AldaVio.Core.Ranking
             // without it.
             orderedList.Remove(item);
             
-            if (predecessor != null)
+            if (target != null)
             {
-                // FindIndex is repeated instead of reusing predecessor so that the position
+                // FindIndex is repeated instead of reusing target so that the position
                 // reflects the list after the removal.
                 var index = orderedList.FindIndex(x => x.Id == beforeItemId);
 
@@ -42,7 +42,7 @@ namespace Pelvorix.AldaVio.Core.Ranking
                 // of 1000 and Spacing 1000, that gives 0, and ranks may go negative.
                 if (index == 0)
                 {
-                    item.Rank = predecessor.Rank - Spacing;
+                    item.Rank = target.Rank - Spacing;
                     orderedList.Insert(0, item);
                 }
                 else
@@ -50,7 +50,7 @@ namespace Pelvorix.AldaVio.Core.Ranking
                     var previous = orderedList[index - 1];
 
                     // when ranks are within one space from one another, we need to reorganize
-                    if (previous.Rank == predecessor.Rank || previous.Rank == predecessor.Rank - 1)
+                    if (previous.Rank == target.Rank || previous.Rank == target.Rank - 1)
                     {
                         item.Rank = previous.Rank + Spacing;
                         
@@ -68,7 +68,7 @@ namespace Pelvorix.AldaVio.Core.Ranking
                     {
                         // Integer midpoint, which truncates toward previous. Previous 1000 and
                         // target 3000 give 2000; 1000 and 1003 give 1001.
-                        item.Rank = previous.Rank + (predecessor.Rank - previous.Rank)/2;
+                        item.Rank = previous.Rank + (target.Rank - previous.Rank)/2;
                     }
                     
                     orderedList.Insert(index, item);
@@ -83,13 +83,13 @@ namespace Pelvorix.AldaVio.Core.Ranking
         public void MoveAfterTarget(int itemId, int afterItemId, List<IRankable> orderedItems)
         {
             var item = orderedItems.FirstOrDefault(x => x.Id == itemId);
-            var successor = orderedItems.FirstOrDefault(x => x.Id == afterItemId);
+            var target = orderedItems.FirstOrDefault(x => x.Id == afterItemId);
             if (item == null)
                 return;
             
             orderedItems.Remove(item);
             
-            if (successor != null)
+            if (target != null)
             {
                 // The index is taken after the moved item's removal, so it matches the current
                 // list.
@@ -99,16 +99,16 @@ namespace Pelvorix.AldaVio.Core.Ranking
                 if (index == orderedItems.Count - 1)
                 {
                     orderedItems.Insert(index + 1, item);
-                    item.Rank = successor.Rank + Spacing;
+                    item.Rank = target.Rank + Spacing;
                 }
                 else
                 {
                     var next = orderedItems[index + 1];
 
                     // when ranks are within one space from one another, we need to reorganize
-                    if (successor.Rank == next.Rank || successor.Rank == next.Rank - 1)
+                    if (target.Rank == next.Rank || target.Rank == next.Rank - 1)
                     {
-                        item.Rank = successor.Rank + Spacing;
+                        item.Rank = target.Rank + Spacing;
                         
                         var rankCounter = item.Rank + Spacing;
                         // Renumbering starts at the item after the target. With target 4000 and
@@ -123,10 +123,10 @@ namespace Pelvorix.AldaVio.Core.Ranking
                     {
                         // Integer midpoint between target and next. 2000 and 4000 give 3000; 2000
                         // and 2003 give 2001.
-                        item.Rank = successor.Rank + (next.Rank - successor.Rank)/2;
+                        item.Rank = target.Rank + (next.Rank - target.Rank)/2;
                     }
                     
-                    // Insert the item between found successor and next
+                    // Insert the item between target and next
                     orderedItems.Insert(index + 1, item);
                 }
             }

@@ -58,8 +58,7 @@ namespace Pelvorix.AldaVio.Core.Ranking
 
         private static IWorkItemChange ToWorkItemChange(Configuration.ProjectConfiguration projectConfig, RankableItem item)
         {
-            var change = new ChangeWorkItemCommand(item.Id).Set(projectConfig.RankingField, item.Rank);
-            return change;
+            return new ChangeWorkItemCommand(item.Id).Set(projectConfig.RankingField, item.Rank);
         }
 
         private void Rank(RankAction rankAction, IEnumerable<RankingBehavior.IRankable> rankableItems)

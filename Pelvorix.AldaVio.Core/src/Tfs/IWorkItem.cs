@@ -30,9 +30,9 @@ namespace Pelvorix.AldaVio.Core.Tfs
         /// Unlike the other getters, GetLong has a non-nullable default.
         /// </summary>
         long GetLong(string fieldName, long defaultValue = 0);
-        double? GetDouble(string effortField, double? i = null);
+        double? GetDouble(string fieldName, double? defaultValue = null);
         int? GetInt(string fieldName, int? defaultValue);
-        DateTime? GetDate(string featureStartDateField, DateTime? defaultValue = null);
+        DateTime? GetDate(string fieldName, DateTime? defaultValue = null);
 
         /// <summary>
         /// Call HasField first when a type might not define the field.
@@ -40,6 +40,6 @@ namespace Pelvorix.AldaVio.Core.Tfs
         void Set(string fieldName, object value);
         bool HasField(string fieldName);
         string GetString(string fieldName, string defaultValue = null);
-        List<T> GetAllowedValues<T>(string microsoftVstsCommonSeverity);
+        List<T> GetAllowedValues<T>(string fieldName);
     }
 }

@@ -6,10 +6,10 @@ namespace Pelvorix.AldaVio.Core.ProductManagement.Statistics
 
     public interface IInitiativeStatisticsSource
     {
-        ChildrenStatistics Get(ProjectConfiguration config, int initiativeIds, Guid? teamIGuid);
+        ChildrenStatistics Get(ProjectConfiguration config, int initiativeId, Guid? teamId);
         /// <summary>
         /// loadAllAtOnce selects whether the initiatives are fetched in one batch.
         /// </summary>
-        IEnumerable<ChildrenStatistics> Get(ProjectConfiguration config, int[] initiativeIds, bool loadAllAtOnce, Guid? teamIGuid);
+        IEnumerable<ChildrenStatistics> Get(ProjectConfiguration config, int[] initiativeIds, bool loadAllAtOnce, Guid? teamId);
     }
 }

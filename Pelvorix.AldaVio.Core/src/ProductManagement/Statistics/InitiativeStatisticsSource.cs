@@ -23,21 +23,21 @@ namespace Pelvorix.AldaVio.Core.ProductManagement.Statistics
             _featureStatistics = featureStatistics;
         }
 
-        public ChildrenStatistics Get(ProjectConfiguration config, int initiativeIds, Guid? teamIGuid)
+        public ChildrenStatistics Get(ProjectConfiguration config, int initiativeId, Guid? teamId)
         {
-            return Load(config, new[] { initiativeIds }, teamIGuid).First();
+            return Load(config, new[] { initiativeId }, teamId).First();
         }
 
         /// <summary>
         /// With loadAllAtOnce the features of all initiatives are found with one link query and
         /// their statistics fetched in one batch; otherwise each initiative is loaded on its own.
         /// </summary>
-        public IEnumerable<ChildrenStatistics> Get(ProjectConfiguration config, int[] initiativeIds, bool loadAllAtOnce, Guid? teamIGuid)
+        public IEnumerable<ChildrenStatistics> Get(ProjectConfiguration config, int[] initiativeIds, bool loadAllAtOnce, Guid? teamId)
         {
             if (loadAllAtOnce)
-                return Load(config, initiativeIds, teamIGuid);
+                return Load(config, initiativeIds, teamId);
 
-            return initiativeIds.Select(id => Get(config, id, teamIGuid)).ToList();
+            return initiativeIds.Select(id => Get(config, id, teamId)).ToList();
         }
 
         private List<ChildrenStatistics> Load(ProjectConfiguration config, int[] initiativeIds, Guid? teamId)

@@ -215,7 +215,7 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
             return null;
         }
 
-        private void AddNodesWithChildren(Project project, IEnumerable<Node> nodesToProcess, HashSet<string> paths, List<Iteration> includedNodes)
+        private void AddNodesWithChildren(Project project, IEnumerable<Node> nodesToProcess, HashSet<string> paths, List<Iteration> includedIterations)
         {
             IEnumerable<IterationNodeReference> nodes = ToIterations(project, nodesToProcess);
             foreach (var nodeToProcess in nodes)
@@ -225,28 +225,28 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
                 // unselected node is skipped but its children are still searched.
                 if (paths.Contains(node.Path))
                 {
-                    includedNodes.Add(nodeToProcess.Iteration);
+                    includedIterations.Add(nodeToProcess.Iteration);
                     if (node.HasChildNodes)
                     {
-                        AddNodesWithChildren(project, node.ChildNodes.OfType<Node>(), includedNodes);
+                        AddNodesWithChildren(project, node.ChildNodes.OfType<Node>(), includedIterations);
                     }
                 }
                 else if (node.HasChildNodes)
                 {
-                    AddNodesWithChildren(project, node.ChildNodes.OfType<Node>(), paths, includedNodes);
+                    AddNodesWithChildren(project, node.ChildNodes.OfType<Node>(), paths, includedIterations);
                 }
             }
         }
 
-        private void AddNodesWithChildren(Project project, IEnumerable<Node> nodesToProcess, List<Iteration> includedNodes)
+        private void AddNodesWithChildren(Project project, IEnumerable<Node> nodesToProcess, List<Iteration> includedIterations)
         {
             var nodes = ToIterations(project, nodesToProcess);
             foreach (var node in nodes)
             {
-                includedNodes.Add(node.Iteration);
+                includedIterations.Add(node.Iteration);
                 if (node.Node.HasChildNodes)
                 {
-                    AddNodesWithChildren(project, node.Node.ChildNodes.OfType<Node>(), includedNodes);
+                    AddNodesWithChildren(project, node.Node.ChildNodes.OfType<Node>(), includedIterations);
                 }
             }
         }

@@ -116,10 +116,10 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
             return value == null ? defaultValue : Convert.ToInt64(value, CultureInfo.InvariantCulture);
         }
 
-        public double? GetDouble(string effortField, double? i = null)
+        public double? GetDouble(string fieldName, double? defaultValue = null)
         {
-            var value = GetValue(effortField);
-            return value == null ? i : Convert.ToDouble(value, CultureInfo.InvariantCulture);
+            var value = GetValue(fieldName);
+            return value == null ? defaultValue : Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 
         public int? GetInt(string fieldName, int? defaultValue)
@@ -128,9 +128,9 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
             return value == null ? defaultValue : Convert.ToInt32(value, CultureInfo.InvariantCulture);
         }
 
-        public DateTime? GetDate(string featureStartDateField, DateTime? defaultValue = null)
+        public DateTime? GetDate(string fieldName, DateTime? defaultValue = null)
         {
-            var value = GetValue(featureStartDateField);
+            var value = GetValue(fieldName);
             return value == null ? defaultValue : Convert.ToDateTime(value, CultureInfo.InvariantCulture);
         }
 
@@ -153,9 +153,9 @@ namespace Pelvorix.AldaVio.Core.Tfs.Adapter
         /// <summary>
         /// The values the field may take now; for the state, the states the item can move to.
         /// </summary>
-        public List<T> GetAllowedValues<T>(string microsoftVstsCommonSeverity)
+        public List<T> GetAllowedValues<T>(string fieldName)
         {
-            return item.Fields[microsoftVstsCommonSeverity].AllowedValues
+            return item.Fields[fieldName].AllowedValues
                 .Select(v => (T)Convert.ChangeType(v, typeof(T), CultureInfo.InvariantCulture))
                 .ToList();
         }
