@@ -18,8 +18,7 @@ namespace Pelvorix.AldaVio.Domain.Core
 
             // Returns the full path of every file at the top level of the directory, with no
             // filter by extension. If the directory is missing, Directory.GetFiles throws.
-            string[ ] files = Directory.GetFiles( configDirectoryPath );
-            return files;
+            return Directory.GetFiles( configDirectoryPath );
         }
     }
 }

@@ -292,7 +292,7 @@ namespace Pelvorix.AldaVio.Domain.Daos
 
         private static void TakeWorkItems(Models.Context.IWorkItemQueryContext queryContext, ref WorkItemLinkInfo[] workItemLinkInfos)
         {
-            var unlimitedTree = NodeTree<WorkItemLinkInfo>.Build2(workItemLinkInfos, link => link.SourceId, link => link.TargetId);
+            var unlimitedTree = NodeTree<WorkItemLinkInfo>.BuildFromLinks(workItemLinkInfos, link => link.SourceId, link => link.TargetId);
             int totalCount;
             int numberOfReturnedItems;
             // TakeAtLeast suggests the count may go past the requested number to keep subtrees
@@ -350,7 +350,7 @@ namespace Pelvorix.AldaVio.Domain.Daos
             if (!featuresIds.Any()) return Enumerable.Empty<WorkItem>();
 
             var itemqb = new ItemsByTypeQueryBuilder(project.AldaVioConfiguration.GetUsedFields(project));
-            WorkItemCollection collection = itemqb.CreateQuery(wi_store, featuresIds.ToArray(), featureWorkItemType).RunQuery();
+            WorkItemCollection collection = itemqb.CreateQuery(wi_store, featuresIds, featureWorkItemType).RunQuery();
             return collection.Cast<WorkItem>();
         }
 

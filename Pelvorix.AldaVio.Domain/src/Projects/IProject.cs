@@ -88,7 +88,7 @@ namespace Pelvorix.AldaVio.Domain.Projects
         /// </summary>
         void AddFieldToWorkItemType(string workItemType, string referenceName, string name, string fieldType);
 
-        IEnumerable<string> GetInvisibleWorkItemTypesWithField(string requiredFields);
+        IEnumerable<string> GetInvisibleWorkItemTypesWithField(string fieldName);
 
         /// <summary>
         /// Reports whether iterationId lies under the node rootId.

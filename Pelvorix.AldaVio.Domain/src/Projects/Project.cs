@@ -188,10 +188,10 @@ namespace Pelvorix.AldaVio.Domain.Projects
             TfsProject.WorkItemTypes.Import(definition.DocumentElement);
         }
 
-        public IEnumerable<string> GetInvisibleWorkItemTypesWithField(string requiredFields)
+        public IEnumerable<string> GetInvisibleWorkItemTypesWithField(string fieldName)
         {
             var visibleTypes = GetVisibleWorkItemTypes();
-            return GetWorkItemTypesWithField(requiredFields).Where(t => !visibleTypes.Contains(t)).ToList();
+            return GetWorkItemTypesWithField(fieldName).Where(t => !visibleTypes.Contains(t)).ToList();
         }
 
         public bool ExistsUnder(int rootId, int iterationId)

@@ -9,7 +9,7 @@ namespace Pelvorix.AldaVio.Domain.Ranking
         private const long RankInterval = 1000000;
         private readonly IBacklogItem targetItem;
         private readonly IBacklogItem[] selectedItems;
-        private readonly BacklogItems everything;
+        private readonly BacklogItems siblings;
         private readonly bool dropAfterTarget;
 
         /// <summary>
@@ -19,7 +19,7 @@ namespace Pelvorix.AldaVio.Domain.Ranking
         public RankingAction(BacklogItems everything, IBacklogItem targetItem, bool dropAfterTarget, IBacklogItem selectedItem)
         {
             selectedItems = new[] { selectedItem };
-            this.everything = FilterBacklogItems(everything);
+            this.siblings = FilterBacklogItems(everything);
             this.targetItem = DetermineCorrectTarget(targetItem, ref dropAfterTarget);
             this.dropAfterTarget = dropAfterTarget;
         }
@@ -27,7 +27,7 @@ namespace Pelvorix.AldaVio.Domain.Ranking
         public RankingAction(BacklogItems everything, IBacklogItem targetItem, bool dropAfterTarget, IBacklogItem[] selectedItems)
         {
             this.selectedItems = selectedItems;
-            this.everything = FilterBacklogItems(everything);
+            this.siblings = FilterBacklogItems(everything);
             this.targetItem = DetermineCorrectTarget(targetItem, ref dropAfterTarget);
             this.dropAfterTarget = dropAfterTarget;
         }
@@ -84,7 +84,7 @@ namespace Pelvorix.AldaVio.Domain.Ranking
             IBacklogItem lastRankable = rankable.Last;
             // Selected items are excluded so the bound is the first unselected item after the
             // group.
-            IBacklogItem nextItem = everything.Excluding(selectedItems).NextItemOf(lastRankable);
+            IBacklogItem nextItem = siblings.Excluding(selectedItems).NextItemOf(lastRankable);
             return (!dropAfterTarget && nextItem != null && nextItem.Rankable)
                 ? nextItem.Rank.GetValueOrDefault()
                 : startingRank + (RankInterval * rankable.Count);
@@ -93,7 +93,7 @@ namespace Pelvorix.AldaVio.Domain.Ranking
         private long GetStartingRank(RankableList rankable)
         {
             IBacklogItem firstRankable = rankable.First;
-            IBacklogItem previousItem = everything.PreviousItemOf(firstRankable);
+            IBacklogItem previousItem = siblings.PreviousItemOf(firstRankable);
             // A missing or unrankable predecessor makes zero the lower bound.
             return (previousItem != null && previousItem.Rankable) ? previousItem.Rank.GetValueOrDefault() : 0;
         }
@@ -128,7 +128,7 @@ namespace Pelvorix.AldaVio.Domain.Ranking
         /// </summary>
         private IBacklogItem FindNextItemOf(IBacklogItem targetItem)
         {
-            IBacklogItem result = everything.NextItemOf(targetItem);
+            IBacklogItem result = siblings.NextItemOf(targetItem);
             if (result != null && selectedItems.Contains(result)) return FindNextItemOf(result);
             return result;
         }
@@ -145,7 +145,7 @@ namespace Pelvorix.AldaVio.Domain.Ranking
 
         private IBacklogItem FindPreviousItemOf(IBacklogItem targetItem)
         {
-            IBacklogItem result = everything.PreviousItemOf(targetItem);
+            IBacklogItem result = siblings.PreviousItemOf(targetItem);
             if (result != null && selectedItems.Contains(result)) return FindPreviousItemOf(result);
             return result;
         }
@@ -156,7 +156,7 @@ namespace Pelvorix.AldaVio.Domain.Ranking
         /// </summary>
         private bool MustBeReRanked(IBacklogItem neighbor)
         {
-            return (Math.Abs(neighbor.Rank.GetValueOrDefault() - targetItem.Rank.GetValueOrDefault()) < everything.Count);
+            return (Math.Abs(neighbor.Rank.GetValueOrDefault() - targetItem.Rank.GetValueOrDefault()) < siblings.Count);
         }
     }
 }

@@ -22,15 +22,15 @@ namespace Pelvorix.AldaVio.Domain.Repositories
 
         public void SetAll(ProjectActivation projectActivation, TeamFoundationRequestContext tfsRequestContext)
         {
-            var rstBase = tfsRequestContext.GetService<TeamFoundationRegistryService>();
+            var registryService = tfsRequestContext.GetService<TeamFoundationRegistryService>();
             var xml = serializer.Serialize(projectActivation);
-            rstBase.SetValue(tfsRequestContext, ProjectActivationPropertyName, xml);
+            registryService.SetValue(tfsRequestContext, ProjectActivationPropertyName, xml);
         }
 
         public ProjectActivation GetAll(TeamFoundationRequestContext tfsRequestContext)
         {
-            var rstBase = tfsRequestContext.GetService<TeamFoundationRegistryService>();
-            var xml = rstBase.GetValue(tfsRequestContext, ProjectActivationPropertyName);
+            var registryService = tfsRequestContext.GetService<TeamFoundationRegistryService>();
+            var xml = registryService.GetValue(tfsRequestContext, ProjectActivationPropertyName);
             // Any deserialization failure falls back to the defaults: activation off and no
             // projects.
             try

@@ -200,13 +200,13 @@ namespace Pelvorix.AldaVio.Domain.Repositories
                                                        && workItem.Fields.Contains(effortField)
                                                        && Math.Abs(Convert.ToDouble(workItem[effortField] ?? 0) - 0) < double.Epsilon);
 
-      var backlogIts = GetEstimatedBacklogItems(effortField, visibleWorkItemTypes);
+      var backlogItemsByEffort = GetEstimatedBacklogItems(effortField, visibleWorkItemTypes);
 
       // Key 0 holds the unestimated items that are not done. It is set after the estimated buckets
       // are filled, so those never include a 0 key.
-      backlogIts[0] = new BacklogItems(this.ConvertWorkItemListToBacklogItemList(project, noEffortWorkItems.ToList(), workItemLinkInfos).Where(bi => bi.IsNotDone).ToList());
+      backlogItemsByEffort[0] = new BacklogItems(this.ConvertWorkItemListToBacklogItemList(project, noEffortWorkItems.ToList(), workItemLinkInfos).Where(bi => bi.IsNotDone).ToList());
 
-      return backlogIts;
+      return backlogItemsByEffort;
     }
 
     private Dictionary<double, BacklogItems> GetEstimatedBacklogItems(string effortField, VisibleWorkItemTypes visibleWorkItemTypes)

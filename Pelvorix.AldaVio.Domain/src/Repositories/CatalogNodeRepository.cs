@@ -28,14 +28,14 @@ namespace Pelvorix.AldaVio.Domain.Repositories
         /// </summary>
         public Dictionary<CatalogNode, List<CatalogNode>> GetSortedProjectCatalogNodes()
         {
-            var all = TeamFoundationHostType.Application;            
+            var applicationHostType = TeamFoundationHostType.Application;            
             IVssRequestContext vssRequestContext = contextProvider.RequestContext;
             // The catalog is queried from the application-level context, so collections and
             // projects are read across the whole server.
-            IVssRequestContext vssRequestContext2 = vssRequestContext.To(all);
+            IVssRequestContext applicationRequestContext = vssRequestContext.To(applicationHostType);
             Guid[] catalogResourceTypes = new Guid[] { CatalogResourceTypes.ProjectCollection, CatalogResourceTypes.TeamProject };
 
-            List<CatalogNode> list = vssRequestContext2.GetService<TeamFoundationCatalogService>().QueryNodes(vssRequestContext2, new string[] { "3eYRYkJOok6GHrKam0AcAA==**" }, catalogResourceTypes, CatalogQueryOptions.None);
+            List<CatalogNode> list = applicationRequestContext.GetService<TeamFoundationCatalogService>().QueryNodes(applicationRequestContext, new string[] { "3eYRYkJOok6GHrKam0AcAA==**" }, catalogResourceTypes, CatalogQueryOptions.None);
 
             List<CatalogNode> listOfProjects = new List<CatalogNode>();
 

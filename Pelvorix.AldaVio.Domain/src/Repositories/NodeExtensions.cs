@@ -108,7 +108,7 @@ namespace Pelvorix.AldaVio.Domain.Repositories
         /// </summary>
         private static Models.Backlog ToBacklog(this Node node, Project project, IIterationDatesService iterationDatesService)
         {
-            var iterationId = node.Uri.ToString();
+            var iterationUri = node.Uri.ToString();
             var backlog = new Models.Backlog();
 
             backlog.Id = node.Id;
@@ -116,8 +116,8 @@ namespace Pelvorix.AldaVio.Domain.Repositories
             backlog.Name = node.Name;
             backlog.Path = node.Path;
             backlog.Level = node.Path.Split('\\').Length - 2;
-            backlog.StartDate = iterationDatesService.GetStartDate(project, iterationId);
-            backlog.EndDate = iterationDatesService.GetEndDate(project, iterationId);
+            backlog.StartDate = iterationDatesService.GetStartDate(project, iterationUri);
+            backlog.EndDate = iterationDatesService.GetEndDate(project, iterationUri);
             return backlog;
         }
 

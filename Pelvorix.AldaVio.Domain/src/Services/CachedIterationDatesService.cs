@@ -17,23 +17,23 @@ namespace Pelvorix.AldaVio.Domain.Services
             this.applicationContext = applicationContext;
         }
 
-        public DateTime? GetStartDate(Project project, string nodeId)
+        public DateTime? GetStartDate(Project project, string nodeUri)
         {
-            return GetNode(nodeId).StartDate;
+            return GetNode(nodeUri).StartDate;
         }
 
-        public DateTime? GetEndDate(Project project, string nodeId)
+        public DateTime? GetEndDate(Project project, string nodeUri)
         {
-            return GetNode(nodeId).FinishDate;
+            return GetNode(nodeUri).FinishDate;
         }
 
-        private NodeInfo GetNode(string nodeId)
+        private NodeInfo GetNode(string nodeUri)
         {
             var items = System.Web.HttpContext.Current?.Items;
-            var key = "IterationDates" + nodeId;
+            var key = "IterationDates" + nodeUri;
             if (items != null && items[key] is NodeInfo cached)
                 return cached;
-            var node = applicationContext.CommonStructureService.GetNode(nodeId);
+            var node = applicationContext.CommonStructureService.GetNode(nodeUri);
             if (items != null)
                 items[key] = node;
             return node;

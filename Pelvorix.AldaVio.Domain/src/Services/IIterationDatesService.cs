@@ -11,8 +11,8 @@ namespace Pelvorix.AldaVio.Domain.Services
         /// <summary>
         /// Returns null when the node has no start date.
         /// </summary>
-        DateTime? GetStartDate(Project project, string nodeId);
+        DateTime? GetStartDate(Project project, string nodeUri);
 
-        DateTime? GetEndDate(Project project, string nodeId);
+        DateTime? GetEndDate(Project project, string nodeUri);
     }
 }

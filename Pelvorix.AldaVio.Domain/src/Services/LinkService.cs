@@ -166,8 +166,7 @@ namespace Pelvorix.AldaVio.Domain.Services
             if (link == null) return null; //fails
 
             // Returns null when no store link type has a forward end matching the configured name.
-            var res = store.WorkItemLinkTypes.FirstOrDefault(lt => lt.ForwardEnd.ImmutableName == link.LinkType);
-            return res;
+            return store.WorkItemLinkTypes.FirstOrDefault(lt => lt.ForwardEnd.ImmutableName == link.LinkType);
         }
     }
 }

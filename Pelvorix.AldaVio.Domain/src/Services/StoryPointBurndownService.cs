@@ -22,13 +22,13 @@ namespace Pelvorix.AldaVio.Domain.Services {
     }
     public CategorizedChartData GetStoryPointBurndownPoints(string projectName, string teamId, bool ignoreTeamClassification, int backlogId, int areaId){
       var project = projectRepository.GetProject(projectName, teamId);
-      var teamItems = burndownRepository.GetBurndownData(project, teamId, ignoreTeamClassification, backlogId, areaId);
+      var workItemsPerDay = burndownRepository.GetBurndownData(project, teamId, ignoreTeamClassification, backlogId, areaId);
       // The ideal and projected generators read the burndown series, so it must already be filled
       // before either one is added.
-      var dailyBudget = CalculateRemainingPerDay(project, teamItems);
-      AddSerie(new IdealBurndownSerieGenerator(), dailyBudget);
-      AddSerie(new ProjectedBurndownSerieGenerator(0), dailyBudget);
-      return dailyBudget;
+      var burndownData = CalculateRemainingPerDay(project, workItemsPerDay);
+      AddSerie(new IdealBurndownSerieGenerator(), burndownData);
+      AddSerie(new ProjectedBurndownSerieGenerator(0), burndownData);
+      return burndownData;
     }
     private static void AddSerie(IChartSerieGenerator generator, CategorizedChartData burndown){
       var idealSerie = generator.GenerateSerie(burndown);

@@ -52,9 +52,9 @@ namespace Pelvorix.AldaVio.Domain.Services
             }
         }
 
-        public IEnumerable<Node> FindTeamIterations(Project project, string teamId, bool selectedIterationsOnly)
+        public IEnumerable<Node> FindTeamIterations(Project project, string teamId, bool ignoreTeamClassification)
         {
-            var rootIterations = this.FindTeamRootIterations(project, teamId, selectedIterationsOnly);
+            var rootIterations = this.FindTeamRootIterations(project, teamId, ignoreTeamClassification);
             return ListIterations(rootIterations);
         }
 

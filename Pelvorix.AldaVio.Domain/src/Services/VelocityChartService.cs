@@ -62,9 +62,9 @@ namespace Pelvorix.AldaVio.Domain.Services{
         var averageSerie = new Serie{ Id = "average" };
         // The average is repeated once per past iteration. For past efforts 10, 20 and 30, that is
         // three points of 20.
-        var avgspr = pastIterationData.Average(p => p);
+        var averageVelocity = pastIterationData.Average(p => p);
         for (var i = 0; i < pastIterationData.Count; i++){
-          averageSerie.Points.Add(new CategorizedChartPoint{ Value = avgspr });
+          averageSerie.Points.Add(new CategorizedChartPoint{ Value = averageVelocity });
         }
         chartData.Series.Add(averageSerie);
       }

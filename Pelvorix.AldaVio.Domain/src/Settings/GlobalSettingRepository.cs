@@ -77,8 +77,8 @@ namespace Pelvorix.AldaVio.Domain.Settings
         /// </summary>
         private GlobalSetting ReadGlobalSettings()
         {
-            string areaPath = AldaVioInstallation.FindApplicationDirectory("Areas\\AldaVio\\Configuration");
-            string file = Path.Combine(areaPath, "global.settings");
+            string configurationDirectory = AldaVioInstallation.FindApplicationDirectory("Areas\\AldaVio\\Configuration");
+            string file = Path.Combine(configurationDirectory, "global.settings");
 
             if (File.Exists(file))
             {

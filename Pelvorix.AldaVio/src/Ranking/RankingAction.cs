@@ -17,7 +17,7 @@ namespace Pelvorix.AldaVio.Ranking
         private const double RankInterval = 1000000;    
         private readonly IBacklogItem targetItem;
         private readonly IBacklogItem selectedItem;
-        private readonly BacklogItems everything;
+        private readonly BacklogItems siblings;
         private readonly bool dropAfterTarget;
         private readonly IBacklogItemRepository backlogItemRepository;
 
@@ -26,7 +26,7 @@ namespace Pelvorix.AldaVio.Ranking
             // selectedItem must be set before filtering, and the filtered list before choosing the
             // target, since both steps read them.
             this.selectedItem = selectedItem;
-            this.everything = FilterBacklogItems(everything);
+            this.siblings = FilterBacklogItems(everything);
             this.backlogItemRepository = backlogItemRepository;
 
             this.targetItem = DetermineCorrectTarget(targetItem, ref dropAfterTarget);
@@ -79,7 +79,7 @@ namespace Pelvorix.AldaVio.Ranking
         private double GetNextRank(RankableList rankable, double startingRank)
         {
             var lastItem = rankable.Last;
-            var nextAdjacentItem = everything.Excluding(selectedItem).NextItemOf(lastItem);
+            var nextAdjacentItem = siblings.Excluding(selectedItem).NextItemOf(lastItem);
             if (!dropAfterTarget && nextAdjacentItem != null)
             {
                 return nextAdjacentItem.Rank;
@@ -93,7 +93,7 @@ namespace Pelvorix.AldaVio.Ranking
         private double GetStartingRank(RankableList rankable)
         {
             var firstItem = rankable.First;
-            var previousItem = everything.PreviousItemOf(firstItem);
+            var previousItem = siblings.PreviousItemOf(firstItem);
             if (previousItem != null) return previousItem.Rank;
             return 0;
         }
@@ -136,7 +136,7 @@ namespace Pelvorix.AldaVio.Ranking
         /// </summary>
         private IBacklogItem FindNextItemOf(IBacklogItem targetItem)
         {
-            var nextItem = everything.NextItemOf(targetItem);
+            var nextItem = siblings.NextItemOf(targetItem);
             if (nextItem != null && nextItem.Equals(selectedItem))
             {
                 return FindNextItemOf(nextItem);
@@ -154,7 +154,7 @@ namespace Pelvorix.AldaVio.Ranking
 
         private IBacklogItem FindPreviousItemOf(IBacklogItem targetItem)
         {
-            var previousItem = everything.PreviousItemOf(targetItem);
+            var previousItem = siblings.PreviousItemOf(targetItem);
             if (previousItem != null && previousItem.Equals(selectedItem))
             {
                 return FindPreviousItemOf(previousItem);
@@ -168,7 +168,7 @@ namespace Pelvorix.AldaVio.Ranking
         /// </summary>
         private bool MustBeReRanked(IBacklogItem neighbor)
         {
-            return Math.Abs(neighbor.Rank - targetItem.Rank) < everything.Count;    
+            return Math.Abs(neighbor.Rank - targetItem.Rank) < siblings.Count;    
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Pelvorix.AldaVio.Domain.Core.ProductBacklog
 		/// parent. Every non-zero source must also appear as a target of some link, or the parent
 		/// lookup below throws KeyNotFoundException.
 		/// </summary>
-		public static NodeTree<TLink> Build2(ICollection<TLink> links, System.Func<TLink, int> getSource, System.Func<TLink, int> getTarget)
+		public static NodeTree<TLink> BuildFromLinks(ICollection<TLink> links, System.Func<TLink, int> getSource, System.Func<TLink, int> getTarget)
 		{
 			var tree = new NodeTree<TLink>();
 

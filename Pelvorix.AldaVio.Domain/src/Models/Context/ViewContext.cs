@@ -21,113 +21,113 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
         private const string DashboardTvModeSessionKey = "DashboardTvMode";
         private const string ProductBacklogSplitterSizeSessionKey = "ProductBacklogSplitterSize";
 
-        private readonly IApplicationContext userContext;
+        private readonly IApplicationContext applicationContext;
 
         public int TaskBoardCurrentPage
         {
-            get { return userContext.GetIntProperty(TaskBoardCurrentPageSessionKey, 1, 0); }
-            set { userContext.SetProperty(TaskBoardCurrentPageSessionKey, value); }
+            get { return applicationContext.GetIntProperty(TaskBoardCurrentPageSessionKey, 1, 0); }
+            set { applicationContext.SetProperty(TaskBoardCurrentPageSessionKey, value); }
         }
 
         public BoardType BoardType
         {
-            get { return userContext.GetPropertyOrDefault(BoardTypeSessionKey, BoardType.PlanningBoard); }
-            set { userContext.SetProperty(BoardTypeSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(BoardTypeSessionKey, BoardType.PlanningBoard); }
+            set { applicationContext.SetProperty(BoardTypeSessionKey, value); }
         }
 
         public ParentsView TaskBoardParentsView
         {
-            get { return userContext.GetPropertyOrDefault(TaskBoardParentsViewSessionKey, new ParentsView()); }
-            set { userContext.SetProperty(TaskBoardParentsViewSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(TaskBoardParentsViewSessionKey, new ParentsView()); }
+            set { applicationContext.SetProperty(TaskBoardParentsViewSessionKey, value); }
         }
 
         public ParentsView FastTrackParentsView
         {
-            get { return userContext.GetPropertyOrDefault(FastTrackParentsViewSessionKey, new ParentsView()); }
-            set { userContext.SetProperty(FastTrackParentsViewSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(FastTrackParentsViewSessionKey, new ParentsView()); }
+            set { applicationContext.SetProperty(FastTrackParentsViewSessionKey, value); }
         }
 
         public ParentsView PlanningBoardParentsView
         {
-            get { return userContext.GetPropertyOrDefault(PlanningBoardParentsViewSessionKey, new ParentsView()); }
-            set { userContext.SetProperty(PlanningBoardParentsViewSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(PlanningBoardParentsViewSessionKey, new ParentsView()); }
+            set { applicationContext.SetProperty(PlanningBoardParentsViewSessionKey, value); }
         }
 
         public IterationsView PlanningBoardIterationView
         {
-            get { return userContext.GetPropertyOrDefault(PlanningBoardIterationViewSessionKey, new IterationsView()); }
-            set { userContext.SetProperty(PlanningBoardIterationViewSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(PlanningBoardIterationViewSessionKey, new IterationsView()); }
+            set { applicationContext.SetProperty(PlanningBoardIterationViewSessionKey, value); }
         }
 
         public AreasView PlanningBoardAreaView
         {
-            get { return userContext.GetPropertyOrDefault(PlanningBoardAreaViewSessionKey, new AreasView()); }
-            set { userContext.SetProperty(PlanningBoardAreaViewSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(PlanningBoardAreaViewSessionKey, new AreasView()); }
+            set { applicationContext.SetProperty(PlanningBoardAreaViewSessionKey, value); }
         }
 
         public int CurrentStack
         {
-            get { return userContext.GetIntProperty(CurrentStackSessionKey, 1, 0); }
-            set { userContext.SetProperty(CurrentStackSessionKey, value); }
+            get { return applicationContext.GetIntProperty(CurrentStackSessionKey, 1, 0); }
+            set { applicationContext.SetProperty(CurrentStackSessionKey, value); }
         }
 
         public SidePanelTab SelectedTab
         {
-            get { return (SidePanelTab)userContext.GetIntProperty(SelectedTabSessionKey, (int)SidePanelTab.Backlog, (int)SidePanelTab.None); }
-            set { userContext.SetProperty(SelectedTabSessionKey, (int)value); }
+            get { return (SidePanelTab)applicationContext.GetIntProperty(SelectedTabSessionKey, (int)SidePanelTab.Backlog, (int)SidePanelTab.None); }
+            set { applicationContext.SetProperty(SelectedTabSessionKey, (int)value); }
         }
 
         public Node.TreeType SelectedNodeType
         {
-            get { return userContext.UserSettings.SelectedNodeType; }
-            set { userContext.UserSettings.SelectedNodeType = value; }
+            get { return applicationContext.UserSettings.SelectedNodeType; }
+            set { applicationContext.UserSettings.SelectedNodeType = value; }
         }
 
         public bool QuickAddVisibleState
         {
-            get { return userContext.UserSettings.QuickAddVisibleState; }
-            set { userContext.UserSettings.QuickAddVisibleState = value; }
+            get { return applicationContext.UserSettings.QuickAddVisibleState; }
+            set { applicationContext.UserSettings.QuickAddVisibleState = value; }
         }
 
         public string QuickAddParentWorkItemType
         {
-            get { return userContext.UserSettings.QuickAddParentWorkItemType; }
-            set { userContext.UserSettings.QuickAddParentWorkItemType = value; }
+            get { return applicationContext.UserSettings.QuickAddParentWorkItemType; }
+            set { applicationContext.UserSettings.QuickAddParentWorkItemType = value; }
         }
 
         public string QuickAddChildWorkItemType
         {
-            get { return userContext.UserSettings.QuickAddChildWorkItemType; }
-            set { userContext.UserSettings.QuickAddChildWorkItemType = value; }
+            get { return applicationContext.UserSettings.QuickAddChildWorkItemType; }
+            set { applicationContext.UserSettings.QuickAddChildWorkItemType = value; }
         }
 
         public DashboardContext DashboardContext
         {
-            get { return userContext.GetPropertyOrDefault(DashboardContextSessionKey, DashboardContext.Personal); }
-            set { userContext.SetProperty(DashboardContextSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(DashboardContextSessionKey, DashboardContext.Personal); }
+            set { applicationContext.SetProperty(DashboardContextSessionKey, value); }
         }
 
         public bool DashboardTvMode
         {
-            get { return userContext.GetPropertyOrDefault(DashboardTvModeSessionKey, false); }
-            set { userContext.SetProperty(DashboardTvModeSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(DashboardTvModeSessionKey, false); }
+            set { applicationContext.SetProperty(DashboardTvModeSessionKey, value); }
         }
 
         public int ProductBacklogSplitterSize
         {
-            get { return userContext.GetPropertyOrDefault(ProductBacklogSplitterSizeSessionKey, 0); }
-            set { userContext.SetProperty(ProductBacklogSplitterSizeSessionKey, value); }
+            get { return applicationContext.GetPropertyOrDefault(ProductBacklogSplitterSizeSessionKey, 0); }
+            set { applicationContext.SetProperty(ProductBacklogSplitterSizeSessionKey, value); }
         }
 
         public bool DisplayFeatureLinks
         {
-            get { return userContext.UserSettings.DisplayFeatureLinks; }
-            set { userContext.UserSettings.DisplayFeatureLinks = value; }
+            get { return applicationContext.UserSettings.DisplayFeatureLinks; }
+            set { applicationContext.UserSettings.DisplayFeatureLinks = value; }
         }
 
-        public ViewContext(IApplicationContext userContext)
+        public ViewContext(IApplicationContext applicationContext)
         {
-            this.userContext = userContext;
+            this.applicationContext = applicationContext;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Pelvorix.AldaVio.Domain.Projects.Queries
 			{
 				// The collection's Name is used as the base URL, so it must hold the full
 				// collection address.
-				var tfsTeamProjectCollection = (TfsConnection)workItemStoreProvider.ConnectToCollection();
+				var tfsTeamProjectCollection = workItemStoreProvider.ConnectToCollection();
 				return tfsTeamProjectCollection.Name;
 			}
 		}

@@ -51,8 +51,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration
             {
                 try
                 {
-                    var template = serializationService.Deserialize<AldaVioConfiguration>(input);
-                    return template;
+                    return serializationService.Deserialize<AldaVioConfiguration>(input);
                 }
                 catch (Exception ex)
                 {

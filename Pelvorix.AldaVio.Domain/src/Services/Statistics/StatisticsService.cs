@@ -38,8 +38,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Statistics
                 hourBurndownPoints = new CategorizedChartData { };
             }
 
-            var iterationStatistics = new IterationStatistics(workItems, hourBurndownPoints, project);
-            return iterationStatistics;
+            return new IterationStatistics(workItems, hourBurndownPoints, project);
         }
     }
 }

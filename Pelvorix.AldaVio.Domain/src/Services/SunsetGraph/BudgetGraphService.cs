@@ -21,12 +21,12 @@ namespace Pelvorix.AldaVio.Domain.Services.SunsetGraph{
       var iteration         = backlogRepository.GetBacklog(project, teamId, ignoreTeamClassification, iterationId, true);
       var leafBacklogs      = backlogRepository.GetLeafBacklogsWithDetailsUnder(project, teamId, ignoreTeamClassification, iterationId);
       var rootIterationPlannedBudget = iteration.Details.PlannedBudget;
-      var toBeRefinedActualBudget    = leafBacklogs.Sum(b => b.Details.ActualBudget);
+      var totalActualBudget    = leafBacklogs.Sum(b => b.Details.ActualBudget);
       // Only the case where both totals are zero is rejected; one zero total is still charted.
-      if (toBeRefinedActualBudget == 0 && rootIterationPlannedBudget == 0) throw new AldaVioException(Resources.SunsetBudgetHasNoBudget);
+      if (totalActualBudget == 0 && rootIterationPlannedBudget == 0) throw new AldaVioException(Resources.SunsetBudgetHasNoBudget);
       return new BudgetGraphModel{
         RootIterationPlannedBudget = rootIterationPlannedBudget,
-        TotalActualBudget = toBeRefinedActualBudget,
+        TotalActualBudget = totalActualBudget,
         IterationName = iteration.Name
       };
     }

@@ -165,14 +165,14 @@ namespace Pelvorix.AldaVio.Domain.Services.SunsetGraph
             var effortField = configurationEngine.GetEffortField(project);
             var nodePath = workItemDao.GetNodePath(project.Id, iterationId);
             var areaPath = workItemDao.GetNodePath(project.Id, project.Id);
-            var doneColumnState = project.AldaVioConfiguration.Features.CloakedState.Value;
-            var effortIgnoredWorkItemTypes = project.GetVisibleWorkItemTypes();
+            var cloakedState = project.AldaVioConfiguration.Features.CloakedState.Value;
+            var visibleWorkItemTypes = project.GetVisibleWorkItemTypes();
             var teamProject = projectDao.GetProject(project.Name);
             // Ignoring team classification leaves the iteration and area filters empty.
             var backlogIterationIds = ignoreTeamClassification ? Enumerable.Empty<int>() : teamConfigurationService.FindTeamIterationIds(teamProject, teamId);
             var teamAreaIds = ignoreTeamClassification ? Enumerable.Empty<int>() : teamConfigurationService.FindTeamAreaIds(teamProject, teamId, false);
 
-            return new BurndownQueryBuilder(nodePath, areaPath, effortField, effortIgnoredWorkItemTypes, doneColumnState, backlogIterationIds, teamAreaIds, null, null, null);
+            return new BurndownQueryBuilder(nodePath, areaPath, effortField, visibleWorkItemTypes, cloakedState, backlogIterationIds, teamAreaIds, null, null, null);
         }
 
         private static WorkItemCollection QueryWorkItems(BurndownQueryBuilder queryBuilder, WorkItemStore store) => queryBuilder.CreateQuery(store).RunQuery();

@@ -41,8 +41,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Team
             try
             {
                 // A lookup failure is treated the same as having no team root.
-                var teamRootIteration = project.FindNodeInSubTree(backlogIterationId.Value);
-                return teamRootIteration;
+                return project.FindNodeInSubTree(backlogIterationId.Value);
             }
             catch (Exception)
             {
@@ -50,9 +49,9 @@ namespace Pelvorix.AldaVio.Domain.Services.Team
             }
         }
 
-        public IEnumerable<Node> FindTeamIterations(Project project, string teamId, bool selectedIterationsOnly)
+        public IEnumerable<Node> FindTeamIterations(Project project, string teamId, bool ignoreTeamClassification)
         {
-            var teamRootNodes = FindTeamRootIterations(project, teamId, selectedIterationsOnly);
+            var teamRootNodes = FindTeamRootIterations(project, teamId, ignoreTeamClassification);
 
             return ListIterations(teamRootNodes);
         }

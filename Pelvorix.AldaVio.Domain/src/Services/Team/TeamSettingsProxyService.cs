@@ -11,17 +11,17 @@ namespace Pelvorix.AldaVio.Domain.Services.Team
 {
     public class TeamSettingsProxyService : ITeamSettingsProxyService
     {
-        private IProjectDao projects;
+        private IProjectDao projectDao;
         private readonly IValueCache valueCache;
         private const string TfsTeamSettings = "TfsTeamSettings";
         private static readonly TimeSpan valueCacheDuration = TimeSpan.FromSeconds(10);
         private readonly IApplicationContext applicationContext;
 
-        public TeamSettingsProxyService(IApplicationContext applicationContext, IValueCache valueCache, IProjectDao projects)
+        public TeamSettingsProxyService(IApplicationContext applicationContext, IValueCache valueCache, IProjectDao projectDao)
         {
             this.applicationContext = applicationContext;
             this.valueCache = valueCache;
-            this.projects = projects;
+            this.projectDao = projectDao;
         }
 
         public ITeamSetting FindTeamSettings(Guid projectGuid, Guid teamId)
@@ -50,7 +50,7 @@ namespace Pelvorix.AldaVio.Domain.Services.Team
             // throws.
             var teamSettings = configurations.First().TeamSettings;
 
-            var project = projects.GetProject(projectGuid);
+            var project = projectDao.GetProject(projectGuid);
 
             
             var nodeId = new Nullable<int>();

@@ -10,18 +10,18 @@ namespace Pelvorix.AldaVio.Services.Serialization
     public string Serialize<T>(T obj)
     {
       // Uses the runtime type, so derived members are written. A null obj throws here.
-      var json = new DataContractJsonSerializer(obj.GetType());
+      var serializer = new DataContractJsonSerializer(obj.GetType());
       using (var mem = new MemoryStream())
       {
-        json.WriteObject(mem, obj);
+        serializer.WriteObject(mem, obj);
         return Encoding.UTF8.GetString(mem.ToArray());
       }
     }
 
     public T Deserialize<T>(Stream stream)
     {
-      var json = new DataContractJsonSerializer(typeof(T));
-      var result = (T)json.ReadObject(stream);
+      var serializer = new DataContractJsonSerializer(typeof(T));
+      var result = (T)serializer.ReadObject(stream);
       // The caller's stream is closed after reading.
       stream.Close();
       return result;

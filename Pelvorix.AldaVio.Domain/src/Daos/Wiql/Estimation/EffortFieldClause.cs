@@ -17,8 +17,7 @@ namespace Pelvorix.AldaVio.Domain.Daos.Wiql.Estimation
         {
             // The field reference name goes into the query unescaped inside brackets.
             var effortReferenceName = this.configurationEngine.GetEffortField();
-            var clause = string.Format(" AND [{0}] <> 0 ", effortReferenceName);
-            return clause;
+            return string.Format(" AND [{0}] <> 0 ", effortReferenceName);
         }
     }
 }

@@ -9,14 +9,14 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.FeaturesItem
         public void Validate(ApprovalTransitions approval, IProject project)
         {
             var typeValidator = new BacklogItemTypeValidator();
-            var fieldsValidator = new StatesValidator();
+            var statesValidator = new StatesValidator();
 
             foreach (var transition in approval)
             {
                 typeValidator.Validate(transition.WorkItemType, project);
                 // Checks the type first, then both the From and To state names against that work
                 // item type.
-                fieldsValidator.Validate(new[] { transition.From, transition.To }, transition.WorkItemType, project);
+                statesValidator.Validate(new[] { transition.From, transition.To }, transition.WorkItemType, project);
             }
         }
     }

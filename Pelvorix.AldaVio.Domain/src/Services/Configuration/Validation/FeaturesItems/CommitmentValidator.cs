@@ -9,13 +9,13 @@ namespace Pelvorix.AldaVio.Domain.Services.Configuration.Validation.FeaturesItem
         public void Validate(CommitmentTransitions commitment, IProject project)
         {
             var typeValidator = new BacklogItemTypeValidator();
-            var fieldsValidator = new StatesValidator();
+            var statesValidator = new StatesValidator();
 
             foreach (var transition in commitment)
             {
                 typeValidator.Validate(transition.WorkItemType, project);
                 // Same checks as approval: type first, then its From and To states for that type.
-                fieldsValidator.Validate(new[] { transition.From, transition.To }, transition.WorkItemType, project);
+                statesValidator.Validate(new[] { transition.From, transition.To }, transition.WorkItemType, project);
             }
         }
     }
