@@ -77,10 +77,9 @@ namespace Pelvorix.AldaVio.Setup.Installer
 
         private string GetInstallationPath()
         {
-            string Asspath = this.Context.Parameters["assemblypath"];
-            string dirpath = Path.GetDirectoryName(Asspath);
-            string parentpath = Directory.GetParent(dirpath).FullName;
-            return parentpath;
+            string assemblyPath = this.Context.Parameters["assemblypath"];
+            string dirpath = Path.GetDirectoryName(assemblyPath);
+            return Directory.GetParent(dirpath).FullName;
         }
         #endregion
     }
