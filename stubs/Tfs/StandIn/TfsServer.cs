@@ -310,8 +310,7 @@ namespace TfsStandIn
         /// <summary>The field values as they stood at the given time, or null before the item existed.</summary>
         public Dictionary<string, object> AsOf(DateTime time)
         {
-            RevisionData revision = Revisions.LastOrDefault(r => r.ChangedDate <= time);
-            return revision?.Values;
+            return Revisions.LastOrDefault(r => r.ChangedDate <= time)?.Values;
         }
     }
 

@@ -41,8 +41,8 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
         /// </summary>
         public int Execute(int backlogId)
         {
-            var backlogItem = backlogItemCacheService.GetCurrentBacklogItems();
-            var children = backlogItem.GetChildren(backlogId);
+            var backlogItems = backlogItemCacheService.GetCurrentBacklogItems();
+            var children = backlogItems.GetChildren(backlogId);
             var child = children.LastOrDefault();
 
             // Convert.ToInt32 throws OverflowException if the rank plus the step goes past

@@ -14,9 +14,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands
 
         public void Execute(string parameters)
         {
-            var treeType = (Node.TreeType)Enum.Parse(typeof(Node.TreeType), parameters);
-
-            userContext.View.SelectedNodeType = treeType;
+            userContext.View.SelectedNodeType = (Node.TreeType)Enum.Parse(typeof(Node.TreeType), parameters);
         }
     }
 }

@@ -19,10 +19,10 @@ namespace Pelvorix.AldaVio.Web.Classes.WebRuntime
         public void Init(HttpApplication context)
         {
             context.BeginRequest += HandleContextBeginRequest;
-            context.PostRequestHandlerExecute += ReleaseRequestSession;
+            context.PostRequestHandlerExecute += AttachPageFilter;
         }
 
-        static private void ReleaseRequestSession(object sender, EventArgs e)
+        static private void AttachPageFilter(object sender, EventArgs e)
         {
             if (HttpContext.Current.CurrentHandler.ToString().ToLowerInvariant().StartsWith("asp"))
             {

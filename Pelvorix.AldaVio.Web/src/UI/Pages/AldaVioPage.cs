@@ -271,10 +271,9 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         /// </summary>
         private void SetCurrentRights()
         {
-            var viewWrapper = userContext.View;
             // Write rights come from the project's work item write permission and are read later
             // by cards, the footer and the estimation page.
-            viewWrapper.CanWrite = CurrentProject.HasWorkItemWriteRights;            
+            userContext.View.CanWrite = CurrentProject.HasWorkItemWriteRights;            
         }
 
         /// <summary>
@@ -282,8 +281,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         /// </summary>
         private void SetCurrentTeam()
         {
-            var team = this.teamSettingsRepository.FindByProject(this.CurrentProject).FirstOrDefault(setting => setting.Name == userContext.UserSettings.ActiveTeam);
-            userContext.Project.CurrentTeam = team;
+            userContext.Project.CurrentTeam = this.teamSettingsRepository.FindByProject(this.CurrentProject).FirstOrDefault(setting => setting.Name == userContext.UserSettings.ActiveTeam);
         }
 
         /// <summary>

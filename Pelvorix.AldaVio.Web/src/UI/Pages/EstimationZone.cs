@@ -64,8 +64,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         /// </summary>
         private void RegisterPageDependencies()
         {
-            var dependenciesConfigurator = new EstimationZoneDependencies(this);
-            dependenciesConfigurator.RegisterDependencies();
+            new EstimationZoneDependencies(this).RegisterDependencies();
         }
 
         /// <summary>

@@ -245,9 +245,9 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
 
         private void InitializePlanningBoardScript()
         {
-            // Excluded favorite ids go to the script as comma lists, giving '' when none are
+            // Excluded favorite area and iteration ids go to the script as comma lists, giving '' when none are
             // excluded.
-            var excludedFavoriteIdsCsv = String.Join(",", userContext.Favorites.ExcludedFavoriteAreas.ConvertAll<string>(id => id.ToString()).ToArray());
+            var excludedAreaIdsCsv = String.Join(",", userContext.Favorites.ExcludedFavoriteAreas.ConvertAll<string>(id => id.ToString()).ToArray());
             var excludedIterationIdsCsv = String.Join(",", userContext.Favorites.ExcludedFavoriteIterations.ConvertAll<string>(id => id.ToString()).ToArray());
 
             // Lower-cased so it is a JavaScript boolean literal, written unquoted.
@@ -256,7 +256,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
             // The culture's decimal separator lets the client parse numbers such as estimates the
             // way the server shows them.
             string initializePlanningBoardScript = String.Format("PlanningBoard.initialize('{0}', '{1}', {2}, '{3}');",
-                                        excludedFavoriteIdsCsv,
+                                        excludedAreaIdsCsv,
                                         excludedIterationIdsCsv,
                                         userHasWriteAccess,
                                         System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
@@ -266,8 +266,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
 
         private void RegisterPageDependencies()
         {
-            var planningBoardDependencies = new PlanningBoardDependencies(this);
-            planningBoardDependencies.RegisterDependencies();
+            new PlanningBoardDependencies(this).RegisterDependencies();
         }
     }
 }

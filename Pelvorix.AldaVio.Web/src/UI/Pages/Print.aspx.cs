@@ -58,9 +58,9 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         private IEnumerable<CardFields> CreateCards()
         {
             var templateConfiguration = userContext.Project.CurrentProject.AldaVioConfiguration;
-            var backlog = backlogItemCacheService.GetCurrentBacklogItems();
+            var backlogItems = backlogItemCacheService.GetCurrentBacklogItems();
 
-            foreach (var backlogItem in backlog)
+            foreach (var backlogItem in backlogItems)
             {
                 // Each card takes its layout from the card definition for its work item type in
                 // the task board configuration.

@@ -119,8 +119,7 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
         
         private void RegisterPageDependencies()
         {
-            var dependencies = new TaskBoardDependencies(this);
-            dependencies.RegisterDependencies();
+            new TaskBoardDependencies(this).RegisterDependencies();
         }
 
         protected override IEnumerable<BreadCrumbSegment> CreatePageBreadCrumb()
@@ -131,11 +130,11 @@ namespace Pelvorix.AldaVio.Web.UI.Pages
 
         private void InitializeTaskBoardScript()
         {
-            string init = userContext.View.CanWrite.ToString().ToLower();
+            string userHasWriteAccess = userContext.View.CanWrite.ToString().ToLower();
             string decimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
             //As this page is using an ajax updatepanel, this javascript call is dependent of the view mode.
-            string initializeScript = string.Format("TaskBoard.initialize({0}, '{1}', '{2}');", init, userContext.UserSettings.CardView, decimalSeparator);
+            string initializeScript = string.Format("TaskBoard.initialize({0}, '{1}', '{2}');", userHasWriteAccess, userContext.UserSettings.CardView, decimalSeparator);
 
             // The script is registered on every render, including partial postbacks, with the
             // current write permission, card view and decimal separator.

@@ -36,8 +36,7 @@ namespace Pelvorix.AldaVio.Web.AldaVio.UI.Pages
 
         private void RegisterPageDependencies()
         {
-            ReportViewerDependencies pageDependencies = new ReportViewerDependencies(this);
-            pageDependencies.RegisterDependencies();
+            new ReportViewerDependencies(this).RegisterDependencies();
         }
 
         protected override void RenderPage()
@@ -52,8 +51,8 @@ namespace Pelvorix.AldaVio.Web.AldaVio.UI.Pages
 
             // The command is resolved by the name given in the query string. An unregistered name
             // fails at resolve time.
-            IReportViewerCommand changeAreaCommand = ClientContainer.Instance.Resolve<IReportViewerCommand>(commandName);
-            reportData = changeAreaCommand.Execute(this, string.Empty);
+            IReportViewerCommand reportCommand = ClientContainer.Instance.Resolve<IReportViewerCommand>(commandName);
+            reportData = reportCommand.Execute(this, string.Empty);
         }
 
         /// <summary>

@@ -14,12 +14,12 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone
     {
         private readonly IUserContext userContext;
         private readonly IBacklogItemRepository backlogItemRepository;
-        private readonly IEstimationBoardPresenter cardPresenter;
+        private readonly IEstimationBoardPresenter estimationBoardPresenter;
 
-        public ChangePageCommand(IBacklogItemRepository backlogItemRepository, IEstimationBoardPresenter cardPresenter, IUserContext userContext)
+        public ChangePageCommand(IBacklogItemRepository backlogItemRepository, IEstimationBoardPresenter estimationBoardPresenter, IUserContext userContext)
         {
             this.backlogItemRepository = backlogItemRepository;
-            this.cardPresenter = cardPresenter;
+            this.estimationBoardPresenter = estimationBoardPresenter;
             this.userContext = userContext;
         }
         
@@ -35,7 +35,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone
             
             // Only the entry under key 0.0 is paged.
             BacklogItems backlogItems = this.backlogItemRepository.GetEstimationBoardBacklogItems()[0.0];
-            PageViewModel pageViewModel = this.cardPresenter.GetCurrentPageViewModel(backlogItems);
+            PageViewModel pageViewModel = this.estimationBoardPresenter.GetCurrentPageViewModel(backlogItems);
             
             return jsonSerializer.Serialize(pageViewModel);
         }

@@ -34,8 +34,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.EstimationZone
 
         private static SaveEffortInput GetEffortInput(string parameters)
         {
-            var jsonSerializer = new JsonSerializationService();
-            return jsonSerializer.Deserialize<SaveEffortInput>(parameters);
+            return new JsonSerializationService().Deserialize<SaveEffortInput>(parameters);
         }
     }
 }

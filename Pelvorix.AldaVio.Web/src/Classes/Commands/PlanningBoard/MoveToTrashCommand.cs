@@ -52,8 +52,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
         List<int> GetIdsFromParameters(string parameters)
         {
             // Expects ids separated by commas with no trailing comma, for example "12,34".
-            var stringValues = parameters.Split(',').ToList();
-            return stringValues.Select(x => int.Parse(x)).ToList();
+            return parameters.Split(',').Select(x => int.Parse(x)).ToList();
 
         }
     }

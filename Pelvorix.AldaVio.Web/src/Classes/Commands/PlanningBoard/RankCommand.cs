@@ -24,8 +24,8 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.PlanningBoard
             var draggedId = int.Parse(parameterArray[2]);
             var nextId = int.Parse(parameterArray[3]);
 
-            var linkDependencies = planningBoard.GetBacklogItems();
-            var originalParentId = linkDependencies.GetById(draggedId).ParentId;
+            var backlogItems = planningBoard.GetBacklogItems();
+            var originalParentId = backlogItems.GetById(draggedId).ParentId;
 
             ApplyRanking(planningBoard, originalParentId, currentParentId, previousId, draggedId, nextId);
 

@@ -100,8 +100,7 @@ namespace Pelvorix.AldaVio.Web.Classes.Commands.TaskBoard
 
         private IBacklogItem GetBacklogItem(int backlogItemId)
         {
-            BacklogItems backlogItems = backlogItemCacheService.GetCurrentBacklogItems();
-            return (backlogItems.GetById(backlogItemId));
+            return backlogItemCacheService.GetCurrentBacklogItems().GetById(backlogItemId);
         }
 
         private static int GetIdFromParameters(string parameters)

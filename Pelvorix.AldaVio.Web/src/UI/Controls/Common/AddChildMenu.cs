@@ -80,9 +80,9 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
 
         private void InitializeScript()
         {
-            var getChildLinkUrl = WebAccessUtilities.GetCreateChildLink(Page);
+            var createChildLinkUrl = WebAccessUtilities.GetCreateChildLink(Page);
 
-            var script = string.Format("AddChildMenu.initialize(\"{0}\");", getChildLinkUrl);
+            var script = string.Format("AddChildMenu.initialize(\"{0}\");", createChildLinkUrl);
 
             ScriptManager.RegisterStartupScript(Page, Page.GetType(), "AddChildMenuScript.initialize", script, true);
         }

@@ -135,8 +135,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.Common
         /// </summary>
         public CardBase()
         {
-            ClientContainer clientContainer = ClientContainer.Instance;
-            backlogItemCacheService = clientContainer.Resolve<IBacklogItemCacheService>();
+            backlogItemCacheService = ClientContainer.Instance.Resolve<IBacklogItemCacheService>();
             // Read in the constructor, so the project context must already be set when the control
             // is created.
             this.templateConfiguration = this.userContext.Project.CurrentProject.AldaVioConfiguration;

@@ -12,14 +12,13 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.PlanningBoard
         {
             base.PreRenderUserControl(e);
 
-            var workItemLabels = userContext.Project.CurrentProject.GetVisibleWorkItemTypes();
-            workItemTypes.DataSource = workItemLabels;
+            var visibleWorkItemTypes = userContext.Project.CurrentProject.GetVisibleWorkItemTypes();
+            workItemTypes.DataSource = visibleWorkItemTypes;
             workItemTypes.DataBind();
             
             // Blank items, one per visible type, act as templates for the quick-add cards.
-            var backlogItems = new BacklogItems(workItemLabels.Select(CreateBacklogItem));
-            var planningBoardCardPresenter = new PlanningBoardCardPresenter(backlogItems);
-            newWorkItems.PlanningBoardCards = planningBoardCardPresenter.GetCardsPresentation();
+            var backlogItems = new BacklogItems(visibleWorkItemTypes.Select(CreateBacklogItem));
+            newWorkItems.PlanningBoardCards = new PlanningBoardCardPresenter(backlogItems).GetCardsPresentation();
             // Quick-add cards are not ranked, so they cannot be dragged to reorder.
             newWorkItems.IsSortable = false;
         }

@@ -100,8 +100,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
 		protected bool CanRemoveCard()
 		{
-			var configurationEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
-			return configurationEngine.CanBeDeleted(BacklogItem);
+			return ClientContainer.Instance.Resolve<IConfigurationEngine>().CanBeDeleted(BacklogItem);
 		}
 
         private bool ContainsBlockField(VisibleWorkItemType visibleWorkItemType)

@@ -68,8 +68,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// </summary>
         public ParentCard()
         {
-            ClientContainer clientContainer = ClientContainer.Instance;
-            jsonSerializer = clientContainer.Resolve<JsonSerializationService>();
+            jsonSerializer = ClientContainer.Instance.Resolve<JsonSerializationService>();
         }
 
         /// <summary>
@@ -143,8 +142,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// <returns>Whether the card can be removed from the task board</returns>
         protected bool CanRemoveCard()
         {
-            var configuration = ClientContainer.Instance.Resolve<IConfigurationEngine>();
-            return configuration.CanBeDeleted(BacklogItem);
+            return ClientContainer.Instance.Resolve<IConfigurationEngine>().CanBeDeleted(BacklogItem);
         }
     }
 }

@@ -34,8 +34,8 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// </summary>
         private void AddCardScript()
         {
-            var parentCard = new TaskBoardCardItemDto(BacklogItem, userContext.Project.CurrentProject);
-            var cardJson = jsonSerializer.Serialize(parentCard);
+            var cardItem = new TaskBoardCardItemDto(BacklogItem, userContext.Project.CurrentProject);
+            var cardJson = jsonSerializer.Serialize(cardItem);
 
             var script = GetAddCardScript(cardJson);
             var scriptKey = string.Format("AddCard{0}", BacklogItemId);
@@ -47,10 +47,8 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         {
             // The client lookup uses ParentId, so the parent card script must run before this one
             // or get() finds nothing.
-            var script = string.Format("TaskBoard.parentCards.get({0}).warningZoneCards.add({1});", 
+            return string.Format("TaskBoard.parentCards.get({0}).warningZoneCards.add({1});", 
                                         ParentId, json);
-
-            return script;
         }
 
         protected string GetAddChildScript()
@@ -70,9 +68,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
         /// </summary>
         protected bool CanRemoveCard()
         {
-            Domain.Services.Configuration.IConfigurationEngine configurationEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
-
-            return configurationEngine.CanBeDeleted(BacklogItem);
+            return ClientContainer.Instance.Resolve<IConfigurationEngine>().CanBeDeleted(BacklogItem);
         }
     }
 }

@@ -45,8 +45,8 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
             var script = GetAddCardScript(json);
             // One registration per card: the key includes the item id, so two cards on a page
             // never share a key, while a repeat for the same item reuses it.
-            var reference = string.Format("AddCard{0}", BacklogItemId);
-            this.Page.RegisterScript(reference, script);
+            var scriptKey = string.Format("AddCard{0}", BacklogItemId);
+            this.Page.RegisterScript(scriptKey, script);
         }
 
         protected string GetAddCardScript(string json)
@@ -68,9 +68,7 @@ namespace Pelvorix.AldaVio.Web.UI.Controls.TaskBoard
 
         protected bool CanRemoveCard()
         {
-            var configurationEngine = ClientContainer.Instance.Resolve<IConfigurationEngine>();
-
-            return configurationEngine.CanBeDeleted(BacklogItem);
+            return ClientContainer.Instance.Resolve<IConfigurationEngine>().CanBeDeleted(BacklogItem);
         }
     }
 }
