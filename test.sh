@@ -9,11 +9,11 @@ results=$(mktemp -d)
 dotnet test Pelvorix.sln --logger trx --results-directory "$results" "$@"
 code=$?
 passed=0; failed=0
-for f in "$results"/*.trx; do
-  [ -f "$f" ] || continue
-  counters=$(grep -o '<Counters [^>]*>' "$f")
-  p=$(echo "$counters" | sed -n 's/.* passed="\([0-9]*\)".*/\1/p'); f2=$(echo "$counters" | sed -n 's/.* failed="\([0-9]*\)".*/\1/p')
-  passed=$((passed + ${p:-0})); failed=$((failed + ${f2:-0}))
+for trx in "$results"/*.trx; do
+  [ -f "$trx" ] || continue
+  counters=$(grep -o '<Counters [^>]*>' "$trx")
+  file_passed=$(echo "$counters" | sed -n 's/.* passed="\([0-9]*\)".*/\1/p'); file_failed=$(echo "$counters" | sed -n 's/.* failed="\([0-9]*\)".*/\1/p')
+  passed=$((passed + ${file_passed:-0})); failed=$((failed + ${file_failed:-0}))
 done
 rm -rf "$results"
 echo "$passed passed, $failed failed"

@@ -19,7 +19,7 @@ using FeatureConstants = Pelvorix.AldaVio.Domain.Services.Licensing.FeatureConst
 namespace Pelvorix.AldaVio.Tests.Web
 {
     /// <summary>
-    /// The custom boards (issue 8, jobs C1–C11), through the CustomBoards, FastTrack and
+    /// The custom boards, through the CustomBoards, FastTrack and
     /// FastTrackInPlaceEditor controllers. The board is set up as an administrator does: the fast
     /// track field that the configuration names is added to the work item types, a board with its
     /// columns is saved, and Sprint 4 is given that board.

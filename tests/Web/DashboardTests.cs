@@ -24,7 +24,7 @@ using Xunit;
 namespace Pelvorix.AldaVio.Tests.Web
 {
     /// <summary>
-    /// The dashboard and its widgets (JOBS.md F1–F21), through the Dashboard controller, and the
+    /// The dashboard and its widgets, through the Dashboard controller, and the
     /// presenter behind its gated page.
     /// </summary>
     public class DashboardTests : IDisposable

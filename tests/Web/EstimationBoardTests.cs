@@ -8,7 +8,7 @@ using Xunit;
 namespace Pelvorix.AldaVio.Tests.Web
 {
     /// <summary>
-    /// The estimation board (issue 8, jobs D1–D4), through the EstimationBoard controller on the
+    /// The estimation board, through the EstimationBoard controller on the
     /// seed's Phoenix Team. Under Release 1 the open Wish list (#24) has no effort yet.
     /// </summary>
     public class EstimationBoardTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace Pelvorix.AldaVio.Tests.Web
 {
     /// <summary>
-    /// The sprint task board (issue 8, jobs B1–B11), through the SprintBacklog controllers on the
+    /// The sprint task board, through the SprintBacklog controllers on the
     /// seed's Phoenix Team, with Sprint 4 selected: #16 with tasks 17–19 and the bug #20 with task 21.
     /// </summary>
     public class TaskBoardTests
