@@ -136,18 +136,17 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
         }
 
         /// <summary>
-        /// A null stored value is replaced by defaultValue and saved; for value types the null
-        /// check is never true, so the default is never applied.
+        /// A missing or null stored value is replaced by defaultValue and saved, for value types
+        /// too.
         /// </summary>
         public T GetPropertyOrDefault<T>(string sessionKey, T defaultValue)
         {
-            var value = GetProperty<T>(sessionKey);
-            if (value == null)
+            if (GetObjectProperty<object>(sessionKey) == null)
             {
                 SetProperty(sessionKey, defaultValue);
                 return defaultValue;
             }
-            return value;
+            return GetProperty<T>(sessionKey);
         }
     }
 }

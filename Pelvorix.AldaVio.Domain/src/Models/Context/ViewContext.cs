@@ -73,8 +73,8 @@ namespace Pelvorix.AldaVio.Domain.Models.Context
 
         public SidePanelTab SelectedTab
         {
-            get { return (SidePanelTab)applicationContext.GetIntProperty(SelectedTabSessionKey, (int)SidePanelTab.Backlog, (int)SidePanelTab.None); }
-            set { applicationContext.SetProperty(SelectedTabSessionKey, (int)value); }
+            get { return applicationContext.GetPropertyOrDefault(SelectedTabSessionKey, SidePanelTab.Backlog); }
+            set { applicationContext.SetProperty(SelectedTabSessionKey, value); }
         }
 
         public Node.TreeType SelectedNodeType
