@@ -55,7 +55,7 @@ namespace Pelvorix.AldaVio.Setup.Installer
             var webConfigInstaller = new WebConfigurationInstaller(webConfig);
 
 
-            applicationDir.GrantFullControlToEveryone();
+            applicationDir.GrantModifyToWebWorkerProcesses();
 
                 cleaner.Uninstall();
                 webConfigInstaller.Install();
